@@ -1,0 +1,26 @@
+using System;
+using lantanexGames.AI;
+using Microsoft.Xna.Framework;
+
+namespace Curling09.AI
+{
+  /// <summary>
+  /// Aims a BumpTarget shot at a rival stone in the house.
+  /// </summary>
+  public class BumpHouseStone : OpponentHouseStoneBase
+  {
+    ShotLookupStep action;
+    protected override ShotLookupStep Action
+    {
+      get
+      {
+        return action;
+      }
+    }
+
+    public BumpHouseStone()
+    {
+      action = new BumpTarget();
+    }
+  }
+}

@@ -1,0 +1,26 @@
+using System;
+using lantanexGames.AI;
+using Microsoft.Xna.Framework;
+
+namespace Curling09.AI
+{
+  /// <summary>
+  /// Aims a TakeoutTarget shot at a rival stone in the house.
+  /// </summary>
+  public class TakeoutHouseStone : OpponentHouseStoneBase
+  {
+    ShotLookupStep action;
+    protected override ShotLookupStep Action
+    {
+      get
+      {
+        return action;
+      }
+    }
+
+    public TakeoutHouseStone()
+    {
+      action = new TakeoutTarget();
+    }
+  }
+}

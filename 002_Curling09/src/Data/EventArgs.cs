@@ -1,0 +1,18 @@
+namespace Curling09.Data
+{
+	/// <summary>
+	/// Immutable wrapper for one payload. The default struct value carries default(T).
+	/// </summary>
+	public struct EventArgs<T>
+	{
+		private T target;
+		public T Target
+		{
+			get { return target; }
+		}
+		public EventArgs(T targetItem)
+		{
+			target = targetItem;
+		}
+	}
+}

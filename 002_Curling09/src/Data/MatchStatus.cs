@@ -1,0 +1,9 @@
+namespace Curling09.Data
+{
+    public enum MatchStatus
+    {
+        New,
+        InProgress,
+        Complete
+    }
+}
