@@ -1,5 +1,5 @@
 using dadooGames;
-using dadooGames.Screens;
+using dadooGames.UI;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace Curling09

@@ -2,7 +2,7 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
-using lantanexGames.UI;
+using dadooGames.UI;
 
 namespace Curling09
 {

@@ -1,6 +1,5 @@
 using System;
 using Microsoft.Xna.Framework;
-using CurlingModel.Physics;
 using Curling09.Data;
 using dadooGames;
 

@@ -24,10 +24,10 @@ namespace Curling09
 
         private SpriteBatch spriteBatch;
         private SettingsMenu matchSettings;
-        private valteLio.UI.ImageLabel editSettings;
-        private valteLio.UI.ImageLabel saveSettings;
-        private valteLio.UI.ScrollListBase messages;
-        private valteLio.Pool<TextScrollListItem> messagePool;
+        private dadooGames.UI.ImageLabel editSettings;
+        private dadooGames.UI.ImageLabel saveSettings;
+        private dadooGames.UI.ScrollListBase messages;
+        private dadooGames.Pool<TextScrollListItem> messagePool;
         private SpriteFont fontHeading;
         private string titleMatch;
         private Vector2 titleMatchPosition;
@@ -55,13 +55,13 @@ namespace Curling09
         private Texture2D corner;
         private Texture2D icons;
         private Texture2D iconsAssisted;
-        private valteLio.UI.SpriteSheetData iconData;
+        private dadooGames.UI.SpriteSheetData iconData;
         private Dictionary<Curling09.Data.Team, string> teamInformation;
         private int selectedPlayerIndex;
-        private valteLio.UI.ImageLabel localJoin;
-        private valteLio.UI.ImageLabel removePlayer;
-        private valteLio.UI.ImageLabel startGame;
-        private valteLio.UI.ImageLabel playerOption;
+        private dadooGames.UI.ImageLabel localJoin;
+        private dadooGames.UI.ImageLabel removePlayer;
+        private dadooGames.UI.ImageLabel startGame;
+        private dadooGames.UI.ImageLabel playerOption;
         private Rectangle safeArea;
         private int waitingInterval;
 
@@ -98,12 +98,12 @@ namespace Curling09
             corner = content.Load<Texture2D>("corner-15x15");
             icons = Game.Content.Load<Texture2D>("HUD/score-icons");
             iconsAssisted = Game.Content.Load<Texture2D>("HUD/score-icons-assisted");
-            iconData = new valteLio.UI.SpriteSheetData(icons, ICON_WIDTH, ICON_HEIGHT);
+            iconData = new dadooGames.UI.SpriteSheetData(icons, ICON_WIDTH, ICON_HEIGHT);
             safeArea = this.ScreenManager.GraphicsDevice.Viewport.TitleSafeArea;
 
             // The list is added to as gamers join or leave and as settings change, and is anchored
             // one item above the bottom of the title safe area.
-            messages = new valteLio.UI.DownwardsScrollList(5000, 750);
+            messages = new dadooGames.UI.DownwardsScrollList(5000, 750);
             messages.SpriteBatch = spriteBatch;
             messages.TransitionManager = ScreenManager.TransitionManager;
             messages.TimerManager = ScreenManager.TimerManager;
@@ -114,7 +114,7 @@ namespace Curling09
             messages.Position = new Vector2(safeArea.X, safeArea.Y + safeArea.Height - messages.ItemHeight);
             // The pool starts with 10 messages but may grow beyond that, so a burst of join or
             // leave messages never fails to get an item.
-            messagePool = new valteLio.Pool<TextScrollListItem>(10);
+            messagePool = new dadooGames.Pool<TextScrollListItem>(10);
             messagePool.AllowNewInstancesAtCapacity = true;
             // These handlers are removed in UnloadContent against the same session; a different
             // session at unload would leave them attached.
@@ -164,7 +164,7 @@ namespace Curling09
             matchSettings.PerformLayout();
             matchSettings.Position = new Vector2(-20, titleNetworkPosition.Y + PADDING + ScreenManager.DefaultFont.MeasureString(titleNetwork).Y);
 
-            localJoin = new valteLio.UI.ImageLabel();
+            localJoin = new dadooGames.UI.ImageLabel();
             localJoin.SpriteBatch = spriteBatch;
             localJoin.Image = content.Load<Texture2D>("button-start");
             localJoin.Text = Resources.Lobby_Join;
@@ -174,7 +174,7 @@ namespace Curling09
             localJoin.Style.Font = ScreenManager.DefaultFont;
             localJoin.PerformLayout();
 
-            removePlayer = new valteLio.UI.ImageLabel();
+            removePlayer = new dadooGames.UI.ImageLabel();
             removePlayer.SpriteBatch = spriteBatch;
             removePlayer.Image = content.Load<Texture2D>("button-B");
             removePlayer.Text = Resources.Lobby_Boot;
@@ -187,7 +187,7 @@ namespace Curling09
             removePlayer.Style.Margin = new Vector4(0, 0, PADDING, 0);
             removePlayer.PerformLayout();
 
-            startGame = new valteLio.UI.ImageLabel();
+            startGame = new dadooGames.UI.ImageLabel();
             startGame.SpriteBatch = spriteBatch;
             startGame.Image = content.Load<Texture2D>("button-A");
             startGame.Text = Resources.Lobby_Start;
@@ -197,7 +197,7 @@ namespace Curling09
             startGame.Style.Font = ScreenManager.DefaultFont;
             startGame.PerformLayout();
 
-            playerOption = new valteLio.UI.ImageLabel();
+            playerOption = new dadooGames.UI.ImageLabel();
             playerOption.SpriteBatch = spriteBatch;
             playerOption.Image = content.Load<Texture2D>("button-X");
             playerOption.Text = isLocal ? Resources.Lobby_Add : Resources.Lobby_Profile;
@@ -208,7 +208,7 @@ namespace Curling09
             playerOption.Style.Margin = new Vector4(0, 0, PADDING, 0);
             playerOption.PerformLayout();
 
-            editSettings = new valteLio.UI.ImageLabel();
+            editSettings = new dadooGames.UI.ImageLabel();
             editSettings.SpriteBatch = spriteBatch;
             editSettings.Image = content.Load<Texture2D>("button-Y");
             editSettings.Text = Resources.Lobby_EditSettings;
@@ -223,7 +223,7 @@ namespace Curling09
             // shows at a time.
             editSettings.Position = new Vector2(safeArea.X, matchSettings.Position.Y + matchSettings.ContentHeight + matchSettings.Style.Margin.Y + matchSettings.Style.Margin.W + 10);
 
-            saveSettings = new valteLio.UI.ImageLabel();
+            saveSettings = new dadooGames.UI.ImageLabel();
             saveSettings.SpriteBatch = spriteBatch;
             saveSettings.Image = content.Load<Texture2D>("button-B");
             saveSettings.Text = Resources.Lobby_SaveSettings;
@@ -284,7 +284,7 @@ namespace Curling09
 
         public override void HandleInput(GameTime gameTime, InputManager input)
         {
-            valteLio.UI.IMenuInputManager menuInput = input;
+            dadooGames.UI.IMenuInputManager menuInput = input;
 
             // If they press pause, either resume or add a new player to the game.
             PlayerIndex controllingPlayer;
@@ -483,7 +483,7 @@ namespace Curling09
         {
             // Pooled items may be reused, so every style field is reset before the item is added.
             TextScrollListItem message = messagePool.Instance;
-            message.ScrollDirection = valteLio.UI.Direction.Up;
+            message.ScrollDirection = dadooGames.UI.Direction.Up;
             message.Style.Visibility = 1.0f;
             message.Style.Font = messages.Style.Font;
             message.Style.ForeColor = messages.Style.ForeColor;
@@ -542,7 +542,7 @@ namespace Curling09
                 bool isSelected;
                 if (i == this.selectedPlayerIndex && !matchSettings.Enabled)
                 {
-                    tileColor = valteLio.UI.DrawingHelper.Blue;
+                    tileColor = dadooGames.UI.DrawingHelper.Blue;
                     isSelected = true;
                 }
                 else
@@ -550,7 +550,7 @@ namespace Curling09
                     isSelected = false;
                 }
 
-                valteLio.UI.DrawingHelper.DrawRectangle(skipRectangle, tileColor, corner, blank, spriteBatch);
+                dadooGames.UI.DrawingHelper.DrawRectangle(skipRectangle, tileColor, corner, blank, spriteBatch);
 
                 // Icon
                 position.X = skipRectangle.X + PADDING;

@@ -26,7 +26,7 @@ namespace Curling09
             matchSettings.ContainerSpacing = PADDING;
             matchSettings.HideSelectionWhenDisabled = true;
             matchSettings.BackColor = new Color(0.3f, 0.3f, 0.3f);
-            matchSettings.SelectedItemBackColor = valteLio.UI.DrawingHelper.Blue;
+            matchSettings.SelectedItemBackColor = dadooGames.UI.DrawingHelper.Blue;
             matchSettings.Style.Visibility = 1.0f;
             matchSettings.Style.Padding = new Vector4(0, 20, 20, 20);
             matchSettings.ItemStyle.Visibility = 1.0f;
@@ -49,7 +49,7 @@ namespace Curling09
             endCount.Style.Visibility = 1.0f;
             endCount.Style.Font = this.ScreenManager.DefaultFont;
             endCount.Style.ForeColor = Color.White;
-            endCount.EnabledBackColor = valteLio.UI.DrawingHelper.Blue;
+            endCount.EnabledBackColor = dadooGames.UI.DrawingHelper.Blue;
             endCount.EnabledForeColor = Color.White;
             endCount.Style.Padding = new Vector4(10, 0, 10, 0);
             // Ends range from 1 to 10; a manager value outside that range has no matching item.
@@ -62,7 +62,7 @@ namespace Curling09
             endCount.PerformLayout();
             endCount.SelectionChanged += new EventHandler(OptionChanged);
 
-            valteLio.UI.ContainerMenuItem menuItem = new valteLio.UI.ContainerMenuItem();
+            dadooGames.UI.ContainerMenuItem menuItem = new dadooGames.UI.ContainerMenuItem();
             switch (this.ScreenManager.MatchManager.MatchType)
             {
                 case MatchType.Traditional:
@@ -86,7 +86,7 @@ namespace Curling09
             stoneCount.Style.Visibility = 1.0f;
             stoneCount.Style.Font = this.ScreenManager.DefaultFont;
             stoneCount.Style.ForeColor = Color.White;
-            stoneCount.EnabledBackColor = valteLio.UI.DrawingHelper.Blue;
+            stoneCount.EnabledBackColor = dadooGames.UI.DrawingHelper.Blue;
             stoneCount.EnabledForeColor = Color.White;
             stoneCount.Style.Padding = new Vector4(10, 0, 10, 0);
             // Stones per team range from 1 to 8.
@@ -99,7 +99,7 @@ namespace Curling09
             stoneCount.PerformLayout();
             stoneCount.SelectionChanged += new EventHandler(OptionChanged);
 
-            menuItem = new valteLio.UI.ContainerMenuItem();
+            menuItem = new dadooGames.UI.ContainerMenuItem();
             switch (this.ScreenManager.MatchManager.MatchType)
             {
                 case MatchType.Traditional:
@@ -129,7 +129,7 @@ namespace Curling09
                 targetScoring.Style.Visibility = 1.0f;
                 targetScoring.Style.Font = this.ScreenManager.DefaultFont;
                 targetScoring.Style.ForeColor = Color.White;
-                targetScoring.EnabledBackColor = valteLio.UI.DrawingHelper.Blue;
+                targetScoring.EnabledBackColor = dadooGames.UI.DrawingHelper.Blue;
                 targetScoring.EnabledForeColor = Color.White;
                 targetScoring.Style.Padding = new Vector4(10, 0, 10, 0);
                 targetScoring.AddItem(TargetMatchScoring.Closest, Resources.Lobby_TargetScoring_Closest);
@@ -139,7 +139,7 @@ namespace Curling09
                 targetScoring.PerformLayout();
                 targetScoring.SelectionChanged += new EventHandler(OptionChanged);
 
-                menuItem = new valteLio.UI.ContainerMenuItem();
+                menuItem = new dadooGames.UI.ContainerMenuItem();
                 menuItem.Value = Resources.Lobby_TargetScoring;
                 menuItem.Container = targetScoring;
                 matchSettings.AddItem(menuItem);
@@ -156,7 +156,7 @@ namespace Curling09
                 freeGuardCount.Style.Visibility = 1.0f;
                 freeGuardCount.Style.Font = this.ScreenManager.DefaultFont;
                 freeGuardCount.Style.ForeColor = Color.White;
-                freeGuardCount.EnabledBackColor = valteLio.UI.DrawingHelper.Blue;
+                freeGuardCount.EnabledBackColor = dadooGames.UI.DrawingHelper.Blue;
                 freeGuardCount.EnabledForeColor = Color.White;
                 freeGuardCount.Style.Padding = new Vector4(10, 0, 10, 0);
                 // The free guard rule choices are 0, 3 or 4, and these keys must match
@@ -169,7 +169,7 @@ namespace Curling09
                 freeGuardCount.PerformLayout();
                 freeGuardCount.SelectionChanged += new EventHandler(OptionChanged);
 
-                menuItem = new valteLio.UI.ContainerMenuItem();
+                menuItem = new dadooGames.UI.ContainerMenuItem();
                 menuItem.Value = Resources.Lobby_FreeGuardRule;
                 menuItem.Container = freeGuardCount;
                 matchSettings.AddItem(menuItem);
@@ -182,7 +182,7 @@ namespace Curling09
                 allowExtraEnds.Style.Visibility = 1.0f;
                 allowExtraEnds.Style.Font = this.ScreenManager.DefaultFont;
                 allowExtraEnds.Style.ForeColor = Color.White;
-                allowExtraEnds.EnabledBackColor = valteLio.UI.DrawingHelper.Blue;
+                allowExtraEnds.EnabledBackColor = dadooGames.UI.DrawingHelper.Blue;
                 allowExtraEnds.EnabledForeColor = Color.White;
                 allowExtraEnds.Style.Padding = new Vector4(10, 0, 10, 0);
                 // Extra ends are stored as 1 or 0 because the list is keyed by int; 1 maps to true
@@ -194,7 +194,7 @@ namespace Curling09
                 allowExtraEnds.PerformLayout();
                 allowExtraEnds.SelectionChanged += new EventHandler(OptionChanged);
 
-                menuItem = new valteLio.UI.ContainerMenuItem();
+                menuItem = new dadooGames.UI.ContainerMenuItem();
                 menuItem.Value = Resources.Lobby_AllowExtraEnds;
                 menuItem.Container = allowExtraEnds;
                 matchSettings.AddItem(menuItem);
@@ -211,7 +211,7 @@ namespace Curling09
                 freeGuardCount.Style.Visibility = 1.0f;
                 freeGuardCount.Style.Font = this.ScreenManager.DefaultFont;
                 freeGuardCount.Style.ForeColor = Color.White;
-                freeGuardCount.EnabledBackColor = valteLio.UI.DrawingHelper.Blue;
+                freeGuardCount.EnabledBackColor = dadooGames.UI.DrawingHelper.Blue;
                 freeGuardCount.EnabledForeColor = Color.White;
                 freeGuardCount.Style.Padding = new Vector4(10, 0, 10, 0);
                 freeGuardCount.AddItem(0, Resources.Lobby_FreeGuardRule_0);
@@ -222,7 +222,7 @@ namespace Curling09
                 freeGuardCount.PerformLayout();
                 freeGuardCount.SelectionChanged += new EventHandler(OptionChanged);
 
-                menuItem = new valteLio.UI.ContainerMenuItem();
+                menuItem = new dadooGames.UI.ContainerMenuItem();
                 menuItem.Value = Resources.Lobby_FreeGuardRule;
                 menuItem.Container = freeGuardCount;
                 matchSettings.AddItem(menuItem);
@@ -236,7 +236,7 @@ namespace Curling09
             shotTimeout.Style.Visibility = 1.0f;
             shotTimeout.Style.Font = this.ScreenManager.DefaultFont;
             shotTimeout.Style.ForeColor = Color.White;
-            shotTimeout.EnabledBackColor = valteLio.UI.DrawingHelper.Blue;
+            shotTimeout.EnabledBackColor = dadooGames.UI.DrawingHelper.Blue;
             shotTimeout.EnabledForeColor = Color.White;
             shotTimeout.Style.Padding = new Vector4(10, 0, 10, 0);
             // Shot timer choices are in seconds, where 0 is the first entry.
@@ -250,7 +250,7 @@ namespace Curling09
             shotTimeout.PerformLayout();
             shotTimeout.SelectionChanged += new EventHandler(OptionChanged);
 
-            menuItem = new valteLio.UI.ContainerMenuItem();
+            menuItem = new dadooGames.UI.ContainerMenuItem();
             menuItem.Value = Resources.Lobby_ShotTimer;
             menuItem.Container = shotTimeout;
             matchSettings.AddItem(menuItem);
@@ -258,7 +258,7 @@ namespace Curling09
             // Editing starts disabled; Y in HandleInput turns it on.
             matchSettings.SetEnabled(false);
             matchSettings.LoadContent();
-            matchSettings.SelectionChanged += new valteLio.UI.MenuItemEventHandler<string>(matchSettings_SelectionChanged);
+            matchSettings.SelectionChanged += new dadooGames.UI.MenuItemEventHandler<string>(matchSettings_SelectionChanged);
         }
 
         private void OptionChanged(object sender, EventArgs e)
@@ -269,7 +269,7 @@ namespace Curling09
             }
         }
 
-        private void matchSettings_SelectionChanged(valteLio.UI.MenuBase<string> src, valteLio.UI.MenuItem<string> item)
+        private void matchSettings_SelectionChanged(dadooGames.UI.MenuBase<string> src, dadooGames.UI.MenuItem<string> item)
         {
             if (navigateSoundEffect != null)
             {

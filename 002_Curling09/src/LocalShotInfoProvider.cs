@@ -1,5 +1,4 @@
 namespace Curling09 {
-    using dadooGames.Utilities;
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Audio;
     using Microsoft.Xna.Framework.Content;

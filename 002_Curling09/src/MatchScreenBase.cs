@@ -3,19 +3,13 @@ using System.Collections.Generic;
 using Curling09.AI;
 using Curling09.Data;
 using dadooGames;
-using dadooGames.Controllers;
-using dadooGames.Lighting;
-using dadooGames.Physics;
 using dadooGames.Terrain;
-using dadooGames.Vegetation;
-using dadooGames.Vehicles;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Mirror;
 using Sheet = Curling09.Data.Sheet;
 
 namespace Curling09
@@ -55,7 +49,7 @@ namespace Curling09
         EventHandler pauseScreenExited;
         ICameraService previousCamera;
         bool canStartNextEnd;
-        Renderer reflectionRenderer;
+        Mirror.Renderer reflectionRenderer;
 
         //=====================================================================
         //  Scenery fields

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using lantanexGames;
-using lantanexGames.UI;
+using dadooGames;
+using dadooGames.UI;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;

@@ -8,7 +8,7 @@ namespace Curling09
     /// Looks straight down at the point beneath it. Up is Vector3.Forward because Vector3.Up would
     /// be parallel to the view direction, leaving CreateLookAt without a usable up vector.
     /// </summary>
-    class OverheadCamera : valteLio.ICameraService
+    class OverheadCamera : dadooGames.ICameraService
     {
         private const float depthSpeed = 1;
         private const float speed = 1.5f;

@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;
 using dadooGames;
 using dadooGames.UI;
-using dadooGames.Storage;
 
 namespace Curling09
 {

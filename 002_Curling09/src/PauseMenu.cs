@@ -1,6 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using lantanexGames.UI;
+using dadooGames.UI;
 
 namespace Curling09
 {

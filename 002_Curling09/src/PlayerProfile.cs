@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
-using dadooGames.Storage;
 using System.Xml.Serialization;
 using Microsoft.Xna.Framework.Storage;
 using dadooGames.Awards;

@@ -1,7 +1,7 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
-using lantanexGames.UI;
+using dadooGames.UI;
 
 namespace Curling09
 {

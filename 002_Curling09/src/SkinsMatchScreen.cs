@@ -1,10 +1,7 @@
 using CurlingGameCommon;
 using Curling09.Data;
 using FarseerGames.FarseerPhysics.Collisions;
-using FarseerGames.FarseerPhysics.Mathematics;
 using dadooGames;
-using dadooGames.Components;
-using dadooGames.Screens;
 using dadooGames.UI;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;

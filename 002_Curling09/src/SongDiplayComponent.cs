@@ -4,8 +4,8 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using lantanexGames;
-using lantanexGames.UI;
+using dadooGames;
+using dadooGames.UI;
 
 namespace Curling09
 {

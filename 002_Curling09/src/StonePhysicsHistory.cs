@@ -1,6 +1,5 @@
 using CurlingGameCommon;
 using Curling09.Data;
-using FarseerGames.FarseerPhysics.Mathematics;
 using Microsoft.Xna.Framework;
 
 

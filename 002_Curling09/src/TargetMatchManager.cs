@@ -1,16 +1,13 @@
 using System;
 using System.Collections.Generic;
-using CurlingModel.Scoring;
 using Microsoft.Xna.Framework;
 using Curling09.Data;
-using CurlingModel.Physics;
 using Curling09.AI;
 using FarseerGames.FarseerPhysics.Dynamics;
 using System.Net.NetworkInformation;
 using Microsoft.Xna.Framework.GamerServices;
 using Curling09.Net;
 using Microsoft.Xna.Framework.Net;
-using CurlingModel.Data;
 using System.IO;
 using Microsoft.Xna.Framework.Storage;
 

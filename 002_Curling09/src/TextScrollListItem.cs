@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using valteLio;
-using valteLio.UI;
+using dadooGames;
+using dadooGames.UI;
 
 namespace Curling09
 {

@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework;
 using dadooGames.UI;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
-using dadooGames.Screens;
 using dadooGames;
 using Microsoft.Xna.Framework.Input;
 

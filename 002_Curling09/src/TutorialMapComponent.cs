@@ -3,8 +3,6 @@ using Microsoft.Xna.Framework.Graphics;
 
 using dadooGames;
 using dadooGames.UI;
-using CurlingGameCommon.Runtime;
-using FarseerGames.FarseerPhysics.Mathematics;
 using CurlingGameCommon;
 
 namespace Curling09

@@ -5,8 +5,6 @@ using Microsoft.Xna.Framework.Graphics;
 using dadooGames.UI;
 using Curling09.Data;
 using Curling09.AI;
-using Curling09.Data.Serialization;
-using dadooGames.SceneEditor;
 using System.Xml.Serialization;
 
 namespace Curling09

@@ -1,5 +1,5 @@
 using System;
-using lantanexGames.AI;
+using dadooGames.AI;
 using Microsoft.Xna.Framework;
 
 namespace Curling09.AI

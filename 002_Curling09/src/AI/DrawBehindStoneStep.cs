@@ -5,18 +5,6 @@ using Curling09.Data;
 namespace Curling09.AI
 {
     /// <summary>
-    /// Abstract class that represents drawing behind a stone.
-    /// </summary>
-    public abstract class DrawBehindStoneStep : DrawStep
-    {
-        protected override void TransformTarget(ref Vector2 position)
-        {
-            // Aims 1 unit past the target along Y so the stone stops just behind it.
-            position.Y += 1;
-        }
-    }
-
-    /// <summary>
     /// Describes a step in which an AIShot attempts to lie shot behind the target stone, previously chosen/set by another step.
     /// </summary>
     public class DrawBehindTargetStone : DrawBehindStoneStep

@@ -1,7 +1,5 @@
 using System;
 using Microsoft.Xna.Framework;
-using CurlingModel.Data;
-using CurlingModel;
 
 namespace Curling09.AI
 {

@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using Curling09.Data;
-using FarseerGames.FarseerPhysics.Mathematics;
 
 namespace Curling09.AI
 {

@@ -1,7 +1,5 @@
 using System;
 using Microsoft.Xna.Framework;
-using CurlingModel.AI;
-using CurlingModel.Data;
 using Curling09.Data;
 
 namespace Curling09.AI

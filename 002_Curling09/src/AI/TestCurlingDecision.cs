@@ -13,7 +13,7 @@ namespace Curling09.AI
 		/// <summary>
 		/// Filled only by the static constructor and never changed afterwards.
 		/// </summary>
-		private static List<valteLio.AI.StepBase> RootSteps = new List<valteLio.AI.StepBase>();
+		private static List<dadooGames.AI.StepBase> RootSteps = new List<dadooGames.AI.StepBase>();
 		#endregion
 
 		#region Conditions
@@ -21,100 +21,100 @@ namespace Curling09.AI
 		/// Every condition reads AIUtilities.CurrentDecision, so that must point at the decision
 		/// being evaluated before the tree is walked.
 		/// </summary>
-		static valteLio.AI.ValidationCondition HasHammerCondition = () =>
+		static dadooGames.AI.ValidationCondition HasHammerCondition = () =>
 		{
 			return AIUtilities.CurrentDecision.HasHammer;
 		};
 
-		static valteLio.AI.ValidationCondition WinningOrOffensiveCondition = () =>
+		static dadooGames.AI.ValidationCondition WinningOrOffensiveCondition = () =>
 		{
 			// An even score counts only for an offensive agent. A differential of 0 with any other
 			// play style gives false.
 			return AIUtilities.CurrentDecision.IsWinning || (AIUtilities.CurrentDecision.ScoreDifferential == 0 && AIUtilities.CurrentDecision.Agent.PlayStyle == PlayStyle.Offensive);
 		};
 
-		static valteLio.AI.ValidationCondition NoStonesCountingCondition = () =>
+		static dadooGames.AI.ValidationCondition NoStonesCountingCondition = () =>
 		{
 			return AIUtilities.CurrentDecision.Counting == 0;
 		};
 
-		static valteLio.AI.ValidationCondition FinalEndCondition = () =>
+		static dadooGames.AI.ValidationCondition FinalEndCondition = () =>
 		{
 			return AIUtilities.CurrentDecision.FinalEnd;
 		};
 
-		static valteLio.AI.ValidationCondition OffensiveCondition = () =>
+		static dadooGames.AI.ValidationCondition OffensiveCondition = () =>
 		{
 			return AIUtilities.CurrentDecision.Agent.PlayStyle == PlayStyle.Offensive;
 		};
 
-		static valteLio.AI.ValidationCondition WeAreCountingCondition = () =>
+		static dadooGames.AI.ValidationCondition WeAreCountingCondition = () =>
 		{
 			// Counting alone does not say whose stones count. IsCounting picks the side, and with
 			// Counting 0 neither this nor OpponentCountingCondition holds.
 			return AIUtilities.CurrentDecision.IsCounting && AIUtilities.CurrentDecision.Counting > 0;
 		};
 
-		static valteLio.AI.ValidationCondition LastRockCondition = () =>
+		static dadooGames.AI.ValidationCondition LastRockCondition = () =>
 		{
 			return AIUtilities.CurrentDecision.LastRock;
 		};
 		
-		static valteLio.AI.ValidationCondition OpponentCountingCondition = () =>
+		static dadooGames.AI.ValidationCondition OpponentCountingCondition = () =>
 		{
 			return !AIUtilities.CurrentDecision.IsCounting && AIUtilities.CurrentDecision.Counting > 0;
 		};
 
-		static valteLio.AI.ValidationCondition CountingBelowDifferentialCondition = () =>
+		static dadooGames.AI.ValidationCondition CountingBelowDifferentialCondition = () =>
 		{
 			// For example, a differential of 2 with 1 stone counting gives true, and 2 counting
 			// gives false.
 			return AIUtilities.CurrentDecision.Counting < AIUtilities.CurrentDecision.ScoreDifferential;
 		};
 		
-		static valteLio.AI.ValidationCondition DifferentialIsOneCondition = () =>
+		static dadooGames.AI.ValidationCondition DifferentialIsOneCondition = () =>
 		{
 			return AIUtilities.CurrentDecision.ScoreDifferential == 1;
 		};
 
-		static valteLio.AI.ValidationCondition AlwaysCondition = () =>
+		static dadooGames.AI.ValidationCondition AlwaysCondition = () =>
 		{
 			return true;
 		};
 
-		static valteLio.AI.ValidationCondition FinalEndFewShotsCondition = () =>
+		static dadooGames.AI.ValidationCondition FinalEndFewShotsCondition = () =>
 		{
 			// True in the final end once shots remaining are at most differential + 1. With a
 			// differential of 2, 3 shots left gives true and 4 gives false.
 			return AIUtilities.CurrentDecision.FinalEnd && !(AIUtilities.CurrentDecision.Manager.GetShotsRemaining(AIUtilities.CurrentDecision.Agent.Team) > AIUtilities.CurrentDecision.ScoreDifferential + 1);
 		};
 
-		static valteLio.AI.ValidationCondition LastRockNotFinalEndCondition = () =>
+		static dadooGames.AI.ValidationCondition LastRockNotFinalEndCondition = () =>
 		{
 			return AIUtilities.CurrentDecision.LastRock && !AIUtilities.CurrentDecision.FinalEnd;
 		};
 
-		static valteLio.AI.ValidationCondition CountingAtLeastDifferentialCondition = () =>
+		static dadooGames.AI.ValidationCondition CountingAtLeastDifferentialCondition = () =>
 		{
 			return AIUtilities.CurrentDecision.Counting >= AIUtilities.CurrentDecision.ScoreDifferential;
 		};
 
-		static valteLio.AI.ValidationCondition WinningCondition = () =>
+		static dadooGames.AI.ValidationCondition WinningCondition = () =>
 		{
 			return AIUtilities.CurrentDecision.IsWinning;
 		};
 
-		static valteLio.AI.ValidationCondition OneShotRemainingCondition = () =>
+		static dadooGames.AI.ValidationCondition OneShotRemainingCondition = () =>
 		{
 			return AIUtilities.CurrentDecision.Manager.GetShotsRemaining(AIUtilities.CurrentDecision.Agent.Team) == 1;
 		};
 
-		static valteLio.AI.ValidationCondition CountingIsOneCondition = () =>
+		static dadooGames.AI.ValidationCondition CountingIsOneCondition = () =>
 		{
 			return AIUtilities.CurrentDecision.Counting == 1;
 		};
 
-		static valteLio.AI.ValidationCondition NoHammerCondition = () =>
+		static dadooGames.AI.ValidationCondition NoHammerCondition = () =>
 		{
 			return !AIUtilities.CurrentDecision.HasHammer;
 		};
@@ -122,7 +122,7 @@ namespace Curling09.AI
 		/// <summary>
 		/// Same test as CountingBelowDifferentialCondition.
 		/// </summary>
-		static valteLio.AI.ValidationCondition DefaultCountingBelowDifferentialCondition = () =>
+		static dadooGames.AI.ValidationCondition DefaultCountingBelowDifferentialCondition = () =>
 		{
 			return AIUtilities.CurrentDecision.Counting < AIUtilities.CurrentDecision.ScoreDifferential;
 		};
@@ -130,7 +130,7 @@ namespace Curling09.AI
 		/// <summary>
 		/// Same test as FinalEndFewShotsCondition.
 		/// </summary>
-		static valteLio.AI.ValidationCondition HammerFinalEndFewShotsCondition = () =>
+		static dadooGames.AI.ValidationCondition HammerFinalEndFewShotsCondition = () =>
 		{
 			return AIUtilities.CurrentDecision.FinalEnd && !(AIUtilities.CurrentDecision.Manager.GetShotsRemaining(AIUtilities.CurrentDecision.Agent.Team) > AIUtilities.CurrentDecision.ScoreDifferential + 1);
 		};
@@ -138,7 +138,7 @@ namespace Curling09.AI
 		/// <summary>
 		/// Same test as OffensiveCondition.
 		/// </summary>
-		static valteLio.AI.ValidationCondition DefaultOffensiveCondition = () =>
+		static dadooGames.AI.ValidationCondition DefaultOffensiveCondition = () =>
 		{
 			return AIUtilities.CurrentDecision.Agent.PlayStyle == PlayStyle.Offensive;
 		};
@@ -147,7 +147,7 @@ namespace Curling09.AI
 		/// Checks only FinalEnd. Winning is already required by the enclosing Winning node, the
 		/// only place this is used.
 		/// </summary>
-		static valteLio.AI.ValidationCondition WinningFinalEndCondition = () =>
+		static dadooGames.AI.ValidationCondition WinningFinalEndCondition = () =>
 		{
 			return AIUtilities.CurrentDecision.FinalEnd;
 		};
@@ -173,10 +173,10 @@ namespace Curling09.AI
 			#region If We Have Hammer
 			// HasHammerCondition and NoHammerCondition are complementary, so exactly one of the
 			// two root branches validates.
-			var HaveHammer = new valteLio.AI.AnyStep() { ValidationCondition = HasHammerCondition };
+			var HaveHammer = new dadooGames.AI.AnyStep() { ValidationCondition = HasHammerCondition };
 			RootSteps.Add(HaveHammer);
 			#region If We Are Winning Or Even && Play Style Is Offensive
-			var WinningOrOffensive = new valteLio.AI.AnyStep() { ValidationCondition = WinningOrOffensiveCondition };
+			var WinningOrOffensive = new dadooGames.AI.AnyStep() { ValidationCondition = WinningOrOffensiveCondition };
 			HaveHammer.Steps.Add(WinningOrOffensive);
 			#region If No Stones On Ice
 			// Arguments become children in the order written, so reordering them changes the order
@@ -231,7 +231,7 @@ namespace Curling09.AI
 			#region Any Hammer Rule
 			// AlwaysCondition makes this node validate whenever the hammer branch does, and it
 			// sits after WinningOrOffensive in that branch.
-			var AnyHammerRule = new valteLio.AI.AnyStep() { ValidationCondition = AlwaysCondition };
+			var AnyHammerRule = new dadooGames.AI.AnyStep() { ValidationCondition = AlwaysCondition };
 			HaveHammer.Steps.Add(AnyHammerRule);
 			#region If No Stones On Ice
 			var NoStonesOnIce2 = ConditionalAny(NoStonesCountingCondition,
@@ -277,10 +277,10 @@ namespace Curling09.AI
 			#endregion
 			#endregion
 			#region Any Hammer
-			var AnyHaveHammer = new valteLio.AI.AnyStep() { ValidationCondition = NoHammerCondition };
+			var AnyHaveHammer = new dadooGames.AI.AnyStep() { ValidationCondition = NoHammerCondition };
 			RootSteps.Add(AnyHaveHammer);
 			#region Winning
-			var Winning = new valteLio.AI.AnyStep() { ValidationCondition = WinningCondition };
+			var Winning = new dadooGames.AI.AnyStep() { ValidationCondition = WinningCondition };
 			AnyHaveHammer.Steps.Add(Winning);
 			#region If No Stones On Ice
 			var NoStonesOnIce3 = ConditionalAny(NoStonesCountingCondition,
@@ -321,7 +321,7 @@ namespace Curling09.AI
 			#endregion
 			#region Default
 			// Always-valid sibling placed after Winning within the no-hammer branch.
-			var Default = new valteLio.AI.AnyStep() { ValidationCondition = AlwaysCondition };
+			var Default = new dadooGames.AI.AnyStep() { ValidationCondition = AlwaysCondition };
 			AnyHaveHammer.Steps.Add(Default);
 			#region If No Stones On Ice
 			var NoStonesOnIce4 = ConditionalAny(NoStonesCountingCondition,
@@ -371,9 +371,9 @@ namespace Curling09.AI
 		/// Wraps the steps in one AnyStep gated by the condition, keeping argument order. With no
 		/// steps the node has no children.
 		/// </summary>
-		private static valteLio.AI.AnyStep ConditionalAny(valteLio.AI.ValidationCondition condition, params valteLio.AI.StepBase[] steps)
+		private static dadooGames.AI.AnyStep ConditionalAny(dadooGames.AI.ValidationCondition condition, params dadooGames.AI.StepBase[] steps)
 		{
-			valteLio.AI.AnyStep ifSteps = new valteLio.AI.AnyStep() { ValidationCondition = condition };
+			dadooGames.AI.AnyStep ifSteps = new dadooGames.AI.AnyStep() { ValidationCondition = condition };
 			foreach (var step in steps)
 			{
 				ifSteps.Steps.Add(step);

@@ -1,8 +1,6 @@
 using System;
 using dadooGames.AI;
 using Microsoft.Xna.Framework;
-using Curling09.Input;
-using Curling09.Visual;
 using Curling09.Data;
 using System.Collections.Generic;
 

@@ -15,4 +15,9 @@ namespace Curling09.Data
 			target = targetItem;
 		}
 	}
+
+	/// <summary>
+	/// The handler receives only the EventArgs&lt;T&gt;, with no sender argument.
+	/// </summary>
+	public delegate void CurlingEventHandler<T>(EventArgs<T> args);
 }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework.Net;
-using Curling09.Properties;
 
 namespace Curling09.Net
 {

@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework.Net;
-using Curling09.Properties;
 using System.IO;
 
 namespace Curling09.Net
