@@ -247,6 +247,13 @@ namespace Curling09
 
             if (geometry1 != null && geometry2 != null)
             {
+                StonePhysics colliding = geometry2.Tag as StonePhysics;
+
+                // Returning false stops Farseer from resolving contact with inactive or ghost
+                // stones; it is decided before either stone's state changes.
+                if (colliding != null && (!colliding.Active || colliding.IsGhost))
+                    return false;
+
                 if (Array.IndexOf(recentCollisions, contactList.CollisionID) == -1)
                 {
                     recentCollisions[collisionIndex] = contactList.CollisionID;
@@ -272,14 +279,8 @@ namespace Curling09
                     if(CollisionHandler != null)
                         eventArgsA = new CollisionEventArgs{ Stone = this, Angle = angle, Energy = energy, Duplicate = false };
 
-                    StonePhysics colliding = geometry2.Tag as StonePhysics;
-
                     if (colliding != null)
                     {
-                        // Returning false stops Farseer from resolving contact with inactive or
-                        // ghost stones.
-                        if (!colliding.Active || colliding.IsGhost)
-                            return false;
                         if (colliding.Current && !colliding.HasCollided)
                             colliding.OnCurrentInitialContact(angle, energy);
 
