@@ -72,6 +72,14 @@ namespace Microsoft.Xna.Framework.GamerServices
         {
             get { return GamerPrivilegeSetting.Blocked; }
         }
+
+        /// <summary>
+        /// False: the offline profile can buy nothing.
+        /// </summary>
+        public bool AllowPurchaseContent
+        {
+            get { return false; }
+        }
     }
 
     public enum GameDifficulty
