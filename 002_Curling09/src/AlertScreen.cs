@@ -172,7 +172,7 @@ namespace Curling09
         {
             // Immediate sort mode draws sprites in call order, so the overlay is drawn before the
             // dialog and the dialog appears on top of it.
-            this.spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
+            this.spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
 
             this.spriteBatch.Draw(this.ScreenManager.Blank, this.fullScreen, Color.Black.WithAlpha(this.OverlayTransparency));
 

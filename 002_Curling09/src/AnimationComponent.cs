@@ -119,17 +119,24 @@ namespace Curling09
 
         public override void Draw(GameTime gameTime)
         {
-            // SaveState restores device state after End, so this sprite batch does not disturb 3D
+            // The device states are restored after End, so this sprite batch does not disturb 3D
             // drawing done by other components.
+            BlendState blendState = GraphicsDevice.BlendState;
+            DepthStencilState depthStencilState = GraphicsDevice.DepthStencilState;
+            RasterizerState rasterizerState = GraphicsDevice.RasterizerState;
+            SamplerState samplerState = GraphicsDevice.SamplerStates[0];
             spriteBatch.Begin(
-                SpriteBlendMode.AlphaBlend,
                 SpriteSortMode.Immediate,
-                SaveStateMode.SaveState
+                BlendState.NonPremultiplied
                 );
 
             spriteBatch.Draw(texture, Position, frameData[frame], Color.White);
 
             spriteBatch.End();
+            GraphicsDevice.BlendState = blendState;
+            GraphicsDevice.DepthStencilState = depthStencilState;
+            GraphicsDevice.RasterizerState = rasterizerState;
+            GraphicsDevice.SamplerStates[0] = samplerState;
         }
     }
 }

@@ -156,7 +156,7 @@ namespace Curling09
         {
             float rotation = (float)gameTime.TotalGameTime.TotalSeconds * SpinSpeed;
             // Immediate sort mode draws the dialog before the spinner, keeping the spinner on top.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
             dialog.Draw(gameTime);
             spriteBatch.Draw(spinner, screenCenter, null, ForeColor, rotation, spinnerOffset, 1f, SpriteEffects.None, 0f);
             spriteBatch.End();

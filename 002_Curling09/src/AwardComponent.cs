@@ -101,9 +101,9 @@ namespace Curling09
 
         protected override void Draw(GameTime gameTime, TransitionState state, float progress)
         {
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend,
+            spriteBatch.Begin(
                               SpriteSortMode.Deferred,
-                              SaveStateMode.None);
+                              BlendState.NonPremultiplied);
 
             switch (state)
             {

@@ -97,7 +97,7 @@ namespace Curling09
         {
             // Immediate mode draws in call order, so the dark overlay lies under the dialog. The
             // dialog shares this batch, so it must draw between Begin and End.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
             spriteBatch.Draw(
                 ScreenManager.Blank,
                 fullScreen,

@@ -294,9 +294,8 @@ namespace Curling09
         public override void Draw(GameTime gameTime)
         {
             this.spriteBatch.Begin(
-                SpriteBlendMode.AlphaBlend, 
                 SpriteSortMode.BackToFront, 
-                SaveStateMode.None);
+                BlendState.NonPremultiplied);
 
             this.dialog.Draw(gameTime);
 

@@ -65,7 +65,7 @@ namespace Curling09
 
 			// Drawing any frame increments the counter, so the displayed value reflects frames
 			// drawn and not updates.
-			spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Texture, SaveStateMode.None);
+			spriteBatch.Begin(SpriteSortMode.Texture, BlendState.NonPremultiplied);
 			spriteBatch.DrawString(Font, Conversions.ToString(frameRate), position, Color);
 			spriteBatch.End();
 		}

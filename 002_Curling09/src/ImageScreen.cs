@@ -71,7 +71,7 @@ namespace Curling09
 
         public override void Draw(GameTime gameTime)
         {
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             // The dimming overlay is drawn first so the dialog appears on top of it. By default it
             // is black at 0.7 alpha.
             spriteBatch.Draw(ScreenManager.Blank, fullScreen, Color.Black.WithAlpha(OverlayTransparency));

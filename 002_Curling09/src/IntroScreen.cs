@@ -149,7 +149,7 @@ namespace Curling09
         {
             Game.GraphicsDevice.Clear(Color.Black);
             
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
             spriteBatch.Draw(logo, logoPosition, Color.White);
             spriteBatch.DrawString(font, legalText, legalPosition, new Color(0.8f, 0.8f, 0.8f));
             spriteBatch.End();

@@ -240,7 +240,7 @@ namespace Curling09
 		public override void Draw(GameTime gameTime)
 		{
 			// Draw the overlay to the sprite batch
-			spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
+			spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
 
 			spriteBatch.Draw(ScreenManager.Blank, fullScreen, Color.Black.WithAlpha(OverlayTransparency));
 

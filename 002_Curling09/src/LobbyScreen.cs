@@ -506,7 +506,7 @@ namespace Curling09
 
             // Immediate sort draws in call order, so tiles are painted before their icons and
             // text.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
 
             spriteBatch.DrawString(fontHeading, titleMatch, titleMatchPosition, Color.White);
             spriteBatch.DrawString(ScreenManager.DefaultFont, titleNetwork, titleNetworkPosition, Color.LightGray);

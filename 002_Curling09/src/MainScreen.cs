@@ -420,7 +420,7 @@ namespace Curling09
             // The sky, rays and halo are drawn first so that bloom is applied only to this
             // background. The trees, title, menus and labels are drawn after the bloom pass and
             // are not bloomed.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
             spriteBatch.Draw(empty, fullScreen, skyColor);
             spriteBatch.Draw(raysLarge, screenCenter, null, opaque16, raysLargeRotation, raysLargeCenter, 2.5f, SpriteEffects.None, 0);
             spriteBatch.Draw(raysSmall, screenCenter, null, opaque8, raysSmallRotation, raysSmallCenter, 2.5f, SpriteEffects.None, 0);
@@ -429,7 +429,7 @@ namespace Curling09
 
             bloomComponent.Draw(gameTime);
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
             spriteBatch.Draw(trees, screenCenter, null, Color.White, 0, treeCenter, 1, SpriteEffects.None, 0);
             spriteBatch.Draw(snow, screenCenter, null, opaque32, 0, snowCenter, 1, SpriteEffects.None, 0);
 

@@ -153,7 +153,7 @@ namespace Curling09
         {
             // Immediate sort mode draws the overlay before the dialog, so the dialog sits on top
             // of the dimming.
-            this.spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
+            this.spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
             
             this.spriteBatch.Draw(ScreenManager.Blank, fullScreen, Color.Black.WithAlpha(OverlayTransparency));
 

@@ -154,7 +154,7 @@ namespace Curling09 {
         public override void Draw(GameTime gameTime) {
             // Immediate mode draws the overlay before the dialog's sprites, so the dialog sits on
             // top of the dimmed screen.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
 
             spriteBatch.Draw(ScreenManager.Blank, fullScreen, Color.Black.WithAlpha(OverlayTransparency));
 

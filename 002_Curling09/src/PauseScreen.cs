@@ -159,7 +159,7 @@ namespace Curling09
         public override void Draw(GameTime gameTime)
         {
             // Alpha blending is needed so the overlay lets the screens below show through.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             
             // EDGES
             spriteBatch.Draw(this.ScreenManager.Blank, fullScreen, Color.Black.WithAlpha(OverlayTransparency));

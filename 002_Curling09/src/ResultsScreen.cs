@@ -547,7 +547,7 @@ namespace Curling09
             this.ScreenManager.GraphicsDevice.Clear(Color.Black);
             // Sky, rays and halo are drawn first and then passed through bloom. Everything drawn
             // after the bloom call is left unbloomed.
-            this.spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
+            this.spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
             
             this.spriteBatch.Draw(this.blank, this.fullScreen, this.skyColor);
             
@@ -563,7 +563,7 @@ namespace Curling09
             
             this.bloomComponent.Draw(gameTime);
  
-            this.spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
+            this.spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
             this.spriteBatch.Draw(this.trees,
                 this.screenCenter, null, Color.White, 0, this.treeCenter, 1,
                 SpriteEffects.None, 0);
@@ -647,10 +647,10 @@ namespace Curling09
                 // The batch is restarted with blending off so the capture texture is drawn opaque.
                 // It is then restarted with alpha blending for the indicator and the text.
                 this.spriteBatch.End();
-                this.spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Immediate, SaveStateMode.None);
+                this.spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.Opaque);
                 this.spriteBatch.Draw(endData.Capture, this.capturePosition, Color.White);
                 this.spriteBatch.End();
-                this.spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
+                this.spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
                 this.spriteBatch.Draw(this.endIndicator, indicatorPosition, Color.White);
  
                 Vector2 pos = new Vector2();

@@ -819,7 +819,7 @@ namespace Curling09
 		public void DrawTransition(float alpha)
 		{
 			// Draws a full-screen black overlay at the given alpha, used to fade between screens.
-			this.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
+			this.SpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
 			this.SpriteBatch.Draw(this.Blank, this.fullScreen, Color.Black.WithAlpha(alpha));
 			this.SpriteBatch.End();
 		}

@@ -39,9 +39,18 @@ namespace Curling09
                     effect.Parameters["Projection"].SetValue(projection);
                     effect.Parameters["Texture"].SetValue(skyTexture);
                 }
-                // SaveState puts the device render state back after drawing, so the scene drawn
-                // next is unaffected.
-                mesh.Draw(SaveStateMode.SaveState);
+                // The device render state is put back after drawing, so the scene drawn next is
+                // unaffected.
+                GraphicsDevice device = skyTexture.GraphicsDevice;
+                BlendState blendState = device.BlendState;
+                DepthStencilState depthStencilState = device.DepthStencilState;
+                RasterizerState rasterizerState = device.RasterizerState;
+                SamplerState samplerState = device.SamplerStates[0];
+                mesh.Draw();
+                device.BlendState = blendState;
+                device.DepthStencilState = depthStencilState;
+                device.RasterizerState = rasterizerState;
+                device.SamplerStates[0] = samplerState;
             }
         }       
     }

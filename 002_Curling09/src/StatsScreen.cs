@@ -163,7 +163,7 @@ namespace Curling09
         {
             // Immediate sort mode draws in call order, so the black overlay is drawn under the
             // dialog.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
             spriteBatch.Draw(ScreenManager.Blank, fullScreen, Color.Black.WithAlpha(OverlayTransparency));
             dialog.Draw(gameTime);
             spriteBatch.End();

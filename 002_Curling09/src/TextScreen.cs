@@ -110,7 +110,7 @@ namespace Curling09
 
         public override void Draw(GameTime gameTime)
         {
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             spriteBatch.Draw(this.ScreenManager.Blank, fullScreen, Color.Black.WithAlpha(OverlayTransparency));
             
