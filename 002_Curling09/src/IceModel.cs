@@ -155,8 +155,8 @@ namespace Curling09
             this.surface.Draw(camera);
 
             // These render states are left set after Draw returns.
-            this.GraphicsDevice.RenderState.DepthBufferEnable = false;
-            this.GraphicsDevice.RenderState.AlphaBlendEnable = true;
+            this.GraphicsDevice.DepthStencilState = DepthStencilState.None;
+            this.GraphicsDevice.BlendState = BlendState.NonPremultiplied;
             this.nearFoot.Draw(camera);
             this.nearHouse.Draw(camera);
             this.nearLines.Draw(camera);

@@ -131,7 +131,7 @@ namespace Curling09 {
             // without any input, so the height is recomputed then as well.
             var handler = new EventHandler((e, n) => { if (this.Enabled) { AdjustHeight(); } });
 
-            this.EnabledChanged += handler;
+            this.EnabledChanged += new EventHandler<EventArgs>(handler);
 
             var practice = ScreenManager.Current.MatchManager as PracticeMatchManager;
             if (practice != null) {
@@ -306,17 +306,14 @@ namespace Curling09 {
                         // The shadow quad is lifted 0.01 above the ice to avoid z-fighting. It is
                         // shifted by half its length so that one end sits near the broom.
                         broomShadow.Position = new Vector3(button.X + offset.X - 0.25F, button.Y + 0.01F, button.Z + offset.Y - broomShadow.Scale.Z / 2 + 2.3F);
-                        GraphicsDevice.RenderState.AlphaBlendEnable = true;
-                        GraphicsDevice.RenderState.AlphaTestEnable = false;
+                        GraphicsDevice.BlendState = BlendState.NonPremultiplied;
                         broomShadow.Draw(Camera);
 
                         // Alpha blending is turned off again after the shadow, so the opaque broom
                         // mesh draws with depth testing as normal.
-                        GraphicsDevice.RenderState.DepthBufferEnable = true;
-                        GraphicsDevice.RenderState.AlphaBlendEnable = false;
-                        GraphicsDevice.RenderState.AlphaTestEnable = false;
-                        GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Clamp;
-                        GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Clamp;
+                        GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+                        GraphicsDevice.BlendState = BlendState.Opaque;
+                        GraphicsDevice.SamplerStates[0] = SamplerState.LinearClamp;
                     }
 
                     var transform = Matrix.CreateTranslation(button.X + offset.X + uiOffset.X, button.Y + height, button.Z + offset.Y + uiOffset.Y);

@@ -381,7 +381,7 @@ namespace Curling09
             {
                 // The capture target exists only when EnableEndCaptures is already true at load.
                 // Turning it on later leaves the target null for Capture.
-                captureTarget = new RenderTarget2D(device, device.PresentationParameters.BackBufferWidth, device.PresentationParameters.BackBufferHeight, 1, device.DisplayMode.Format, device.PresentationParameters.MultiSampleType, device.PresentationParameters.MultiSampleQuality);
+                captureTarget = new RenderTarget2D(device, device.PresentationParameters.BackBufferWidth, device.PresentationParameters.BackBufferHeight, false, device.DisplayMode.Format, device.PresentationParameters.DepthStencilFormat, device.PresentationParameters.MultiSampleCount, RenderTargetUsage.DiscardContents);
                 // Sized once from the back buffer. Capture throws if the target size no longer
                 // matches.
                 captureData = new Color[captureTarget.Width * captureTarget.Height];
@@ -1233,28 +1233,24 @@ namespace Curling09
         {
             // Clear the scene
             ScreenManager.GraphicsDevice.Clear(Color.CornflowerBlue);
-            ScreenManager.GraphicsDevice.RenderState.DepthBufferEnable = true;
-            ScreenManager.GraphicsDevice.RenderState.AlphaBlendEnable = false;
-            ScreenManager.GraphicsDevice.RenderState.AlphaTestEnable = false;
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
+            ScreenManager.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+            ScreenManager.GraphicsDevice.BlendState = BlendState.Opaque;
+            ScreenManager.GraphicsDevice.SamplerStates[0] = SamplerState.LinearWrap;
 
             // First, draw the reflection pass
             iceSurface.DrawReflection(camera, reflectionRenderer);
 
             //  Draw the new scene
-            ScreenManager.GraphicsDevice.SetRenderTarget(0, captureTarget);
+            ScreenManager.GraphicsDevice.SetRenderTarget(captureTarget);
             ScreenManager.GraphicsDevice.Clear(Color.CornflowerBlue);
-            ScreenManager.GraphicsDevice.RenderState.DepthBufferEnable = true;
-            ScreenManager.GraphicsDevice.RenderState.AlphaBlendEnable = false;
-            ScreenManager.GraphicsDevice.RenderState.AlphaTestEnable = false;
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
+            ScreenManager.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+            ScreenManager.GraphicsDevice.BlendState = BlendState.Opaque;
+            ScreenManager.GraphicsDevice.SamplerStates[0] = SamplerState.LinearWrap;
             DrawScene(camera);
             // The back buffer is restored before the target's texture is read.
-            ScreenManager.GraphicsDevice.SetRenderTarget(0, null);
+            ScreenManager.GraphicsDevice.SetRenderTarget(null);
 
-            Texture2D sourceImage = captureTarget.GetTexture();
+            Texture2D sourceImage = captureTarget;
 
             if (captureData.Length != sourceImage.Width * sourceImage.Height)
             {
@@ -1286,28 +1282,24 @@ namespace Curling09
                 return;
             }
 
-            ScreenManager.GraphicsDevice.RenderState.DepthBufferEnable = true;
-            ScreenManager.GraphicsDevice.RenderState.AlphaBlendEnable = false;
-            ScreenManager.GraphicsDevice.RenderState.AlphaTestEnable = false;
+            ScreenManager.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+            ScreenManager.GraphicsDevice.BlendState = BlendState.Opaque;
 
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
+            ScreenManager.GraphicsDevice.SamplerStates[0] = SamplerState.LinearWrap;
 
             // First, draw the reflection pass
             iceSurface.DrawReflection(CurrentCamera, reflectionRenderer);
 
             ScreenManager.GraphicsDevice.Clear(Color.CornflowerBlue);
-            ScreenManager.GraphicsDevice.RenderState.DepthBufferEnable = true;
-            ScreenManager.GraphicsDevice.RenderState.AlphaBlendEnable = false;
-            ScreenManager.GraphicsDevice.RenderState.AlphaTestEnable = false;
+            ScreenManager.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+            ScreenManager.GraphicsDevice.BlendState = BlendState.Opaque;
 
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
+            ScreenManager.GraphicsDevice.SamplerStates[0] = SamplerState.LinearWrap;
             
             DrawScene(CurrentCamera);
 
             // The HUD is drawn last, over the 3D scene.
-            SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
+            SpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
             DrawHUD();
             SpriteBatch.End();
         }
@@ -1336,41 +1328,35 @@ namespace Curling09
         {
             // The sky is drawn without depth testing or writing, so everything drawn later covers
             // it.
-            Game.GraphicsDevice.RenderState.DepthBufferEnable = false;
-            Game.GraphicsDevice.RenderState.DepthBufferWriteEnable = false;
+            Game.GraphicsDevice.DepthStencilState = DepthStencilState.None;
 
             //  Draw sky
             skybox.Draw(theCamera.View, theCamera.Projection);
 
             // Draw animated clouds
-            Game.GraphicsDevice.RenderState.CullMode = CullMode.None;
-            Game.GraphicsDevice.RenderState.AlphaBlendEnable = true;
-            Game.GraphicsDevice.RenderState.SourceBlend = Blend.One;
-            Game.GraphicsDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
+            Game.GraphicsDevice.RasterizerState = RasterizerState.CullNone;
+            Game.GraphicsDevice.BlendState = BlendState.AlphaBlend;
             // Clouds use premultiplied blending (One, InverseSourceAlpha). Normal alpha blending
             // is restored straight after.
             clouds.Draw(GameTime);
-            Game.GraphicsDevice.RenderState.SourceBlend = Blend.SourceAlpha;
-            Game.GraphicsDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
+            Game.GraphicsDevice.BlendState = BlendState.NonPremultiplied;
 
             //  Turn on depth buffer for this pass
-            Game.GraphicsDevice.RenderState.DepthBufferEnable = true;
-            Game.GraphicsDevice.RenderState.DepthBufferWriteEnable = true;
-            ScreenManager.GraphicsDevice.RenderState.AlphaBlendEnable = true;
-            ScreenManager.GraphicsDevice.RenderState.AlphaTestEnable = false;
+            Game.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+            ScreenManager.GraphicsDevice.BlendState = BlendState.NonPremultiplied;
 
             // Draw ice
             sheetModel.Draw(theCamera);
 
             // Draw the reflection quad (if enabled)
-            ScreenManager.GraphicsDevice.RenderState.DepthBufferEnable = false;
+            ScreenManager.GraphicsDevice.DepthStencilState = DepthStencilState.None;
             iceSurface.Draw(theCamera);
-            ScreenManager.GraphicsDevice.RenderState.AlphaBlendEnable = false;
+            ScreenManager.GraphicsDevice.BlendState = BlendState.Opaque;
 
             DrawOnIce(theCamera, lightingModel);
 
             // Draw stone shadows
-            ScreenManager.GraphicsDevice.RenderState.AlphaBlendEnable = true;
+            ScreenManager.GraphicsDevice.BlendState = BlendState.NonPremultiplied;
             Quad quad;
 
             // Only draw active stones
@@ -1393,17 +1379,15 @@ namespace Curling09
                     stoneShadow.Draw(theCamera);
                 }
             }
-            ScreenManager.GraphicsDevice.RenderState.AlphaBlendEnable = false;
+            ScreenManager.GraphicsDevice.BlendState = BlendState.Opaque;
 
             //  Turn on depth buffer again and draw the terrain & trees
-            ScreenManager.GraphicsDevice.SamplerStates[0].MagFilter = TextureFilter.Linear;
-            ScreenManager.GraphicsDevice.SamplerStates[0].MipFilter = TextureFilter.Linear;
-            ScreenManager.GraphicsDevice.SamplerStates[0].MinFilter = TextureFilter.Linear;
+            ScreenManager.GraphicsDevice.SamplerStates[0] = SamplerState.LinearClamp;
 
             // Draw the shot trail component
             ShotTrailComponent.Draw(GameTime);
 
-            ScreenManager.GraphicsDevice.RenderState.DepthBufferEnable = true;
+            ScreenManager.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
             {
                 //  Add translation to move it beyond saskatoon
                 Matrix translation = Matrix.CreateTranslation(270.0F, 149.5F, -370.0F);
@@ -1422,7 +1406,7 @@ namespace Curling09
 
                 // Culling is off for trees and grass so their faces show from both sides. Normal
                 // culling is restored before the stones.
-                ScreenManager.GraphicsDevice.RenderState.CullMode = CullMode.None;
+                ScreenManager.GraphicsDevice.RasterizerState = RasterizerState.CullNone;
 
                 // Draw trees
                 treeA.DrawInstances(theCamera, lightingModel);
@@ -1433,7 +1417,7 @@ namespace Curling09
                 // Grass
                 grassA.DrawInstances(theCamera, lightingModel);
 
-                ScreenManager.GraphicsDevice.RenderState.CullMode = CullMode.CullCounterClockwiseFace;
+                ScreenManager.GraphicsDevice.RasterizerState = RasterizerState.CullCounterClockwise;
 
                 // Grab all the physics items and draw them
                 Matrix stoneRotation;

@@ -248,25 +248,20 @@ namespace Curling09
                     // from fighting the ice for depth.
                     broomShadow.Position = new Vector3(button.X + displayOffset.X - 0.25f, button.Y + 0.01f, button.Z + displayOffset.Y - broomShadow.Scale.Z / 2.0f + 2.3f);
 
-                    GraphicsDevice.RenderState.AlphaBlendEnable = true;
-                    GraphicsDevice.RenderState.AlphaTestEnable = false;
+                    GraphicsDevice.BlendState = BlendState.NonPremultiplied;
                     broomShadow.Draw(Camera);
 
-                    GraphicsDevice.RenderState.DepthBufferEnable = true;
-                    GraphicsDevice.RenderState.AlphaBlendEnable = false;
-                    GraphicsDevice.RenderState.AlphaTestEnable = false;
+                    GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+                    GraphicsDevice.BlendState = BlendState.Opaque;
 
-                    GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
-                    GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
+                    GraphicsDevice.SamplerStates[0] = SamplerState.LinearWrap;
                 }
 
                 // The broom follows the smoothed displayOffset, not the latest packet.
                 var world = Matrix.CreateTranslation(button.X + displayOffset.X + offsetAdjust.X, button.Y + height, button.Z + displayOffset.Y + offsetAdjust.Y);
 
                 // Alpha blending stays enabled after the broom is drawn.
-                GraphicsDevice.RenderState.AlphaBlendEnable = true;
-                GraphicsDevice.RenderState.SourceBlend = Blend.SourceAlpha;
-                GraphicsDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
+                GraphicsDevice.BlendState = BlendState.NonPremultiplied;
 
                 foreach (ModelMesh mesh in broom.Meshes)
                 {

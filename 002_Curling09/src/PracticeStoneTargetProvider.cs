@@ -158,11 +158,9 @@ namespace Curling09
             {
                 // States are set on every draw because the device keeps whatever was last set.
                 // Clamped addressing stops the spinning texture wrapping at its edges.
-                GraphicsDevice.RenderState.DepthBufferEnable = true;
-                GraphicsDevice.RenderState.AlphaBlendEnable = true;
-                GraphicsDevice.RenderState.AlphaTestEnable = false;
-                GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Clamp;
-                GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Clamp;
+                GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+                GraphicsDevice.BlendState = BlendState.NonPremultiplied;
+                GraphicsDevice.SamplerStates[0] = SamplerState.LinearClamp;
 
                 // Raised 0.05 units so it draws above the ice surface.
                 display.Position = new Vector3(button.X + offset.X, button.Y + 0.05f, button.Z + offset.Y);

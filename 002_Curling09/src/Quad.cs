@@ -51,6 +51,7 @@ namespace Curling09
                 // Any scale other than exactly One turns on wrap addressing, because the
                 // coordinates go past 1. At One, clamp is used so the edges don't bleed.
                 wrapTexture = value != Vector2.One;
+                samplerState = null;
             }
         }
 
@@ -63,6 +64,7 @@ namespace Curling09
         protected VertexPositionTexture[] vertices;
         protected int[] indexes;
         protected BasicEffect basicEffect;
+        protected SamplerState samplerState;
 
         /// <summary>
         /// Creates a new quad helper instance
@@ -71,8 +73,8 @@ namespace Curling09
         public Quad(GraphicsDevice device)
         {
             graphicsDevice = device;
-            vertexDeclaration = new VertexDeclaration(device, VertexPositionTexture.VertexElements);
-            basicEffect = new BasicEffect(device, null);
+            vertexDeclaration = new VertexDeclaration(VertexPositionTexture.VertexDeclaration.GetVertexElements());
+            basicEffect = new BasicEffect(device);
 
             vertices = new VertexPositionTexture[4];
             // A unit square in the XY plane centred on the origin. Size comes from Scale in Draw.
@@ -110,36 +112,34 @@ namespace Curling09
             basicEffect.View = camera.View;
             basicEffect.Projection = camera.Projection;
 
-            graphicsDevice.VertexDeclaration = vertexDeclaration;
+            basicEffect.CurrentTechnique.Passes[0].Apply();
 
-            basicEffect.Begin();
-            basicEffect.CurrentTechnique.Passes[0].Begin();
-
-            // Sampler state is set after the pass has begun, so it is not overridden by the
-            // effect. Anisotropic settings are left in place on the device for later draws.
-            if (MaxAnisotropy > 0)
+            // Sampler state is set after the pass is applied, so it is not overridden by the
+            // effect. It is built on the first draw (a bound state can't be changed) and is left
+            // in place on the device for later draws.
+            if (samplerState == null)
             {
-                graphicsDevice.SamplerStates[0].MagFilter = TextureFilter.Anisotropic;
-                graphicsDevice.SamplerStates[0].MipFilter = TextureFilter.Anisotropic;
-                graphicsDevice.SamplerStates[0].MinFilter = TextureFilter.LinearMipPoint;
-                graphicsDevice.SamplerStates[0].MaxAnisotropy = MaxAnisotropy;
-            }
+                samplerState = new SamplerState();
+                if (MaxAnisotropy > 0)
+                {
+                    samplerState.Filter = TextureFilter.Anisotropic;
+                    samplerState.MaxAnisotropy = MaxAnisotropy;
+                }
 
-            if (wrapTexture)
-            {
-                graphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
-                graphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
+                if (wrapTexture)
+                {
+                    samplerState.AddressU = TextureAddressMode.Wrap;
+                    samplerState.AddressV = TextureAddressMode.Wrap;
+                }
+                else
+                {
+                    samplerState.AddressU = TextureAddressMode.Clamp;
+                    samplerState.AddressV = TextureAddressMode.Clamp;
+                }
             }
-            else
-            {
-                graphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Clamp;
-                graphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Clamp;
-            }
+            graphicsDevice.SamplerStates[0] = samplerState;
 
-            graphicsDevice.DrawUserIndexedPrimitives(PrimitiveType.TriangleList, vertices, 0, 4, indexes, 0, 2);
-
-            basicEffect.CurrentTechnique.Passes[0].End();
-            basicEffect.End();
+            graphicsDevice.DrawUserIndexedPrimitives(PrimitiveType.TriangleList, vertices, 0, 4, indexes, 0, 2, vertexDeclaration);
         }
 
         public void Dispose()

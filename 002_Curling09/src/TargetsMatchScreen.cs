@@ -269,7 +269,7 @@ namespace Curling09
         {
             // Alpha blending is enabled so the transparent parts of the target and outline
             // textures show the ice.
-            Game.GraphicsDevice.RenderState.AlphaBlendEnable = true;
+            Game.GraphicsDevice.BlendState = BlendState.NonPremultiplied;
 
             targetDisplay.Draw(theCamera);
 
