@@ -100,28 +100,24 @@ namespace Curling09
             }
 
             vertexBuffer = new VertexBuffer(graphicsDevice,
-                VertexPositionNormalTexture.SizeInBytes * vertices.Length,
+                typeof(VertexPositionNormalTexture), vertices.Length,
                 BufferUsage.WriteOnly);
             vertexBuffer.SetData(vertices);
 
             // 32-bit indices are used, so the vertex count is not capped at the 16-bit limit.
-            indexBuffer = new IndexBuffer(graphicsDevice, typeof(int),
+            indexBuffer = new IndexBuffer(graphicsDevice, IndexElementSize.ThirtyTwoBits,
                 indices.Length, BufferUsage.WriteOnly);
             indexBuffer.SetData(indices);
 
-            vertexDeclaration = new VertexDeclaration(graphicsDevice,
-                VertexPositionNormalTexture.VertexElements);
+            vertexDeclaration = VertexPositionNormalTexture.VertexDeclaration;
 
         }
 
         public void Draw(GameTime gameTime, ICameraService camera)
         {
 
-            graphicsDevice.VertexDeclaration = vertexDeclaration;
-
             graphicsDevice.Indices = indexBuffer;
-            graphicsDevice.Vertices[0].SetSource(vertexBuffer, 0,
-                VertexPositionNormalTexture.SizeInBytes);
+            graphicsDevice.SetVertexBuffer(vertexBuffer);
 
             effect.Parameters["World"].SetValue(Matrix.CreateTranslation(Position));
             effect.Parameters["Projection"].SetValue(camera.Projection);
@@ -131,21 +127,16 @@ namespace Curling09
             // produce NaN.
             effect.Parameters["RotationAxis"].SetValue(Vector3.Normalize(RotationAxis));
 
-            effect.Begin();
             foreach (EffectPass pass in effect.CurrentTechnique.Passes)
             {
-                pass.Begin();
+                pass.Apply();
                 graphicsDevice.DrawIndexedPrimitives(
                     PrimitiveType.TriangleList, 0, 0, numBillboards * 4, 0, numBillboards * 2);
-                pass.End();
             }
-            effect.End();
             // Restores depth and disables blending and alpha test after the draw, so later draws
             // start from opaque depth-tested state whatever the effect passes changed.
-            graphicsDevice.RenderState.DepthBufferEnable = true;
-            graphicsDevice.RenderState.DepthBufferWriteEnable = true;
-            graphicsDevice.RenderState.AlphaBlendEnable = false;
-            graphicsDevice.RenderState.AlphaTestEnable = false;
+            graphicsDevice.DepthStencilState = DepthStencilState.Default;
+            graphicsDevice.BlendState = BlendState.Opaque;
         }
     }
 }

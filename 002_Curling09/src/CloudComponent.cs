@@ -50,7 +50,7 @@ namespace Curling09
 
         protected override void LoadContent()
         {
-            vertexDeclaration = new VertexDeclaration(GraphicsDevice, VertexPositionTexture.VertexElements);
+            vertexDeclaration = VertexPositionTexture.VertexDeclaration;
             // Two triangles, 0-1-2 and 2-3-0, cover the four corners of the unit quad.
             indices = new short[]{0, 1, 2, 2, 3, 0};
 
@@ -81,11 +81,9 @@ namespace Curling09
                 Matrix.CreateRotationX(MathHelper.PiOver2) *
                 Matrix.CreateTranslation(Camera.Position);
 
-            // The technique is picked before Begin, and all parameters are set before any pass
-            // begins, so the first pass sees the current values.
+            // The technique is picked first, and all parameters are set before any pass is
+            // applied, so the first pass sees the current values.
             noiseEffect.CurrentTechnique = noiseEffect.Techniques["Noise"];
-
-            noiseEffect.Begin();
 
             // Set the uniform variables
             noiseEffect.Parameters["World"].SetValue(world);
@@ -98,19 +96,12 @@ namespace Curling09
             noiseEffect.Parameters["CloudCover"].SetValue(CloudCover);
             noiseEffect.Parameters["CloudSharpness"].SetValue(CloudSharpness);
 
-            // Update the vertex declaration for our GraphicsDevice
-            Game.GraphicsDevice.VertexDeclaration = vertexDeclaration;
-
             foreach (EffectPass pass in noiseEffect.CurrentTechnique.Passes)
             {
-                pass.Begin();
+                pass.Apply();
                 
-                Game.GraphicsDevice.DrawUserIndexedPrimitives(PrimitiveType.TriangleList, vertices, 0, 4, indices, 0, 2);
-
-                pass.End();
+                Game.GraphicsDevice.DrawUserIndexedPrimitives(PrimitiveType.TriangleList, vertices, 0, 4, indices, 0, 2, vertexDeclaration);
             }
-
-            noiseEffect.End();
          }
 
         #endregion

@@ -57,6 +57,8 @@ namespace Curling09
             graphics.PreferredBackBufferWidth = 1280;
             graphics.PreferredBackBufferHeight = 720;
             graphics.PreferMultiSampling = true;
+            // HiDef, as XNA 3.1 had no Reach limits: 32-bit index buffers and float render targets.
+            graphics.GraphicsProfile = GraphicsProfile.HiDef;
 
             // Add the GamerServicesComponent
             Components.Add(new GamerServicesComponent(this));

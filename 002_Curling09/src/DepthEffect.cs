@@ -41,9 +41,9 @@ namespace Curling09
                 if (isRendering)
                 {
                     depthEffect.Parameters["World"].SetValue(value);
-                    // Inside an active pass, parameter changes only reach the device after
-                    // CommitChanges.
-                    depthEffect.CommitChanges();
+                    // Inside an active pass, parameter changes reach the device only when the
+                    // pass is applied again.
+                    depthEffect.CurrentTechnique.Passes[0].Apply();
                 }
             }
         }
@@ -61,7 +61,7 @@ namespace Curling09
             int height = pp.BackBufferHeight;
             // Sized to the back buffer so depth texels line up with screen pixels;
             // SurfaceFormat.Single keeps full float precision for the depth value.
-            depthTarget = new RenderTarget2D(graphicsDevice, width, height, 1, SurfaceFormat.Single, RenderTargetUsage.DiscardContents);
+            depthTarget = new RenderTarget2D(graphicsDevice, width, height, false, SurfaceFormat.Single, DepthFormat.Depth24, 0, RenderTargetUsage.DiscardContents);
         }
         #endregion
 
@@ -77,7 +77,7 @@ namespace Curling09
             if (isRendering)
                 throw new InvalidOperationException("Must end before beginning");
 
-            graphicsDevice.SetRenderTarget(0, depthTarget);
+            graphicsDevice.SetRenderTarget(depthTarget);
             // Clearing to 1 marks empty pixels as the farthest depth.
             graphicsDevice.Clear(ClearOptions.Target, new Vector4(1, 1, 1, 1), 1, 0);
             graphicsDevice.Clear(ClearOptions.DepthBuffer, new Vector4(1, 1, 1, 1), 1, 0);
@@ -85,8 +85,7 @@ namespace Curling09
             depthEffect.Parameters["View"].SetValue(camera.View);
             depthEffect.Parameters["Projection"].SetValue(camera.Projection);
             depthEffect.Parameters["FarPlaneDistance"].SetValue(camera.FarPlaneDistance);
-            depthEffect.Begin();
-            depthEffect.CurrentTechnique.Passes[0].Begin();
+            depthEffect.CurrentTechnique.Passes[0].Apply();
 
             isRendering = true;
         }
@@ -96,13 +95,10 @@ namespace Curling09
             // Cleared first so World setters after this point no longer touch the ended effect.
             isRendering = false;
 
-            depthEffect.CurrentTechnique.Passes[0].End();
-            depthEffect.End();
-
-            graphicsDevice.SetRenderTarget(0, null);
+            graphicsDevice.SetRenderTarget(null);
             // The target is unbound before reading its texture; the texture is reused and
             // overwritten by the next Begin.
-            return (depthTarget.GetTexture());
+            return (depthTarget);
         }
         #endregion
 

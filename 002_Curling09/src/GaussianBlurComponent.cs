@@ -17,8 +17,9 @@ namespace Curling09
     Effect horizontalEffect;
     Effect verticalEffect;
 
-    ResolveTexture2D resolveTarget;
+    Texture2D resolveTarget;
     RenderTarget2D renderTarget1;
+    Color[] backBufferData;
 
     public float BlurAmount { get; set; }
 
@@ -33,7 +34,7 @@ namespace Curling09
 
       horizontalEffect = Game.Content.Load<Effect>("Effects/Blur/Gaussian");
       // A clone gives the vertical pass its own parameter set, so each pass keeps its own offsets.
-      verticalEffect = horizontalEffect.Clone(GraphicsDevice);
+      verticalEffect = horizontalEffect.Clone();
 
       int width = GraphicsDevice.PresentationParameters.BackBufferWidth;
       int height = GraphicsDevice.PresentationParameters.BackBufferHeight;
@@ -41,9 +42,10 @@ namespace Curling09
 
       // Both targets match the back buffer size and format so the copy and first pass map one to
       // one.
-      resolveTarget = new ResolveTexture2D(GraphicsDevice, width, height, 1, format);
+      resolveTarget = new Texture2D(GraphicsDevice, width, height, false, format);
+      backBufferData = new Color[width * height];
 
-      renderTarget1 = new RenderTarget2D(GraphicsDevice, width, height, 1, format);
+      renderTarget1 = new RenderTarget2D(GraphicsDevice, width, height, false, format, DepthFormat.None);
 
       // Offsets are one texel in a single axis; the sample spacing multiplies this.
       SetBlurEffectParameters(1.0f / (float)width, 0, horizontalEffect);
@@ -60,34 +62,32 @@ namespace Curling09
     {
       // Copies what has been drawn so far this frame, so this component must draw after the scene
       // it blurs.
-      GraphicsDevice.ResolveBackBuffer(resolveTarget);
+      GraphicsDevice.GetBackBufferData(backBufferData);
+      resolveTarget.SetData(backBufferData);
 
       DrawFullscreenQuad(resolveTarget, renderTarget1, horizontalEffect);
       // Restores the back buffer before the second pass samples the intermediate target.
-      GraphicsDevice.SetRenderTarget(0, null);
+      GraphicsDevice.SetRenderTarget(null);
 
       Viewport viewport = GraphicsDevice.Viewport;
-      DrawFullscreenQuad(renderTarget1.GetTexture(), viewport.Width, viewport.Height, verticalEffect);
+      DrawFullscreenQuad(renderTarget1, viewport.Width, viewport.Height, verticalEffect);
     }
 
     void DrawFullscreenQuad(Texture2D texture, RenderTarget2D renderTarget, Effect effect)
     {
-      GraphicsDevice.SetRenderTarget(0, renderTarget);
+      GraphicsDevice.SetRenderTarget(renderTarget);
       DrawFullscreenQuad(texture, renderTarget.Width, renderTarget.Height, effect);
-      GraphicsDevice.SetRenderTarget(0, null);
+      GraphicsDevice.SetRenderTarget(null);
     }
 
     void DrawFullscreenQuad(Texture2D texture, int width, int height, Effect effect)
     {
-      // Immediate mode is needed so the effect begun below applies to this draw; no blending
+      // Immediate mode is needed so the effect applied below applies to this draw; no blending
       // overwrites the target fully.
-      spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Immediate, SaveStateMode.None);
-      effect.Begin();
-      effect.CurrentTechnique.Passes[0].Begin();
+      spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.Opaque);
+      effect.CurrentTechnique.Passes[0].Apply();
       spriteBatch.Draw(texture, new Rectangle(0, 0, width, height), Color.White);
       spriteBatch.End();
-      effect.CurrentTechnique.Passes[0].End();
-      effect.End();
     }
 
     void SetBlurEffectParameters(float dx, float dy, Effect blurEffect)

@@ -102,7 +102,7 @@ namespace Curling09
             paramReflectionTexture = effect.Parameters["ReflectionTexture"];
             paramReflectionStrength = effect.Parameters["ReflectionStrength"];
 
-            vertexDeclaration = new VertexDeclaration(GraphicsDevice, VertexPositionTexture.VertexElements);
+            vertexDeclaration = VertexPositionTexture.VertexDeclaration;
 
             // Position, Rotation and Scale are baked into the mirror plane here. Changing them
             // later moves the drawn quad but not the reflection plane.
@@ -119,10 +119,10 @@ namespace Curling09
             mirror.RenderTarget = new RenderTarget2D(GraphicsDevice,
                 (int)(pp.BackBufferWidth * ReflectionQuality),
                 (int)(pp.BackBufferHeight * ReflectionQuality),
-                1,
+                false,
                 GraphicsDevice.DisplayMode.Format,
-                GraphicsDevice.PresentationParameters.MultiSampleType,
-                GraphicsDevice.PresentationParameters.MultiSampleQuality);
+                GraphicsDevice.PresentationParameters.DepthStencilFormat,
+                GraphicsDevice.PresentationParameters.MultiSampleCount, RenderTargetUsage.DiscardContents);
         }
 
         /// <summary>
@@ -148,16 +148,12 @@ namespace Curling09
             paramReflectionTexture.SetValue(reflectionTexture);
             paramReflectionStrength.SetValue(ReflectionStrength);
 
-            // The vertex declaration must be set on the device before drawing user primitives.
-            GraphicsDevice.VertexDeclaration = vertexDeclaration;
-            effect.Begin();
-            effect.CurrentTechnique.Passes[0].Begin();
+            // The vertex declaration is handed to the draw call with the user primitives.
+            effect.CurrentTechnique.Passes[0].Apply();
             // Four vertices drawn as two triangles, using only the first pass of the current
             // technique.
             GraphicsDevice.DrawUserIndexedPrimitives<VertexPositionTexture>(
-                PrimitiveType.TriangleList, vertices, 0, 4, indices, 0, 2);
-            effect.CurrentTechnique.Passes[0].End();
-            effect.End();
+                PrimitiveType.TriangleList, vertices, 0, 4, indices, 0, 2, vertexDeclaration);
         }
 
         public void Dispose()

@@ -37,22 +37,18 @@ namespace Curling09
             // Projection.
             UpdateCameraReflection(camera);
 
-            // Clip
-            GraphicsDevice.ClipPlanes[0].Plane = CreateClipPlane();
-            GraphicsDevice.ClipPlanes[0].IsEnabled = true;
+            // Clip: the near plane of the mirror's own projection is laid on the mirror plane.
+            Projection = CreateClipProjection();
 
             // Draw scene reflection
-            GraphicsDevice.SetRenderTarget(0, RenderTarget);
-            GraphicsDevice.Clear(Color.TransparentWhite);
+            GraphicsDevice.SetRenderTarget(RenderTarget);
+            GraphicsDevice.Clear(new Color(255, 255, 255, 0));
             // The renderer is handed the mirror, so the scene draws from the reflected viewpoint.
             reflectionRenderer(this);
-            GraphicsDevice.SetRenderTarget(0, null);
+            GraphicsDevice.SetRenderTarget(null);
             // The texture is read only after the target is unbound, and later draws can overwrite
             // it.
-            Texture = RenderTarget.GetTexture();
-
-            // Unclip
-            GraphicsDevice.ClipPlanes[0].IsEnabled = false;
+            Texture = RenderTarget;
         }
 
         private void UpdateCameraReflection(ICameraService camera)
@@ -68,15 +64,24 @@ namespace Curling09
             View = Matrix.CreateLookAt(Position, Target, Up);
         }
 
-        private Plane CreateClipPlane()
+        private Matrix CreateClipProjection()
         {
-            // The clip plane is expected in clip space, so the world plane goes through the
-            // inverse-transpose of View*Projection.
-            Matrix clipMatrix = Matrix.Transpose(Matrix.Invert(View * Projection));
+            // There are no user clip planes, so the clip plane replaces the projection's near
+            // plane (an oblique near plane). It is needed in view space, so the world plane goes
+            // through the inverse-transpose of View.
+            Matrix clipMatrix = Matrix.Transpose(Matrix.Invert(View));
             Vector4 mirrorDirection = new Vector4(mirrorPlane.Normal, mirrorPlane.D);
             // The plane is negated so geometry behind the mirror is the part cut away.
             Vector4 transformedPlane = Vector4.Transform(-mirrorDirection, clipMatrix);
-            return new Plane(transformedPlane);
+            // The frustum corner opposite the plane stays on the far plane.
+            Vector4 corner = Vector4.Transform(new Vector4(System.Math.Sign(transformedPlane.X), System.Math.Sign(transformedPlane.Y), 1, 1), Matrix.Invert(Projection));
+            Vector4 near = transformedPlane / Vector4.Dot(transformedPlane, corner);
+            Matrix projection = Projection;
+            projection.M13 = near.X;
+            projection.M23 = near.Y;
+            projection.M33 = near.Z;
+            projection.M43 = near.W;
+            return projection;
         }
 
         private static Vector3 Reflect(Vector3 initial, Plane plane)

@@ -14,20 +14,16 @@ namespace Curling09
 
         public static readonly VertexElement[] VertexElements = new VertexElement[]
         {
-            new VertexElement(0, 0, VertexElementFormat.Vector3,
-                              VertexElementMethod.Default,
+            new VertexElement(0, VertexElementFormat.Vector3,
                               VertexElementUsage.Position, 0),
 
-            new VertexElement(0, sizeof(float) * 3, VertexElementFormat.Vector3,
-                              VertexElementMethod.Default,
+            new VertexElement(sizeof(float) * 3, VertexElementFormat.Vector3,
                               VertexElementUsage.Normal, 0),
 
-            new VertexElement(0, sizeof(float) * 6, VertexElementFormat.Color,
-                              VertexElementMethod.Default,
+            new VertexElement(sizeof(float) * 6, VertexElementFormat.Color,
                               VertexElementUsage.Color, 0),
 
-            new VertexElement(0, sizeof(float) * 7, VertexElementFormat.Single,
-                              VertexElementMethod.Default,
+            new VertexElement(sizeof(float) * 7, VertexElementFormat.Single,
                               VertexElementUsage.TextureCoordinate, 0),
         };
 

@@ -139,7 +139,7 @@ namespace Curling09
         {
             // The content manager returns one shared Effect per asset name. Cloning gives this
             // trail parameter values of its own.
-            effect = content.Load<Effect>("Particles\\Trail").Clone(GraphicsDevice);
+            effect = content.Load<Effect>("Particles\\Trail").Clone();
 
             paramView = effect.Parameters["View"];
             paramProjection = effect.Parameters["Projection"];
@@ -183,7 +183,7 @@ namespace Curling09
             }
 
             vertexDeclaration = new VertexDeclaration(
-                GraphicsDevice, TrailParticleVertex.VertexElements);
+                TrailParticleVertex.VertexElements);
         }
 
         public override void Draw(GameTime gameTime)
@@ -193,11 +193,9 @@ namespace Curling09
             if (this.freeIndex < 2)
                 return;
 
-            GraphicsDevice.RenderState.AlphaBlendEnable = true;
+            GraphicsDevice.BlendState = BlendState.NonPremultiplied;
             // Culling is off so the strip shows whichever way it faces.
-            GraphicsDevice.RenderState.CullMode = CullMode.None;
-
-            GraphicsDevice.VertexDeclaration = vertexDeclaration;
+            GraphicsDevice.RasterizerState = RasterizerState.CullNone;
 
             paramView.SetValue(Camera.View);
             paramProjection.SetValue(Camera.Projection);
@@ -221,19 +219,15 @@ namespace Curling09
                 ttlHasChanged = false;
             }
 
-            effect.Begin();
-            effect.CurrentTechnique.Passes[0].Begin();
+            effect.CurrentTechnique.Passes[0].Apply();
 
             // A strip of n vertices makes n - 2 triangles. For example, 3 points give 6 vertices
             // and 4 triangles.
             GraphicsDevice.DrawUserPrimitives<TrailParticleVertex>(
-                    PrimitiveType.TriangleStrip, vertices, 0, this.freeIndex * 2 - 2);
-
-            effect.CurrentTechnique.Passes[0].End();
-            effect.End();
+                    PrimitiveType.TriangleStrip, vertices, 0, this.freeIndex * 2 - 2, vertexDeclaration);
 
             // Only alpha blending is restored; cull mode stays None for later drawing.
-            GraphicsDevice.RenderState.AlphaBlendEnable = false;
+            GraphicsDevice.BlendState = BlendState.Opaque;
         }
     }
 }

@@ -42,13 +42,13 @@ namespace Curling09 {
         /// the left flag at 16 as texture coordinate 1.
         /// </summary>
         public static readonly VertexElement[] VertexElements = new VertexElement[] {
-            new VertexElement(0, 0, VertexElementFormat.Vector3,
-                VertexElementMethod.Default, VertexElementUsage.Position, 0),
-            new VertexElement(0, 12, VertexElementFormat.Single,
-                VertexElementMethod.Default, VertexElementUsage.TextureCoordinate,
+            new VertexElement(0, VertexElementFormat.Vector3,
+                VertexElementUsage.Position, 0),
+            new VertexElement(12, VertexElementFormat.Single,
+                VertexElementUsage.TextureCoordinate,
                 0),
-            new VertexElement(0, 16, VertexElementFormat.Single,
-                VertexElementMethod.Default, VertexElementUsage.TextureCoordinate,
+            new VertexElement(16, VertexElementFormat.Single,
+                VertexElementUsage.TextureCoordinate,
                 1)
         };
     }
