@@ -52,7 +52,7 @@ namespace Curling09
 
             // Only the change to enabled triggers a shot; AutoResetEvent lets one wait through per
             // Set.
-            EnabledChanged += new EventHandler((e, n) =>
+            EnabledChanged += new EventHandler<EventArgs>((e, n) =>
                 {
                     if (Enabled)
                         performShot.Set();
@@ -80,8 +80,6 @@ namespace Curling09
 
         private void ShootingThread()
         {
-            // SetProcessorAffinity exists only on the Xbox 360 build of XNA.
-            Thread.CurrentThread.SetProcessorAffinity(new[] { 4 });
             while (true)
             {
                 performShot.WaitOne();

@@ -211,8 +211,6 @@ namespace Curling09
                     {
                         if (toPlay != null)
                         {
-                            // pin thread to hardware thread 4
-                            Thread.CurrentThread.SetProcessorAffinity(new int[] { 4 });
                             // Songs play once so their end fires the Stopped state that requests
                             // the next one.
                             MediaPlayer.IsRepeating = false;

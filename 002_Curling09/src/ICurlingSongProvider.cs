@@ -72,10 +72,6 @@ namespace Curling09
         {
             try
             {
-                // SetProcessorAffinity exists only on Xbox 360; elsewhere the call throws, and the
-                // catch then ends all loading.
-                Thread.CurrentThread.SetProcessorAffinity(4);
-
                 foreach (SongInfo info in songs)
                 {
                     // A song is loaded only once, and only if Content was set before the thread

@@ -73,9 +73,9 @@ namespace Curling09
             dialog = new Dialog();
             dialog.BackColor = DrawingHelper.Blue;
 
-            // Slow loads get a worker thread that keeps drawing the spinner and updating the
-            // network session while the main thread is blocked in Update loading the new screens.
-            // The device and session are captured here for that thread to use.
+            // Slow loads get a worker thread that keeps updating the network session while the
+            // main thread is blocked in Update loading the new screens. It no longer draws: the GL
+            // device draws only on the game thread, so the spinner frame drawn last stays up.
             if (loadingIsSlow)
             {
                 backgroundThread = new Thread(BackgroundWorkerThread);
@@ -242,7 +242,7 @@ namespace Curling09
                 rotation = (float)gameTime.TotalGameTime.TotalSeconds * SpinSpeed;
 
                 // Immediate mode draws in call order, so the spinner lands on top of the dialog.
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
+                spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
 
                 dialog.Draw(gameTime);
 
@@ -270,8 +270,6 @@ namespace Curling09
             // load is complete
             while (!backgroundThreadExit.WaitOne(millisecondsPerFrame, false))
             {
-                GameTime gameTime = GetGameTime(ref lastTime);
-                DrawWhileLoading(gameTime);
                 UpdateNetworkSession();
             }
         }
@@ -318,8 +316,7 @@ namespace Curling09
 
             gameTimeTotal += elapsedTime;
 
-            return new GameTime(loadStartTime.TotalRealTime + gameTimeTotal, elapsedTime,
-                                                              loadStartTime.TotalGameTime + gameTimeTotal, elapsedTime);
+            return new GameTime(loadStartTime.TotalGameTime + gameTimeTotal, elapsedTime);
         }
 
         private void UpdateNetworkSession()

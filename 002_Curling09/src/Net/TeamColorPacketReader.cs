@@ -1,5 +1,6 @@
 using dadooGames;
 using Microsoft.Xna.Framework.Net;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace Curling09.Net
