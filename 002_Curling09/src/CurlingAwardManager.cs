@@ -1,4 +1,3 @@
-using CurlingGameCommon;
 using dadooGames.Awards;
 using Microsoft.Xna.Framework.Graphics;
 using System.Collections.Generic;

@@ -142,7 +142,7 @@ namespace Curling09
             // Progress the award at each shot completion because it cannot be
             // completed by the analysis shot.
             ScreenManager.Current.AwardManager.Progress(
-                AwardType.CurlyRightRock, ScreenManager.Current.PrimaryPlayer.Awards, 1);
+                CurlingAwardManager.PRACTICE_50, ScreenManager.Current.PrimaryPlayer.Awards, 1);
         }
 
         /// <summary>

@@ -117,7 +117,7 @@ namespace Curling09
 
             if ((containment == ContainmentType.Contains) && (team.IsPrimaryPlayer()))
             {//awards
-                ScreenManager.Current.AwardManager.Progress(Award.BullsEye, ScreenManager.Current.PrimaryPlayer.Awards, 1);
+                ScreenManager.Current.AwardManager.Progress(CurlingAwardManager.IN_TARGET_10, ScreenManager.Current.PrimaryPlayer.Awards, 1);
             }
         }
 
