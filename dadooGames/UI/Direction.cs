@@ -1,0 +1,12 @@
+namespace dadooGames.UI
+{
+    /// <summary>
+    /// The way a list item scrolls.
+    /// </summary>
+    public enum Direction
+    {
+        Up,
+        Down,
+        Vertical
+    }
+}
