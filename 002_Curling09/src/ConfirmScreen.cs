@@ -55,7 +55,6 @@ namespace Curling09
 
             ImageLabel acceptImageLabel = new ImageLabel()
             {
-                SpriteBatch = spriteBatch,
                 Image = Game.Content.Load<Texture2D>("button-A"),
                 Text = AcceptText,
                 Spacing = 5,
@@ -68,7 +67,6 @@ namespace Curling09
 
             ImageLabel cancelImageLabel = new ImageLabel()
             {
-                SpriteBatch = spriteBatch,
                 Image = Game.Content.Load<Texture2D>("button-B"),
                 Text = CancelText,
                 Spacing = 5,

@@ -121,7 +121,6 @@ namespace Curling09
 
 			ImageLabel create = new ImageLabel()
 			{
-				SpriteBatch = this.spriteBatch,
 				Image = Game.Content.Load<Texture2D>("button-Y"),
 				Text = CreateText,
 				Spacing = 5,
@@ -135,7 +134,6 @@ namespace Curling09
 
 			ImageLabel join = new ImageLabel()
 			{
-				SpriteBatch = this.spriteBatch,
 				Image = Game.Content.Load<Texture2D>("button-A"),
 				Text = JoinText,
 				Spacing = 5,
@@ -149,7 +147,6 @@ namespace Curling09
 
 			ImageLabel cancel = new ImageLabel()
 			{
-				SpriteBatch = this.spriteBatch,
 				Image = Game.Content.Load<Texture2D>("button-B"),
 				Text = CancelText,
 				Spacing = 5,

@@ -58,7 +58,6 @@ namespace Curling09
 
             ImageLabel cancelImageLabel = new ImageLabel()
             {
-                SpriteBatch = spriteBatch,
                 Image = Game.Content.Load<Texture2D>("button-B"),
                 Text = CancelText,
                 Spacing = 5,
@@ -70,7 +69,6 @@ namespace Curling09
 
             ImageLabel awardsImageLabel = new ImageLabel()
             {
-                SpriteBatch = spriteBatch,
                 Image = Game.Content.Load<Texture2D>("button-A"),
                 Text = Resources.Stats_Awards,
                 Spacing = 5,
@@ -84,7 +82,6 @@ namespace Curling09
                     
             ImageLabel medalsImageLabel = new ImageLabel()
             {
-                SpriteBatch = spriteBatch,
                 Image = Game.Content.Load<Texture2D>("button-X"),
                 Text = Resources.Stats_Medals,
                 Spacing = 5,
@@ -98,7 +95,6 @@ namespace Curling09
 
             ImageLabel statsImageLabel = new ImageLabel()
             {
-                SpriteBatch = spriteBatch,
                 Image = Game.Content.Load<Texture2D>("button-Y"),
                 Text = Resources.Stats_General,
                 Spacing = 5,
