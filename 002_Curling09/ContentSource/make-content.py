@@ -125,8 +125,13 @@ SONGS = ['Sounds/Music/intro', 'Sounds/Music/song1', 'Sounds/Music/song2', 'Soun
 EFFECTS = {
     'Effects/Blur/Gaussian': 'Gaussian.json', 'Models/Ice/IceSurface': 'IceSurface.json',
     'Particles/Trail': 'Trail.json', 'Effects/Clouds/noise': 'noise.json',
-    'Effects/Depth/Depth': 'Depth.json',
+    'Effects/Depth/Depth': 'Depth.json', 'Effects/Bloom/BloomExtract': 'BloomExtract.json',
+    'Effects/Bloom/BloomCombine': 'BloomCombine.json',
 }
+
+# The stone: StonePhysics.RADIUS 2.4 units; 0.114 m tall (Conversions: 0.0597 m a unit).
+STONE_RADIUS = 2.4
+STONE_HEIGHT = 1.9
 
 
 def path(asset, ext):
@@ -209,6 +214,23 @@ def models():
         {'type': 'model', 'shape': 'box', 'size': [0, 0, 0], 'effect': 'Sky.json'},
         {'type': 'texture', 'width': 4, 'height': 4, 'color': [110, 160, 230, 255]}]}
     write('Models/Sky/skybox', '.xnb', xnb.custom(sky, effects_dir))
+    # Trees (a model, then its instance transforms) and grass (InstancedModel: part count, then the
+    # transforms) are blank: no meshes, no parts, no instances.
+    tree = {'reader': 'Curling09.InstancedTreeModelReader, Curling09',
+            'fields': [{'type': 'model'}, {'type': 'matrix_list'}]}
+    for name in 'abcd':
+        write('Models/Tree/tree-' + name, '.xnb', xnb.custom(tree, effects_dir))
+    grass = {'reader': 'Curling09.InstancedModelReader, Curling09',
+             'fields': [{'type': 'int32', 'value': 0}, {'type': 'matrix_list'}]}
+    write('Models/Grass/grass-a', '.xnb', xnb.custom(grass, effects_dir))
+    # The stone: a cylinder of the stone's size with the stone effect. The root bone lifts it by half its
+    # height, so its base stands on the ice at the stone's position.
+    stone = {'reader': 'CurlingGameCommon.Common.InstancedStoneModelReader, Curling09', 'fields': [
+        {'type': 'model', 'shape': 'cylinder', 'size': [2 * STONE_RADIUS, STONE_HEIGHT, 2 * STONE_RADIUS],
+         'effect': 'Stone.json'}]}
+    lift = xnb.IDENTITY[:13] + [STONE_HEIGHT / 2] + xnb.IDENTITY[14:]
+    data = xnb.custom(stone, effects_dir).replace(xnb.pk('16f', *xnb.IDENTITY), xnb.pk('16f', *lift), 1)
+    write('Models/Stone/stone', '.xnb', data)
 
 
 if __name__ == '__main__':

@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
-using dadooGames.UI;
 
 namespace Curling09
 {
@@ -48,8 +47,8 @@ namespace Curling09
       renderTarget1 = new RenderTarget2D(GraphicsDevice, width, height, false, format, DepthFormat.None);
 
       // Offsets are one texel in a single axis; the sample spacing multiplies this.
-      SetBlurEffectParameters(1.0f / (float)width, 0, horizontalEffect);
-      SetBlurEffectParameters(0, 1.0f / (float)height, verticalEffect);
+      SetBlurEffectParameters(1.0f / (float)width, 0, horizontalEffect, BlurAmount);
+      SetBlurEffectParameters(0, 1.0f / (float)height, verticalEffect, BlurAmount);
     }
 
     protected override void UnloadContent()
@@ -90,7 +89,7 @@ namespace Curling09
       spriteBatch.End();
     }
 
-    void SetBlurEffectParameters(float dx, float dy, Effect blurEffect)
+    internal static void SetBlurEffectParameters(float dx, float dy, Effect blurEffect, float blurAmount)
     {
       EffectParameter weightsParameter, offsetsParameter;
 
@@ -103,14 +102,14 @@ namespace Curling09
       float[] sampleWeights = new float[sampleCount];
       Vector2[] sampleOffsets = new Vector2[sampleCount];
 
-      sampleWeights[0] = ComputeGaussian(0);
+      sampleWeights[0] = ComputeGaussian(0, blurAmount);
       sampleOffsets[0] = new Vector2(0);
 
       float totalWeights = sampleWeights[0];
 
       for (int i = 0; i < sampleCount / 2; i++)
       {
-        float weight = ComputeGaussian(i + 1);
+        float weight = ComputeGaussian(i + 1, blurAmount);
 
         sampleWeights[i * 2 + 1] = weight;
         sampleWeights[i * 2 + 2] = weight;
@@ -136,11 +135,10 @@ namespace Curling09
       offsetsParameter.SetValue(sampleOffsets);
     }
 
-    float ComputeGaussian(float n)
+    static float ComputeGaussian(float n, float theta)
     {
       // BlurAmount must be set before LoadContent, since weights are computed only there; zero
       // divides by zero.
-      float theta = BlurAmount;
       return (float)((1.0 / Math.Sqrt(2 * Math.PI * theta)) * Math.Exp(-(n * n) / (2 * theta * theta)));
     }
   }
