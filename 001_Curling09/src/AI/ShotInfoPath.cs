@@ -69,6 +69,11 @@ namespace Curling09.AI
 		None,
 		Backwards,
 		Forwards,
-		All
+		All,
+		/// <summary>
+		/// The path the stone swung along to reach the matched point: the same walk as
+		/// Backwards, the order the cover test reads.
+		/// </summary>
+		Swung = Backwards
 	}    
 }

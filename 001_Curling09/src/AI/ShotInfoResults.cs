@@ -20,10 +20,8 @@ namespace Curling09.AI
 
 		bool hasPrepared;
 		int nextIndex;
-		int median;
-		int right;
-		int left;
 		ShotInfoTable table;
+		List<ShotInfoEntry> ordered = new List<ShotInfoEntry>();
 
         #region Private Methods
 
@@ -31,6 +29,55 @@ namespace Curling09.AI
         int IComparer<ShotInfoEntry>.Compare(ShotInfoEntry x, ShotInfoEntry y)
 		{
 			return x.LinearVelocity.CompareTo(y.LinearVelocity);
+		}
+
+		/// <summary>
+		/// Alternates sides around the start, for example 5, 6, 4, 7, 3, and moves to one side
+		/// when the other has no entries left.
+		/// </summary>
+		void Alternate(int start)
+		{
+			this.ordered.Clear();
+			this.ordered.Add(this.Matches[start]);
+			for(int step = 1; this.ordered.Count < this.Matches.Count; step++)
+			{
+				if(start + step < this.Matches.Count)
+				{
+					this.ordered.Add(this.Matches[start + step]);
+				}
+				if(start - step >= 0)
+				{
+					this.ordered.Add(this.Matches[start - step]);
+				}
+			}
+			this.Matches.Clear();
+			this.Matches.AddRange(this.ordered);
+		}
+
+		/// <summary>
+		/// Moves the shots that rest on the wanted side of the target to the front, keeping the
+		/// order within each group. A shot rests behind the target when the last point of its path
+		/// lies past the target's Y; a shot that stops in the target's bucket does not.
+		/// </summary>
+		void Partition(bool behindFirst)
+		{
+			this.ordered.Clear();
+			foreach(ShotInfoEntry entry in this.Matches)
+			{
+				if((this.table.GetLast(entry).Y > this.TargetPosition.Y) == behindFirst)
+				{
+					this.ordered.Add(entry);
+				}
+			}
+			foreach(ShotInfoEntry entry in this.Matches)
+			{
+				if((this.table.GetLast(entry).Y > this.TargetPosition.Y) != behindFirst)
+				{
+					this.ordered.Add(entry);
+				}
+			}
+			this.Matches.Clear();
+			this.Matches.AddRange(this.ordered);
 		}
 
 		#endregion
@@ -47,96 +94,74 @@ namespace Curling09.AI
 			this.Matches = new List<ShotInfoEntry>();
 		}
 
-		/// <summary>
-		/// The median is not reset here; Prepare sets it again before it is used.
-		/// </summary>
 		internal void Clear()
 		{
 			this.hasPrepared = false;
-            this.nextIndex = left = right = 0;
+            this.nextIndex = 0;
             this.Range = null;
 			this.Matches.Clear();
 		}
 
 		/// <summary>
-		/// Next throws until this has run. PreferPosition always turns the preference into Median
-		/// around the first match at or past the target X.
+		/// Next throws until this has run. Puts the matches in the order Next hands them out:
+		/// Second walks around the target X, the other sequence preferences order by weight as the
+		/// range preference asks and then put the wanted side of the target first.
 		/// </summary>
 		internal void Prepare()
 		{
-            this.hasPrepared = true;			
-			
+            this.hasPrepared = true;
+			this.nextIndex = 0; //reset the search position
+
 			if(this.Matches.Count > 0)
 			{
-				if(this.SequencePreference == SequencePreference.PreferVelocity)
+				if(this.SequencePreference == SequencePreference.Second)
 				{
-					// Sorting by velocity makes Min and Max start at the slowest and fastest
-					// match.
-					this.Matches.Sort(this);
+					// The bucket is sorted by X, so the walk starts at the first match at or past
+					// the target X.
+					int start = 0;
+					while(start < this.Matches.Count && this.Matches[start].X < this.TargetPosition.X)
+					{
+						start++;
+					}
+
+					// When every match lies left of the target, the last match is used as the
+					// start.
+					if(start == this.Matches.Count)
+					{
+						start -= 1;
+					}
+					this.Alternate(start);
 				}
-				else if(this.SequencePreference == SequencePreference.PreferPosition)
+				else
 				{
-					this.RangePreference = RangePreference.Median;
+					if(this.RangePreference != RangePreference.None)
+					{
+						// Sorting by velocity puts the slowest match first and the fastest last.
+						this.Matches.Sort(this);
+					}
+
+					switch(this.RangePreference)
+					{
+					case RangePreference.CorrectWeight:
+						this.Alternate(this.Matches.Count / 2);
+						break;
+					case RangePreference.Strong:
+					case RangePreference.HouseTop:
+						this.Matches.Reverse();
+						break;
+					}
+
+					if(this.SequencePreference != SequencePreference.None)
+					{
+						this.Partition(this.SequencePreference == SequencePreference.BehindTarget);
+					}
 				}
-
-				switch(this.RangePreference)
-				{
-				case RangePreference.Min:
-					this.nextIndex = 0; //reset the search position
-					break;
-				case RangePreference.Median:
-
-					if(this.SequencePreference == SequencePreference.PreferPosition)
-					{
-						this.nextIndex = 0;
-						while(this.nextIndex < this.Matches.Count)
-						{
-							if(this.Matches[nextIndex].X >= this.TargetPosition.X)
-							{
-								break;
-							}
-							this.nextIndex++;
-						}
-
-						// When every match lies left of the target, the last match is used as the
-						// start.
-						if(this.nextIndex == this.Matches.Count)
-						{
-							this.nextIndex -= 1;
-						}
-					}
-					else
-					{
-						this.nextIndex = (int)(this.Matches.Count / 2);
-					}
-
-					// A start at index 0 has nothing to its left, so it falls back to walking
-					// upward as Min.
-					if(this.nextIndex == 0)
-					{
-						this.RangePreference = RangePreference.Min;
-					}
-					else if(this.nextIndex == this.Matches.Count)
-					{
-						this.RangePreference = RangePreference.Max;
-					}
-					else
-					{
-						this.median = this.nextIndex;
-					}
-
-					break;
-				case RangePreference.Max:
-					this.nextIndex = this.Matches.Count - 1; //reset the search position
-					break;
-				}
-
 			}
 		}
 
 		/// <summary>
-		/// Returns null once the walk leaves the list. The returned path comes from a shared pool
-		/// of ten and is overwritten by later calls.
+		/// Returns null once every match has been handed out. The returned path comes from a
+		/// shared pool of ten and is overwritten by later calls.
 		/// </summary>
 		public ShotInfoPath Next()
 		{
@@ -147,7 +172,7 @@ namespace Curling09.AI
 
 			ShotInfoPath path = null;
 
-			if(this.nextIndex >= 0 && this.nextIndex < this.Matches.Count)
+			if(this.nextIndex < this.Matches.Count)
 			{
 				path = ShotInfoPath.ExistingInstance;
                 path.PathType = this.PathType;
@@ -180,7 +205,7 @@ namespace Curling09.AI
 					} while(true);
 
 					break;
-				case PathType.Backwards:
+				case PathType.Backwards: // and Swung, the same walk
 					
 					// Walks from the matched point back to the first point, so the path is in
 					// reverse order.
@@ -224,45 +249,7 @@ namespace Curling09.AI
 					break;
 				}
 
-				switch(this.RangePreference)
-				{
-				case RangePreference.Min:
-					this.nextIndex += 1; //move the search position
-					break;
-				case RangePreference.Median:
-					// Alternates sides around the median, for example 5, 6, 4, 7, 3, and moves to
-					// one side when the other has no entries left.
-					if(this.right > this.left)
-					{
-						if(this.median - this.left <= 0)
-						{
-							this.right += 1;
-							this.nextIndex = this.median + this.right;
-						}
-						else
-						{
-							this.left += 1;
-							this.nextIndex = this.median - this.left;
-						}
-					}
-					else
-					{
-						if(this.median + this.right >= this.Matches.Count - 1)
-						{
-							this.left += 1;
-							this.nextIndex = this.median - this.left;
-						}
-						else
-						{
-							this.right += 1;
-							this.nextIndex = this.median + this.right;
-						}
-					}
-					break;
-				case RangePreference.Max:
-					this.nextIndex -= 1; //move the search position
-					break;
-				}
+				this.nextIndex += 1; //move the search position
 			}
 
 			return path;

@@ -158,7 +158,8 @@ namespace Curling09.AI
 
 		/// <summary>
 		/// No bounds check is done here, so a point outside the sheet makes the bucket lookup
-		/// throw. NextID is never set here and stays at its default value.
+		/// throw. Each point is linked to the shot's previous point both ways, so the shot's last
+		/// point is the one whose NextID stays -1.
 		/// </summary>
 		public void AddRecord(float x, float y, float linearVelocity)
 		{
@@ -174,7 +175,14 @@ namespace Curling09.AI
 			entry.X = x;
 			entry.LinearVelocity = linearVelocity;
 			entry.PreviousID = previousEntryID;
+			entry.NextID = -1;
 			entry.ShotInfoID = currentInfoIndex;
+
+			ShotInfoEntry previous = GetPrevious(entry);
+			if(previous != null)
+			{
+				previous.NextID = entry.ID;
+			}
 
 			previousEntryID = entry.ID;
 
@@ -333,9 +341,9 @@ namespace Curling09.AI
 				ShotInfoEntry entry = bucket[i];
 
 				// The lower bound is inclusive and the upper bound exclusive, so a velocity equal
-				// to Max does not match.
+				// to Max does not match; Strong has no upper bound.
 				if(entry.LinearVelocity >= velocityRange.Min &&
-					entry.LinearVelocity < velocityRange.Max)
+					(entry.LinearVelocity < velocityRange.Max || rangePreference == RangePreference.Strong))
 				{
 					//correct y value
 					entry.Y = position.Y;
