@@ -59,7 +59,6 @@ namespace Curling09
                 Image = Game.Content.Load<Texture2D>("button-A"),
                 Text = AcceptText,
                 Spacing = 5,
-                SpriteBatch = spriteBatch
             };
 
             acceptImageLabel.Style.ForeColor = Color.White;
@@ -72,7 +71,6 @@ namespace Curling09
                 Image = Game.Content.Load<Texture2D>("button-B"),
                 Text = CancelText,
                 Spacing = 5,
-                SpriteBatch = spriteBatch
             };
 
             cancelImageLabel.Style.ForeColor = Color.White;

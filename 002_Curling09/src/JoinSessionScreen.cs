@@ -125,7 +125,6 @@ namespace Curling09
 				Image = Game.Content.Load<Texture2D>("button-Y"),
 				Text = CreateText,
 				Spacing = 5,
-				SpriteBatch = spriteBatch
 			};
 
 			create.Style.ForeColor = Color.White;
@@ -139,7 +138,6 @@ namespace Curling09
 				Image = Game.Content.Load<Texture2D>("button-A"),
 				Text = JoinText,
 				Spacing = 5,
-				SpriteBatch = spriteBatch
 			};
 
 			join.Style.ForeColor = Color.White;
@@ -153,7 +151,6 @@ namespace Curling09
 				Image = Game.Content.Load<Texture2D>("button-B"),
 				Text = CancelText,
 				Spacing = 5,
-				SpriteBatch = spriteBatch
 			};
 
 			cancel.Style.ForeColor = Color.White;

@@ -44,7 +44,7 @@ namespace Curling09 {
         public bool ValidateTargetMovement { get; set; }
 
         #region ISkipTargetProvider Members
-        Vector2? ISkipTargetProvider.TargetPosition {
+        public Vector2? TargetPosition {
             get {
                 Vector2? ret = null;
 

@@ -131,7 +131,7 @@ namespace Curling09
                     // Only active stones are checked, so the nullable result is read directly;
                     // stones outside the in-play area are moved off the sheet before the next
                     // shot.
-                    cover = this.CalculatePosition(stone);
+                    cover = this.CalculatePosition(stone).Value;
                     if ((cover.Value & SheetPosition.InPlay) == 0)
                     {
                         this.RemoveStoneFromPlay(stone);

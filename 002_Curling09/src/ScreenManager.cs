@@ -754,7 +754,7 @@ namespace Curling09
 				// Update the screen.
 				screen.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
 
-				if (screen.State == ScreenState.Active || screen.State == ScreenState.Visible)
+				if (screen.State == ScreenState.Showing || screen.State == ScreenState.Visible)
 				{
 					// If this is the first active screen we came across,
 					// give it a chance to handle input.

@@ -133,9 +133,9 @@ namespace Curling09
 
 		void match_MatchEvent(MatchEventType type, PlayerInfo playerInfo)
 		{
-			// Only local bot players get a medal popup; every match event is still written to the
+			// Only local players get a medal popup; every match event is still written to the
 			// log.
-			if (playerInfo.Type == PlayerType.LocalBot)
+			if (playerInfo.Type == PlayerType.Local)
 				medalManager.Add(type);
 
 			this.log.AddItem(MedalResourceManager.GetName(type));

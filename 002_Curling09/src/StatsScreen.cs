@@ -62,7 +62,6 @@ namespace Curling09
                 Image = Game.Content.Load<Texture2D>("button-B"),
                 Text = CancelText,
                 Spacing = 5,
-                SpriteBatch = spriteBatch
             };
 
             cancelImageLabel.Style.ForeColor = Color.White;
@@ -74,7 +73,6 @@ namespace Curling09
                 Image = Game.Content.Load<Texture2D>("button-A"),
                 Text = Resources.Stats_Awards,
                 Spacing = 5,
-                SpriteBatch = spriteBatch
             };
 
             awardsImageLabel.Style.ForeColor = Color.White;
@@ -88,7 +86,6 @@ namespace Curling09
                 Image = Game.Content.Load<Texture2D>("button-X"),
                 Text = Resources.Stats_Medals,
                 Spacing = 5,
-                SpriteBatch = spriteBatch
             };
 
             medalsImageLabel.Style.ForeColor = Color.White;
@@ -102,7 +99,6 @@ namespace Curling09
                 Image = Game.Content.Load<Texture2D>("button-Y"),
                 Text = Resources.Stats_General,
                 Spacing = 5,
-                SpriteBatch = spriteBatch
             };
 
             statsImageLabel.Style.ForeColor = Color.White;

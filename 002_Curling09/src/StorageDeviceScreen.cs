@@ -21,7 +21,12 @@ namespace Curling09
 
 		public StorageDevice Device { get; internal set; }
 		public long MinimumSpaceRequired { get; set; }
-		public int Mode { get; set; }
+		public OperationMode Mode { get; set; }
+
+		/// <summary>
+		/// What a save writes: every file, or only the stats.
+		/// </summary>
+		public enum OperationMode { All, StatsOnly }
 
 		private bool haveShownGuide;
 

@@ -242,8 +242,8 @@ namespace Curling09
 					if (currentTeam.IsPrimaryPlayer())
 						ScreenManager.Current.AwardManager.Unlock(0, ScreenManager.Current.PrimaryPlayer.Awards);
 				}
-				// Traitor events are raised only for players of type Simple.
-				if (playerInfo.Type == PlayerType.Simple && traitorCount > 0)
+				// Traitor events are raised only for local players.
+				if (playerInfo.Type == PlayerType.Local && traitorCount > 0)
 				{
 					for (var i = 0; i < traitorCount; i++)
 						OnMatchEvent(MatchEventType.Traitor, playerInfo);

@@ -4,6 +4,10 @@ namespace Curling09.Data
     {
         New,
         InProgress,
-        Complete
+        Complete,
+        /// <summary>
+        /// The managers' name for New: teams and settings may still change.
+        /// </summary>
+        Ready = New
     }
 }

@@ -13,5 +13,9 @@ namespace Curling09.Data
         InPlay  = 0x2,
         InHouse = 0x4,
         Guard   = 0x8,
+        /// <summary>
+        /// Marks a skipped stone of a Targets match, so Closest scoring leaves it out.
+        /// </summary>
+        InTarget = 0x10,
     }
 }
