@@ -58,7 +58,6 @@ namespace Curling09
                 Image = Game.Content.Load<Texture2D>("button-A"),
                 Text = AcceptText,
                 Spacing = 5,
-                SpriteBatch = spriteBatch
             };
 
             acceptImageLabel.Style.ForeColor = Color.White;
@@ -70,7 +69,6 @@ namespace Curling09
                 Image = Game.Content.Load<Texture2D>("button-B"),
                 Text = CancelText,
                 Spacing = 5,
-                SpriteBatch = spriteBatch
             };
 
             cancelImageLabel.Style.ForeColor = Color.White;

@@ -124,7 +124,6 @@ namespace Curling09
 				Image = Game.Content.Load<Texture2D>("button-Y"),
 				Text = CreateText,
 				Spacing = 5,
-				SpriteBatch = spriteBatch
 			};
 
 			create.Style.ForeColor = Color.White;
@@ -137,7 +136,6 @@ namespace Curling09
 				Image = Game.Content.Load<Texture2D>("button-A"),
 				Text = JoinText,
 				Spacing = 5,
-				SpriteBatch = spriteBatch
 			};
 
 			join.Style.ForeColor = Color.White;
@@ -150,7 +148,6 @@ namespace Curling09
 				Image = Game.Content.Load<Texture2D>("button-B"),
 				Text = CancelText,
 				Spacing = 5,
-				SpriteBatch = spriteBatch
 			};
 
 			cancel.Style.ForeColor = Color.White;
