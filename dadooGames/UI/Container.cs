@@ -39,6 +39,14 @@ namespace dadooGames.UI
         }
 
         /// <summary>
+        /// Takes the control's input; a plain container takes none. A settings menu updates the
+        /// control of its selected item this way.
+        /// </summary>
+        public virtual void Update(GameTime gameTime)
+        {
+        }
+
+        /// <summary>
         /// Draws the control; a plain container has nothing of its own to draw.
         /// </summary>
         public virtual void Draw(GameTime gameTime)
