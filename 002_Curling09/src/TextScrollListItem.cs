@@ -89,7 +89,7 @@ namespace Curling09
 		/// </summary>
 		bool IPoolable.IsAlive
 		{
-			get { return IsExpiring && Style.Visibility == 0; }
+			get { return !(IsExpiring && Style.Visibility == 0); }
 			set
 			{
 				IsExpiring = !value;
