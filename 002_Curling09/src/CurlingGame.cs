@@ -57,6 +57,9 @@ namespace Curling09
             graphics.PreferredBackBufferWidth = 1280;
             graphics.PreferredBackBufferHeight = 720;
             graphics.PreferMultiSampling = true;
+            // MonoGame asks the GL driver for 32 samples, which fails where it has fewer; 4 is
+            // what every GL device offers.
+            graphics.PreparingDeviceSettings += (sender, e) => e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount = 4;
             // HiDef, as XNA 3.1 had no Reach limits: 32-bit index buffers and float render targets.
             graphics.GraphicsProfile = GraphicsProfile.HiDef;
 
