@@ -14,7 +14,6 @@ namespace Curling09.Tests
     /// </summary>
     public class AiTests
     {
-        static readonly Game game = CreateGame();
 
         static readonly ShotInfo draw = new ShotInfo { LinearForce = 300, Angle = 0.01f };
         static readonly ShotInfo hitAndStick = new ShotInfo { LinearForce = 320 };
@@ -23,17 +22,9 @@ namespace Curling09.Tests
         readonly TraditionalMatchManager manager;
         readonly TraditionalCurlingAgent agent;
 
-        static Game CreateGame()
-        {
-            Game game = new Game();
-            ((IGraphicsDeviceManager)new GraphicsDeviceManager(game)).CreateDevice();
-            game.Content.RootDirectory = "Content";
-            return game;
-        }
-
         public AiTests()
         {
-            manager = Start(new TraditionalMatchManager(game), 4, 2);
+            manager = TestGame.Run(g => Start(new TraditionalMatchManager(g), 4, 2));
 
             agent = new TraditionalCurlingAgent(manager, new TestCurlingDecision());
             agent.Team = manager.HammerTeam;
@@ -56,7 +47,7 @@ namespace Curling09.Tests
             matchManager.Initialize();
             matchManager.NumberOfEnds = ends;
             matchManager.NumberOfShotsPerTeam = shotsPerTeam;
-            new ScreenManager(game).ApplyMatchManager(matchManager);
+            ScreenManager.Current.ApplyMatchManager(matchManager);
             for (int i = 0; i < 2; i++)
             {
                 Team team = new Team(Color.Red);
@@ -136,7 +127,7 @@ namespace Curling09.Tests
         [Fact]
         public void TheTargetsAgentDrawsToTheEndsTarget()
         {
-            TargetMatchManager targets = Start(new TargetMatchManager(game), 1, 1);
+            TargetMatchManager targets = TestGame.Run(g => Start(new TargetMatchManager(g), 1, 1));
             NewTable(targets);
             Vector2 target = targets.CurrentTarget.Position;
             Record(targets, draw, target.X, target.Y, 60, 0);

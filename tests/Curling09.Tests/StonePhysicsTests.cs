@@ -26,10 +26,7 @@ namespace Curling09.Tests
 
         static Stone StartMatch()
         {
-            Game game = new Game();
-            ((IGraphicsDeviceManager)new GraphicsDeviceManager(game)).CreateDevice();
-            game.Content.RootDirectory = "Content";
-            new ScreenManager(game).ApplyMatchManager(new TraditionalMatchManager(game));
+            TestGame.Run(game => ScreenManager.Current.ApplyMatchManager(new TraditionalMatchManager(game)));
 
             Match match = new Match();
             for (int i = 0; i < 2; i++)

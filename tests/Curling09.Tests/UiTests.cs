@@ -6,35 +6,15 @@ using Xunit;
 
 namespace Curling09.Tests
 {
-    /// <summary>
-    /// A game with a graphics device and the game's content, shared by the UI tests.
-    /// </summary>
-    public sealed class GraphicsFixture : IDisposable
-    {
-        public GraphicsFixture()
-        {
-            Game = new Game();
-            ((IGraphicsDeviceManager)new GraphicsDeviceManager(Game)).CreateDevice();
-            Game.Content.RootDirectory = "Content";
-        }
-
-        public Game Game { get; private set; }
-
-        public void Dispose()
-        {
-            Game.Dispose();
-        }
-    }
-
-    public class UiTests : IClassFixture<GraphicsFixture>
+    public class UiTests
     {
         readonly Game game;
         readonly SpriteFont font;
 
-        public UiTests(GraphicsFixture fixture)
+        public UiTests()
         {
-            game = fixture.Game;
-            font = game.Content.Load<SpriteFont>("Fonts/information");
+            game = TestGame.Run(g => (Game)g);
+            font = TestGame.Run(g => g.Content.Load<SpriteFont>("Fonts/information"));
         }
 
         MultilineLabel Wrapped(string text, float width)
@@ -49,7 +29,7 @@ namespace Curling09.Tests
         ImageLabel Label(string image, string text)
         {
             ImageLabel label = new ImageLabel();
-            label.Image = game.Content.Load<Texture2D>(image);
+            label.Image = TestGame.Run(g => g.Content.Load<Texture2D>(image));
             label.Text = text;
             label.Spacing = 5;
             label.Style.Font = font;
@@ -95,11 +75,11 @@ namespace Curling09.Tests
         [Fact]
         public void Sprite_sheet_numbers_its_frames_left_to_right_then_down()
         {
-            SpriteSheetData medals = new SpriteSheetData(game.Content.Load<Texture2D>("medals"), 64, 68);
+            SpriteSheetData medals = new SpriteSheetData(TestGame.Run(g => g.Content.Load<Texture2D>("medals")), 64, 68);
             Assert.Equal(20, medals.Count);
             Assert.Equal(new Rectangle(3 * 64, 0, 64, 68), medals[3]);
 
-            using (Texture2D grid = new Texture2D(game.GraphicsDevice, 66, 44))
+            using (Texture2D grid = TestGame.Run(g => new Texture2D(g.GraphicsDevice, 66, 44)))
             {
                 SpriteSheetData cells = new SpriteSheetData(grid, 22, 22);
                 Assert.Equal(6, cells.Count);
@@ -154,7 +134,7 @@ namespace Curling09.Tests
         public void Image_dialog_shrinks_to_its_image_and_scales_down_a_wider_one()
         {
             ImageDialog dialog = new ImageDialog();
-            dialog.Image = game.Content.Load<Texture2D>("spinner");
+            dialog.Image = TestGame.Run(g => g.Content.Load<Texture2D>("spinner"));
             dialog.ShrinkToFit = true;
             Laid(dialog);
             Assert.Equal(new Point(15 + 64 + 15, 15 + 64 + 15), dialog.Bounds.Size);
@@ -169,7 +149,7 @@ namespace Curling09.Tests
         public void Slideshow_steps_within_its_slides_and_reports_each_change()
         {
             SlideshowDialog dialog = new SlideshowDialog();
-            Texture2D slide = game.Content.Load<Texture2D>("spinner");
+            Texture2D slide = TestGame.Run(g => g.Content.Load<Texture2D>("spinner"));
             dialog.AddSlide(slide);
             dialog.AddSlide(slide);
             int changes = 0;

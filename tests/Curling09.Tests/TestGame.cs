@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+// The tests share one game and its static ScreenManager.Current, so they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Curling09.Tests
+{
+    /// <summary>
+    /// The one CurlingGame of the test run, started as Program.Main starts it. MonoGame runs one
+    /// game at a time and draws only on the thread that made it, so every test that needs the
+    /// game, its graphics device, its content or ScreenManager.Current runs its code on the
+    /// game's own thread through Run.
+    /// </summary>
+    static class TestGame
+    {
+        static readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
+        static readonly CurlingGame game = Start();
+
+        static CurlingGame Start()
+        {
+            CurlingGame started = null;
+            Exception error = null;
+            ManualResetEventSlim ready = new ManualResetEventSlim();
+            Thread thread = new Thread(() =>
+            {
+                try
+                {
+                    started = new CurlingGame();
+                    started.RunOneFrame();
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                }
+                ready.Set();
+                foreach (Action action in work.GetConsumingEnumerable())
+                    action();
+            });
+            thread.IsBackground = true;
+            thread.Start();
+            ready.Wait();
+            if (error != null)
+                throw error;
+            return started;
+        }
+
+        /// <summary>
+        /// Runs the code on the game's thread and hands back its result or its exception.
+        /// </summary>
+        public static T Run<T>(Func<CurlingGame, T> code)
+        {
+            T result = default(T);
+            ExceptionDispatchInfo error = null;
+            using (ManualResetEventSlim done = new ManualResetEventSlim())
+            {
+                work.Add(() =>
+                {
+                    try
+                    {
+                        result = code(game);
+                    }
+                    catch (Exception e)
+                    {
+                        error = ExceptionDispatchInfo.Capture(e);
+                    }
+                    done.Set();
+                });
+                done.Wait();
+            }
+            if (error != null)
+                error.Throw();
+            return result;
+        }
+
+        public static void Run(Action<CurlingGame> code)
+        {
+            Run(g => { code(g); return 0; });
+        }
+
+        /// <summary>
+        /// Runs game frames (on the game's thread) until the condition holds, at most the given
+        /// number; true when it held.
+        /// </summary>
+        public static bool RunFramesUntil(CurlingGame g, Func<bool> condition, int maxFrames)
+        {
+            for (int i = 0; i < maxFrames; i++)
+            {
+                if (condition())
+                    return true;
+                g.RunOneFrame();
+            }
+            return condition();
+        }
+
+        /// <summary>
+        /// Holds the key down for a few frames and lets it go, as a player presses it: the keys
+        /// MonoGame reports are the list its platform fills from the window's key events.
+        /// </summary>
+        public static void Press(CurlingGame g, Keys key)
+        {
+            List<Keys> keys = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            keys.Add(key);
+            for (int i = 0; i < 3; i++)
+                g.RunOneFrame();
+            keys.Remove(key);
+            for (int i = 0; i < 3; i++)
+                g.RunOneFrame();
+        }
+    }
+}
