@@ -12,7 +12,7 @@ namespace Curling09.Tests
     /// the rule tree (TestCurlingDecision) from a shot table of a few straight shots. The computer
     /// has the hammer, the score is level and it is neither the last rock nor the final end.
     /// </summary>
-    public class AiTests
+    public class AiTests : IDisposable
     {
 
         static readonly ShotInfo draw = new ShotInfo { LinearForce = 300, Angle = 0.01f };
@@ -24,7 +24,7 @@ namespace Curling09.Tests
 
         public AiTests()
         {
-            manager = TestGame.Run(g => Start(new TraditionalMatchManager(g), 4, 2));
+            manager = TestGame.Run(g => TestGame.StartMatch(new TraditionalMatchManager(g), 4, 2));
 
             agent = new TraditionalCurlingAgent(manager, new TestCurlingDecision());
             agent.Team = manager.HammerTeam;
@@ -37,26 +37,6 @@ namespace Curling09.Tests
             Record(manager, draw, 0, manager.Button.Y, 60, 0);
             Record(manager, hitAndStick, 0, manager.Button.Y + 4, 50, 50);
             Record(manager, takeout, 0, manager.Button.Y + 4, 80, 80);
-        }
-
-        /// <summary>
-        /// Starts a match of two one-player teams as the game does, and its first end.
-        /// </summary>
-        static T Start<T>(T matchManager, int ends, int shotsPerTeam) where T : MatchManagerBase
-        {
-            matchManager.Initialize();
-            matchManager.NumberOfEnds = ends;
-            matchManager.NumberOfShotsPerTeam = shotsPerTeam;
-            ScreenManager.Current.ApplyMatchManager(matchManager);
-            for (int i = 0; i < 2; i++)
-            {
-                Team team = new Team(Color.Red);
-                team.AddPlayer(new Player(team, "Player"));
-                matchManager.AddTeam(team);
-            }
-            matchManager.StartMatch();
-            matchManager.StartCurrentEnd();
-            return matchManager;
         }
 
         /// <summary>
@@ -87,6 +67,11 @@ namespace Curling09.Tests
                 matchManager.ShotInfoTable.AddRecord(position.X, position.Y, MathHelper.Lerp(fromSpeed, toSpeed, (float)i / steps));
             }
             matchManager.ShotInfoTable.EndRecording();
+        }
+
+        public void Dispose()
+        {
+            TestGame.EndMatch();
         }
 
         [Fact]
@@ -127,7 +112,7 @@ namespace Curling09.Tests
         [Fact]
         public void TheTargetsAgentDrawsToTheEndsTarget()
         {
-            TargetMatchManager targets = TestGame.Run(g => Start(new TargetMatchManager(g), 1, 1));
+            TargetMatchManager targets = TestGame.Run(g => TestGame.StartMatch(new TargetMatchManager(g), 1, 1));
             NewTable(targets);
             Vector2 target = targets.CurrentTarget.Position;
             Record(targets, draw, target.X, target.Y, 60, 0);

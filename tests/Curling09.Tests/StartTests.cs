@@ -7,12 +7,6 @@ namespace Curling09.Tests
 {
     public class StartTests
     {
-        static GameScreen Top()
-        {
-            GameScreen[] screens = ScreenManager.Current.Screens;
-            return screens.Length > 0 ? screens[screens.Length - 1] : null;
-        }
-
         /// <summary>
         /// The intro gives way to the main screen's "press start"; Start (Enter) signs the
         /// player's profile in through the sign-in screen and opens the main menu for that pad.
@@ -22,9 +16,9 @@ namespace Curling09.Tests
         {
             TestGame.Run(game =>
             {
-                Assert.True(TestGame.RunFramesUntil(game, () => Top() is MainScreen && Top().State == ScreenState.Showing, 3000));
+                Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is MainScreen && TestGame.Top().State == ScreenState.Showing, 3000));
                 TestGame.Press(game, Keys.Enter);
-                Assert.True(TestGame.RunFramesUntil(game, () => Top() is MainScreen && Top().ControllingPlayer == PlayerIndex.One
+                Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is MainScreen && TestGame.Top().ControllingPlayer == PlayerIndex.One
                     && ScreenManager.Current.PrimaryPlayer.Gamer != null, 300));
             });
         }

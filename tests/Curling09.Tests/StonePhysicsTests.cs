@@ -12,7 +12,7 @@ namespace Curling09.Tests
     /// at normal speed, the curl applied twice while the stone has not collided, two simulator
     /// steps and then each active stone's own update.
     /// </summary>
-    public class StonePhysicsTests
+    public class StonePhysicsTests : IDisposable
     {
         // StonePhysics reads the takeout speed from ScreenManager.Current.MatchManager, which the
         // game applies as MainScreen does; the stone only gives the physics its team and number.
@@ -26,7 +26,6 @@ namespace Curling09.Tests
 
         static Stone StartMatch()
         {
-            TestGame.Run(game => ScreenManager.Current.ApplyMatchManager(new TraditionalMatchManager(game)));
 
             Match match = new Match();
             for (int i = 0; i < 2; i++)
@@ -43,8 +42,14 @@ namespace Curling09.Tests
 
         public StonePhysicsTests()
         {
+            TestGame.Run(game => TestGame.StartMatch(new TraditionalMatchManager(game), 1, 1));
             simulator.Iterations = 20;
             simulator.AllowedPenetration = 0.001f;
+        }
+
+        public void Dispose()
+        {
+            TestGame.EndMatch();
         }
 
         StonePhysics AddStone(Vector2 position, bool active)

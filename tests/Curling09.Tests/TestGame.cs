@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using Microsoft.Xna.Framework;
+using Curling09.Data;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -35,6 +36,9 @@ namespace Curling09.Tests
                 {
                     started = new CurlingGame();
                     started.RunOneFrame();
+                    // Past the intro to the main screen, where a player starts every job.
+                    if (!RunFramesUntil(started, () => Top() is MainScreen && Top().State == ScreenState.Showing, 3000))
+                        throw new TimeoutException("The main screen did not show");
                 }
                 catch (Exception e)
                 {
@@ -83,6 +87,44 @@ namespace Curling09.Tests
         public static void Run(Action<CurlingGame> code)
         {
             Run(g => { code(g); return 0; });
+        }
+
+        public static GameScreen Top()
+        {
+            GameScreen[] screens = ScreenManager.Current.Screens;
+            return screens.Length > 0 ? screens[screens.Length - 1] : null;
+        }
+
+        /// <summary>
+        /// Starts a local match of two one-player teams as the game does, and its first end.
+        /// </summary>
+        public static T StartMatch<T>(T matchManager, int ends, int shotsPerTeam) where T : MatchManagerBase
+        {
+            matchManager.Initialize();
+            matchManager.NumberOfEnds = ends;
+            matchManager.NumberOfShotsPerTeam = shotsPerTeam;
+            ScreenManager.Current.ApplyMatchManager(matchManager);
+            for (int i = 0; i < 2; i++)
+            {
+                Team team = new Team(Color.Red);
+                team.AddPlayer(new Player(team, "Player"));
+                matchManager.AddTeam(team);
+            }
+            matchManager.StartMatch();
+            matchManager.StartCurrentEnd();
+            return matchManager;
+        }
+
+        /// <summary>
+        /// Ends the match a test left behind, as leaving a match does: back to the main screen.
+        /// </summary>
+        public static void EndMatch()
+        {
+            Run(g =>
+            {
+                if (ScreenManager.Current.MatchManager != null)
+                    ScreenManager.Current.DisposeMatch(null);
+            });
         }
 
         /// <summary>
