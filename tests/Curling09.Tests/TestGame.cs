@@ -96,7 +96,8 @@ namespace Curling09.Tests
         }
 
         /// <summary>
-        /// Starts a local match of two one-player teams as the game does, and its first end.
+        /// Starts a local match of two one-player teams as the game does (each player a local one),
+        /// and its first end.
         /// </summary>
         public static T StartMatch<T>(T matchManager, int ends, int shotsPerTeam) where T : MatchManagerBase
         {
@@ -107,7 +108,9 @@ namespace Curling09.Tests
             for (int i = 0; i < 2; i++)
             {
                 Team team = new Team(Color.Red);
-                team.AddPlayer(new Player(team, "Player"));
+                Player player = new Player(team, "Player");
+                player.Tag = new LocalPlayerInfo(PlayerIndex.One);
+                team.AddPlayer(player);
                 matchManager.AddTeam(team);
             }
             matchManager.StartMatch();
