@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using Curling09.AI;
@@ -43,7 +44,7 @@ namespace Curling09.Tools
         /// </summary>
         public bool TryGetBucket(Vector2 position, out Point bucket)
         {
-            bucket = new Point((int)System.Math.Floor(position.X / bucketWidth), (int)System.Math.Floor(position.Y / bucketHeight));
+            bucket = new Point((int)Math.Floor(position.X / bucketWidth), (int)Math.Floor(position.Y / bucketHeight));
             return bucket.X >= 0 && bucket.X < resolutionWidth && bucket.Y >= 0 && bucket.Y < resolutionHeight;
         }
 
