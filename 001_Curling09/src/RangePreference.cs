@@ -7,7 +7,8 @@ namespace Curling09
 	public enum RangePreference
 	{
 		/// <summary>
-		/// No weight preference: the matches keep the bucket's order, left to right.
+		/// No weight asked for: the lightest weight first, as Short, so a draw comes to rest at its
+		/// target rather than sliding on.
 		/// </summary>
 		None,
 		/// <summary>

@@ -91,7 +91,7 @@ namespace Curling09.Tests
             ShotInfoTable table = RecordShots(new[] { 1.15f, 10.2f, 1f }, new[] { 1.35f, 10.2f, 2f },
                 new[] { 1.05f, 10.2f, 3f }, new[] { 1.45f, 10.2f, 4f }, new[] { 1.25f, 10.2f, 5f });
 
-            Assert.Equal(new[] { 3f, 1f, 2f, 4f }, Forces(table, 5, RangePreference.None, SequencePreference.None));
+            Assert.Equal(new[] { 1f, 2f, 3f, 4f }, Forces(table, 5, RangePreference.None, SequencePreference.None));
             Assert.Equal(new[] { 1f, 2f, 3f, 4f }, Forces(table, 5, RangePreference.Short, SequencePreference.None));
             Assert.Equal(new[] { 4f, 3f, 2f, 1f }, Forces(table, 5, RangePreference.HouseTop, SequencePreference.None));
             Assert.Equal(new[] { 3f, 4f, 2f, 1f }, Forces(table, 5, RangePreference.CorrectWeight, SequencePreference.None));

@@ -134,11 +134,8 @@ namespace Curling09.AI
 				}
 				else
 				{
-					if(this.RangePreference != RangePreference.None)
-					{
-						// Sorting by velocity puts the slowest match first and the fastest last.
-						this.Matches.Sort(this);
-					}
+					// Sorting by velocity puts the slowest match first and the fastest last.
+					this.Matches.Sort(this);
 
 					switch(this.RangePreference)
 					{
