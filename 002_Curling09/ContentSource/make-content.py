@@ -38,8 +38,8 @@ TEXTURES = {
     'controls': (640, 360, (90, 90, 110, 255)),
     'controls-left': (640, 360, (90, 90, 110, 255)),
     'medals': (20 * 64, 68, (230, 190, 60, 255)),       # 20 frames of 64x68, one per MatchEventType
-    'unlocked-awards': (8 * 64, 68, (230, 190, 60, 255)),   # 8 awards, 64x68 frames
-    'locked-awards': (8 * 64, 68, (120, 120, 120, 255)),
+    'unlocked-awards': (12 * 64, 68, (230, 190, 60, 255)),  # 64x68 frames by award ID, 0 to 11
+    'locked-awards': (12 * 64, 68, (120, 120, 120, 255)),
     'Effects/Clouds/permutations': (256, 256, (128, 128, 128, 255)),
     'HUD/input-sweeping': (216, 22, (40, 40, 48, 200)),
     'HUD/input-sweeping-bar': (200, 16, WHITE),         # drawn 8 right and 3 down inside the background
