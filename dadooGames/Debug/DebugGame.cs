@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -19,6 +21,9 @@ namespace dadooGames.Debug
         public DebugGame(Exception exception)
         {
             text = exception.ToString();
+            // The crashed game's disposal queued its GL context for deletion and then closed SDL's
+            // video with it; this game's loop would delete that stale context and crash natively.
+            ((IList)typeof(GraphicsDevice).GetField("_disposeContexts", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
             new GraphicsDeviceManager(this);
             Content.RootDirectory = "Content";
         }
