@@ -58,6 +58,7 @@ namespace Curling09
 
             ImageLabel cancelImageLabel = new ImageLabel()
             {
+                SpriteBatch = spriteBatch,
                 Image = Game.Content.Load<Texture2D>("button-B"),
                 Text = CancelText,
                 Spacing = 5,
@@ -68,6 +69,7 @@ namespace Curling09
 
             ImageLabel awardsImageLabel = new ImageLabel()
             {
+                SpriteBatch = spriteBatch,
                 Image = Game.Content.Load<Texture2D>("button-A"),
                 Text = Resources.Stats_Awards,
                 Spacing = 5,
@@ -80,6 +82,7 @@ namespace Curling09
                     
             ImageLabel medalsImageLabel = new ImageLabel()
             {
+                SpriteBatch = spriteBatch,
                 Image = Game.Content.Load<Texture2D>("button-X"),
                 Text = Resources.Stats_Medals,
                 Spacing = 5,
@@ -92,6 +95,7 @@ namespace Curling09
 
             ImageLabel statsImageLabel = new ImageLabel()
             {
+                SpriteBatch = spriteBatch,
                 Image = Game.Content.Load<Texture2D>("button-Y"),
                 Text = Resources.Stats_General,
                 Spacing = 5,

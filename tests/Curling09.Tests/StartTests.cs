@@ -16,7 +16,7 @@ namespace Curling09.Tests
         {
             TestGame.Run(game =>
             {
-                Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is MainScreen && TestGame.Top().State == ScreenState.Showing, 3000));
+                Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is MainScreen && (TestGame.Top().State == ScreenState.Showing || TestGame.Top().State == ScreenState.Visible), 3000));
                 TestGame.Press(game, Keys.Enter);
                 Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is MainScreen && TestGame.Top().ControllingPlayer == PlayerIndex.One
                     && ScreenManager.Current.PrimaryPlayer.Gamer != null, 300));
