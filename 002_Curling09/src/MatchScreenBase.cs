@@ -1299,7 +1299,7 @@ namespace Curling09
             DrawScene(CurrentCamera);
 
             // The HUD is drawn last, over the 3D scene.
-            SpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
+            SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             DrawHUD();
             SpriteBatch.End();
         }
