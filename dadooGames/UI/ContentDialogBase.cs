@@ -164,7 +164,7 @@ namespace dadooGames.UI
             base.Draw(gameTime);
             if (HasTitle)
             {
-                Vector2 titlePosition = new Vector2(Bounds.X + Style.Padding.X, Bounds.Y - Style.Font.LineSpacing);
+                Vector2 titlePosition = new Vector2(Bounds.X + Style.Padding.X, Bounds.Y - Style.Font.MeasureString(Title).Y);
                 SpriteBatch.DrawString(Style.Font, Title, titlePosition, Fade(TitleColor));
             }
 
@@ -184,7 +184,7 @@ namespace dadooGames.UI
                 bounds.X = area.X;
 
             if (VerticalAligment == AlignmentY.Top)
-                bounds.Y = area.Y + (HasTitle ? Style.Font.LineSpacing : 0);
+                bounds.Y = area.Y + (HasTitle ? (int)Style.Font.MeasureString(Title).Y : 0);
             else if (VerticalAligment == AlignmentY.Bottom)
                 bounds.Y = area.Bottom - bounds.Height;
         }
