@@ -55,6 +55,7 @@ namespace Curling09
 
             ImageLabel acceptImageLabel = new ImageLabel()
             {
+                SpriteBatch = spriteBatch,
                 Image = Game.Content.Load<Texture2D>("button-A"),
                 Text = AcceptText,
                 Spacing = 5,
@@ -66,6 +67,7 @@ namespace Curling09
 
             ImageLabel cancelImageLabel = new ImageLabel()
             {
+                SpriteBatch = spriteBatch,
                 Image = Game.Content.Load<Texture2D>("button-B"),
                 Text = CancelText,
                 Spacing = 5,

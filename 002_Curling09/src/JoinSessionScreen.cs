@@ -121,6 +121,7 @@ namespace Curling09
 
 			ImageLabel create = new ImageLabel()
 			{
+				SpriteBatch = this.spriteBatch,
 				Image = Game.Content.Load<Texture2D>("button-Y"),
 				Text = CreateText,
 				Spacing = 5,
@@ -133,6 +134,7 @@ namespace Curling09
 
 			ImageLabel join = new ImageLabel()
 			{
+				SpriteBatch = this.spriteBatch,
 				Image = Game.Content.Load<Texture2D>("button-A"),
 				Text = JoinText,
 				Spacing = 5,
@@ -145,6 +147,7 @@ namespace Curling09
 
 			ImageLabel cancel = new ImageLabel()
 			{
+				SpriteBatch = this.spriteBatch,
 				Image = Game.Content.Load<Texture2D>("button-B"),
 				Text = CancelText,
 				Spacing = 5,
