@@ -994,6 +994,8 @@ namespace Curling09
 
         void mainMenu_Tutorial(object src, EventArgs e)
         {
+            mainMenu.ClearActivation();
+
             TutorialMatchManager manager = new TutorialMatchManager(Game);
             manager.Initialize();
             manager.NumberOfEnds = 1;
