@@ -130,7 +130,7 @@ namespace Curling09
             switch (ScreenManager.MatchManager.MatchType)
             {
                 case MatchType.Traditional:
-                    titleMatch = Resources.Menu_Main_MatchPlay;
+                    titleMatch = Resources.Menu_Main_Traditional;
                     break;
                 case MatchType.Skins:
                     titleMatch = Resources.Menu_Main_Skins;
