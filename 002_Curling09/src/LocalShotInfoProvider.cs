@@ -197,7 +197,8 @@ namespace Curling09 {
                     // Right trigger raises power and left trigger lowers it. Holding both at equal
                     // pressure leaves it unchanged.
                     power = MathHelper.Clamp(power + (gamePad.Triggers.Right - gamePad.Triggers.Left) * POWER_SPEED, 0, 1);
-                } else {
+                } else if (!InputManager.CurrentKeyboardStates[(int)PlayerIndex].IsKeyDown(Keys.LeftShift)) {
+                    // Left Shift with an arrow changes the camera (MatchScreenBase), not the aim.
                     var keyboard = InputManager.CurrentKeyboardStates[(int)PlayerIndex];
                     if (keyboard.IsKeyDown(Keys.Left)) {
                         offset.X += MOVE_SPEED * (IsForwardView ? -1 : 1);
