@@ -596,7 +596,9 @@ namespace Curling09
 		protected override void LoadContent()
 		{
 			this.AudioManager.Initialize();
-			this.songProvider.Content = this.Game.Content;
+			// The songs load on their own thread, so they get a content manager of their own: a
+			// ContentManager is not safe to share between threads.
+			this.songProvider.Content = new Microsoft.Xna.Framework.Content.ContentManager(this.Game.Services, this.Game.Content.RootDirectory);
 			this.songProvider.Initialize();
 
 			LoadingScreen.InitialLoad += new EventHandler(LoadingScreen_InitialLoad);
