@@ -78,7 +78,7 @@ namespace Curling09
             // device draws only on the game thread, so the spinner frame drawn last stays up.
             if (loadingIsSlow)
             {
-                backgroundThread = new Thread(BackgroundWorkerThread);
+                backgroundThread = new Thread(BackgroundWorkerThread) { IsBackground = true };
                 backgroundThreadExit = new ManualResetEvent(false);
 
                 graphicsDevice = ScreenManager.GraphicsDevice;

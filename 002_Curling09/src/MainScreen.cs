@@ -478,8 +478,8 @@ namespace Curling09
             this.TransitionPosition = 1;
             this.State = ScreenState.Showing;
 
-            // This dereferences PrimaryPlayer before the null check below.
-            ScreenManager.PrimaryPlayer.UpdatePresence(GamerPresenceMode.AtMenu);
+            if (ScreenManager.PrimaryPlayer != null)
+                ScreenManager.PrimaryPlayer.UpdatePresence(GamerPresenceMode.AtMenu);
 
             if (ControllingPlayer == null && ScreenManager.PrimaryPlayer != null)
             {
@@ -1010,6 +1010,8 @@ namespace Curling09
 
         void gameTypeMenu_Practice(object src, EventArgs e)
         {
+            gameTypeMenu.ClearActivation();
+
             PracticeMatchManager manager = new PracticeMatchManager(Game);
             manager.Initialize();
             manager.NumberOfEnds = 1;
@@ -1137,6 +1139,8 @@ namespace Curling09
 
         void networkMenu_Local(object src, EventArgs e)
         {
+            networkMenu.ClearActivation();
+
             Curling09.Data.Team team = CreatePlayerTeam(ControllingPlayer.Value, ScreenManager.MatchManager.NewTeamColor());
             ScreenManager.MatchManager.AddTeam(team);
 

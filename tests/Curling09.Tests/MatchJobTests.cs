@@ -113,6 +113,33 @@ namespace Curling09.Tests
             });
         }
 
+        static void QuitLobby(CurlingGame game)
+        {
+            Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is LobbyScreen && TestGame.Top().State == ScreenState.Visible, 600));
+            PressAll(game, Keys.Escape, Keys.A, Keys.A);
+            Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is MainScreen && TestGame.Top().State == ScreenState.Visible, 600));
+        }
+
+        /// <summary>
+        /// The menus take A again after a lobby is quit: after the Local lobby, System Link opens
+        /// its lobby, and after that one Quick Match opens the skill level choice.
+        /// </summary>
+        [Fact]
+        public void TheMenusAnswerAfterALobbyIsQuit()
+        {
+            TestGame.Run(game =>
+            {
+                MainMenu(game);
+                PressAll(game, Keys.A, Keys.A, Keys.Down, Keys.A);
+                QuitLobby(game);
+                PressAll(game, Keys.A, Keys.A, Keys.Down, Keys.Down, Keys.Down, Keys.A);
+                QuitLobby(game);
+                PressAll(game, Keys.A, Keys.A, Keys.A);
+                Assert.IsType<SkillLevelScreen>(TestGame.Top());
+                TestGame.Press(game, Keys.B);
+            });
+        }
+
         /// <summary>
         /// When the tutorial ends the main menu is back and takes A again: Match Play, Traditional
         /// applies a Traditional match.

@@ -46,13 +46,17 @@ namespace Microsoft.Xna.Framework.GamerServices
         {
             signedIn.Add(gamer);
         }
+
+        internal static void SignOut(SignedInGamer gamer)
+        {
+            signedIn.Remove(gamer);
+            gamer.IsDisposed = true;
+        }
     }
 
     public sealed class SignedInGamer : Gamer
     {
-#pragma warning disable CS0067 // Nobody signs out here.
         public static event EventHandler<SignedOutEventArgs> SignedOut;
-#pragma warning restore CS0067
         public static event EventHandler<SignedInEventArgs> SignedIn;
 
         internal SignedInGamer(string gamertag, PlayerIndex playerIndex)
@@ -87,6 +91,14 @@ namespace Microsoft.Xna.Framework.GamerServices
                 SignedIn(null, new SignedInEventArgs(gamer));
             }
         }
+
+        internal static void RaiseSignedOut(SignedInGamer gamer)
+        {
+            if (SignedOut != null)
+            {
+                SignedOut(null, new SignedOutEventArgs(gamer));
+            }
+        }
     }
 
     public class SignedInEventArgs : EventArgs
@@ -101,6 +113,11 @@ namespace Microsoft.Xna.Framework.GamerServices
 
     public class SignedOutEventArgs : EventArgs
     {
+        public SignedOutEventArgs(SignedInGamer gamer)
+        {
+            Gamer = gamer;
+        }
+
         public SignedInGamer Gamer { get; private set; }
     }
 

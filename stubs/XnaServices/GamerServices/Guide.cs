@@ -21,6 +21,17 @@ namespace Microsoft.Xna.Framework.GamerServices
         /// </summary>
         private const string StorageRootVariable = "XNA_STORAGE_ROOT";
 
+        /// <summary>
+        /// The environment variable that names the profile sign-in gives; by default the operating
+        /// system's user. Its value <see cref="DeclineSignIn"/> signs in nobody.
+        /// </summary>
+        private const string ProfileNameVariable = "XNA_PROFILE_NAME";
+
+        /// <summary>
+        /// The profile name with which sign-in is declined, as when a player backs out of the guide.
+        /// </summary>
+        private const string DeclineSignIn = "none";
+
         private static bool isTrialMode = true;
 
         /// <summary>
@@ -50,14 +61,35 @@ namespace Microsoft.Xna.Framework.GamerServices
         public static NotificationPosition NotificationPosition { get; set; }
 
         /// <summary>
-        /// Signs in one local offline profile at PlayerIndex.One, named after the operating system's
-        /// user, unless it is signed in already. SignedInGamer.SignedIn is raised on the game thread.
+        /// For tests only: signs the profile on that controller out, as a player does in the guide.
+        /// SignedInGamer.SignedOut is raised on the game thread.
+        /// </summary>
+        public static void SimulateSignOut(PlayerIndex player)
+        {
+            SignedInGamer gamer = Gamer.SignedInGamers[player];
+            if (gamer != null)
+            {
+                Gamer.SignOut(gamer);
+                GamerServicesComponent.GameThread.Add(() => SignedInGamer.RaiseSignedOut(gamer));
+            }
+        }
+
+        /// <summary>
+        /// Signs in one local offline profile at PlayerIndex.One, named by the XNA_PROFILE_NAME
+        /// environment variable (by default the operating system's user), unless it is signed in
+        /// already. SignedInGamer.SignedIn is raised on the game thread. With the name "none" nobody
+        /// is signed in.
         /// </summary>
         public static void ShowSignIn(int paneCount, bool onlineOnly)
         {
-            if (Gamer.SignedInGamers[PlayerIndex.One] == null)
+            string name = Environment.GetEnvironmentVariable(ProfileNameVariable);
+            if (string.IsNullOrEmpty(name))
             {
-                SignedInGamer gamer = new SignedInGamer(Environment.UserName, PlayerIndex.One);
+                name = Environment.UserName;
+            }
+            if (Gamer.SignedInGamers[PlayerIndex.One] == null && name != DeclineSignIn)
+            {
+                SignedInGamer gamer = new SignedInGamer(name, PlayerIndex.One);
                 Gamer.SignIn(gamer);
                 GamerServicesComponent.GameThread.Add(() => SignedInGamer.RaiseSignedIn(gamer));
             }
