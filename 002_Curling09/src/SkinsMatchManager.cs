@@ -68,7 +68,7 @@ namespace Curling09
             }
 
             // Check for 4+
-            var iWinningSkip = winningTeam.GetSkipInfo();
+            var iWinningSkip = (winningTeam != null) ? winningTeam.GetSkipInfo() : null;
             if (winnings >= 4 && iWinningSkip != null)
             {
                 OnMatchEvent(MatchEventType.FourOrMore, iWinningSkip);

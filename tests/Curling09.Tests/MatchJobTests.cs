@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using Curling09.AI;
 using Curling09.Data;
 using Microsoft.Xna.Framework;
@@ -79,6 +81,66 @@ namespace Curling09.Tests
                 Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is ResultsScreen && TestGame.Top().State == ScreenState.Visible, 3000));
                 Assert.Same(manager.Score, result);
                 Assert.Equal(1, manager.NumberOfEndsCompleted);
+
+                TestGame.Press(game, Keys.A);
+                Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is MainScreen && ScreenManager.Current.MatchManager == null, 600));
+            });
+        }
+
+        /// <summary>
+        /// A two-end, one-stone Skins match between two local teams, set up as the game-type menu
+        /// sets one up: in the first end both stones are thrown with no power and stop short, so
+        /// the end is blank and its skin carries over; in the second the first stone is drawn into
+        /// the house and wins both skins, and the results screen shows.
+        /// </summary>
+        [Fact]
+        public void ABlankSkinsEndCarriesItsSkinOver()
+        {
+            TestGame.Run(game =>
+            {
+                MainMenu(game);
+                SkinsMatchManager manager = new SkinsMatchManager(game);
+                manager.Initialize();
+                manager.NumberOfEnds = 2;
+                manager.NumberOfShotsPerTeam = 1;
+                manager.AllowExtraEnds = true;
+                ScreenManager.Current.ApplyMatchManager(manager);
+                for (int i = 0; i < 2; i++)
+                {
+                    Team team = new Team(manager.NewTeamColor());
+                    Player player = new Player(team, "Player");
+                    player.Tag = new LocalPlayerInfo(PlayerIndex.One);
+                    team.AddPlayer(player);
+                    manager.AddTeam(team);
+                }
+                List<End> ends = new List<End>();
+                List<Team> shooters = new List<Team>();
+                int completed = 0;
+                manager.EndCompleted += args => ends.Add(args.Target);
+                manager.ShotStarted += args => shooters.Add(args.Target.Stone.Team);
+                manager.ShotCompleted += args => completed++;
+                Assert.True(ScreenManager.Current.RequestStart(PlayerIndex.One));
+
+                for (int shot = 0; shot < 4; shot++)
+                {
+                    Assert.True(TestGame.RunFramesUntil(game, () => shooters.Count > shot, 3000));
+                    if (shot == 2)
+                    {
+                        // The power meter as = leaves it, set outright: how far held keys fill it
+                        // depends on how many updates each frame runs.
+                        object aim = typeof(MatchScreenBase).GetProperty("LocalShotInfoProvider", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(TestGame.Top());
+                        typeof(LocalShotInfoProvider).GetField("power", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(aim, 0.45f);
+                    }
+                    TestGame.Press(game, Keys.A);
+                    Assert.True(TestGame.RunFramesUntil(game, () => completed > shot, 3000));
+                }
+                Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is ResultsScreen && TestGame.Top().State == ScreenState.Visible, 3000));
+
+                Assert.Equal(2, ends.Count);
+                Assert.All(ends[0].Score.Values, score => Assert.Equal(0, score));
+                Assert.Equal(2, ends[1].Score.GetScore(shooters[2]));
+                Assert.Equal(2, manager.Score.GetScore(shooters[2]));
+                Assert.Equal(0, manager.NumberOfExtraEnds);
 
                 TestGame.Press(game, Keys.A);
                 Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is MainScreen && ScreenManager.Current.MatchManager == null, 600));
