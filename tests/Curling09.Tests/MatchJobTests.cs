@@ -2,7 +2,9 @@ using System;
 using Curling09.AI;
 using Curling09.Data;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Net;
 using Xunit;
 
 namespace Curling09.Tests
@@ -160,6 +162,84 @@ namespace Curling09.Tests
                 MainMenu(game);
                 PressAll(game, Keys.A, Keys.A);
                 Assert.IsType<TraditionalMatchManager>(ScreenManager.Current.MatchManager);
+            });
+        }
+        /// <summary>
+        /// System Link over the loopback address: the game hosts a Traditional session from the menus;
+        /// a second session finds it under the host's gamertag and joins it with a match manager of its
+        /// own. The host's match manager gets the second team, and once the host starts from the lobby,
+        /// the first stone, thrown by whichever side has it, is thrown on the other side too and comes
+        /// to rest where the thrower's did.
+        /// </summary>
+        [Fact]
+        public void ASecondSessionFindsJoinsAndPlaysTheGamesSystemLinkSession()
+        {
+            TestGame.Run(game =>
+            {
+                MainMenu(game);
+                PressAll(game, Keys.A, Keys.A, Keys.Down, Keys.Down, Keys.Down, Keys.A);
+                Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is LobbyScreen && TestGame.Top().State == ScreenState.Visible, 600));
+                MatchManagerBase host = ScreenManager.Current.MatchManager;
+
+                // The search MainScreen's System Link item makes for a Traditional match.
+                SignedInGamer[] gamers = { Gamer.SignedInGamers[PlayerIndex.One] };
+                NetworkSessionProperties search = new NetworkSessionProperties();
+                search[0] = 2;
+                search[1] = (int)MatchType.Traditional;
+                AvailableNetworkSession found = Assert.Single(NetworkSession.EndFind(NetworkSession.BeginFind(NetworkSessionType.SystemLink, gamers, search, null, null)));
+                Assert.Equal(gamers[0].Gamertag, found.HostGamertag);
+                using (NetworkSession session = NetworkSession.EndJoin(NetworkSession.BeginJoin(found, null, null)))
+                {
+                    // The second game: its match manager, updated with the game, as ApplyNetworkSession
+                    // sets it up; started as its screens start it and handed the host's shots as its
+                    // match screen does.
+                    TraditionalMatchManager client = new TraditionalMatchManager(game);
+                    game.Components.Add(client);
+                    try
+                    {
+                        client.InitializeNetworking(session);
+                        client.MatchStartRequest += (s, e) => { client.StartMatch(); client.StartCurrentEnd(); };
+                        Func<Func<bool>, bool> until = condition => TestGame.RunFramesUntil(game, () =>
+                        {
+                            session.Update();
+                            client.UpdateNetworking();
+                            if (client.ShotInfoReader.HasData)
+                            {
+                                client.ShotInfoReader.HasData = false;
+                                client.Shoot(client.ShotInfoReader.Data);
+                            }
+                            return condition();
+                        }, 3000);
+
+                        Assert.True(until(() => host.Teams.Count == 2 && client.Teams.Count == 2));
+                        NetworkPlayerInfo joined = Assert.IsType<NetworkPlayerInfo>(host.Teams[1].GetSkipInfo());
+                        Assert.Equal(session.LocalGamers[0].Id, joined.NetworkGamer.Id);
+
+                        TestGame.Press(game, Keys.A);
+                        Assert.True(until(() => TestGame.Top() is TraditionalMatchScreen && TestGame.Top().State == ScreenState.Visible
+                            && host.CurrentStone != null && client.CurrentStone != null));
+                        bool hostThrows = host.CurrentPlayerInfo.Type == PlayerType.Local;
+                        MatchManagerBase thrower = hostThrows ? host : client, other = hostThrows ? client : host;
+                        Assert.Equal(PlayerType.Network, other.CurrentPlayerInfo.Type);
+                        int shotsCompleted = 0;
+                        host.ShotCompleted += e => shotsCompleted++;
+                        client.ShotCompleted += e => shotsCompleted++;
+                        if (hostThrows)
+                            TestGame.Press(game, Keys.A);
+                        else
+                            client.Shoot(new ShotInfo { LinearForce = 270f, RotationalForce = -1f });
+
+                        Assert.True(until(() => shotsCompleted == 2));
+                        Assert.NotEqual(new Vector2(0, 10f), other.PreviousStone.Position);
+                        Assert.Equal(thrower.PreviousStone.Stone.Sequence, other.PreviousStone.Stone.Sequence);
+                        Assert.Equal(thrower.PreviousStone.Position, other.PreviousStone.Position);
+                    }
+                    finally
+                    {
+                        game.Components.Remove(client);
+                        client.Dispose();
+                    }
+                }
             });
         }
     }

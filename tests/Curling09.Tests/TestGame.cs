@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
@@ -27,6 +29,13 @@ namespace Curling09.Tests
 
         static CurlingGame Start()
         {
+            // The tests' System Link sessions go to a free loopback port of their own, so that they meet
+            // no other run's.
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            Environment.SetEnvironmentVariable("XNA_SYSTEM_LINK_ADDRESS", free.LocalEndpoint.ToString());
+            free.Stop();
+
             CurlingGame started = null;
             Exception error = null;
             ManualResetEventSlim ready = new ManualResetEventSlim();

@@ -1,8 +1,11 @@
 // Stand-in for Microsoft.Xna.Framework.Net's gamers (XNA 3.1): NetworkGamer, LocalNetworkGamer and
-// NetworkMachine, which MonoGame doesn't ship. Packets go between the views of an in-process session
-// (see NetworkSession): always delivered, in the order sent, at the receiving view's Update.
+// NetworkMachine, which MonoGame doesn't ship. Packets for a gamer of another machine go over the connection
+// to that machine (see NetworkSession), so they are always delivered, in the order sent, whatever the options;
+// they reach the receiving session at its Update.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Net.Sockets;
 using Microsoft.Xna.Framework.GamerServices;
 
 namespace Microsoft.Xna.Framework.Net
@@ -16,44 +19,37 @@ namespace Microsoft.Xna.Framework.Net
     }
 
     /// <summary>
-    /// A gamer as one view of the session sees it.
+    /// A gamer as one machine's session sees it.
     /// </summary>
     public class NetworkGamer : Gamer
     {
-        internal NetworkGamer(NetworkSession session, string gamertag, byte id, LocalNetworkGamer origin)
+        internal NetworkGamer(NetworkSession session, string gamertag, byte id, bool isHost, NetworkMachine machine)
             : base(gamertag)
         {
             Session = session;
             Id = id;
-            Origin = origin ?? (LocalNetworkGamer)this;
+            IsHost = isHost;
+            Machine = machine;
         }
 
         /// <summary>
-        /// The view that holds this gamer object.
+        /// The session that holds this gamer object.
         /// </summary>
         internal NetworkSession Session { get; private set; }
-
-        /// <summary>
-        /// The same gamer as the view it plays on holds it.
-        /// </summary>
-        internal LocalNetworkGamer Origin { get; private set; }
 
         public byte Id { get; private set; }
 
         public bool IsLocal
         {
-            get { return Origin == this; }
+            get { return this is LocalNetworkGamer; }
         }
 
-        public bool IsHost
-        {
-            get { return Origin.Session.IsHost; }
-        }
+        /// <summary>
+        /// True when the gamer plays on the host.
+        /// </summary>
+        public bool IsHost { get; private set; }
 
-        public NetworkMachine Machine
-        {
-            get { return Origin.Session.Machine; }
-        }
+        public NetworkMachine Machine { get; private set; }
     }
 
     public sealed class LocalNetworkGamer : NetworkGamer
@@ -61,7 +57,7 @@ namespace Microsoft.Xna.Framework.Net
         private readonly Queue<(byte[] Data, NetworkGamer Sender)> inbox = new Queue<(byte[] Data, NetworkGamer Sender)>();
 
         internal LocalNetworkGamer(NetworkSession session, SignedInGamer signedInGamer, byte id)
-            : base(session, signedInGamer.Gamertag, id, null)
+            : base(session, signedInGamer.Gamertag, id, session.IsHost, session.Machine)
         {
             SignedInGamer = signedInGamer;
         }
@@ -72,7 +68,7 @@ namespace Microsoft.Xna.Framework.Net
         {
             get
             {
-                lock (NetworkSession.Sync)
+                lock (inbox)
                 {
                     return inbox.Count > 0;
                 }
@@ -85,7 +81,7 @@ namespace Microsoft.Xna.Framework.Net
         public int ReceiveData(PacketReader data, out NetworkGamer sender)
         {
             (byte[] Data, NetworkGamer Sender) packet;
-            lock (NetworkSession.Sync)
+            lock (inbox)
             {
                 packet = inbox.Dequeue();
             }
@@ -100,16 +96,13 @@ namespace Microsoft.Xna.Framework.Net
         public void SendData(PacketWriter data, SendDataOptions options)
         {
             byte[] packet = data.Take();
-            lock (NetworkSession.Sync)
+            foreach (NetworkGamer gamer in Session.LocalGamers)
             {
-                foreach (NetworkGamer gamer in Session.LocalGamers)
-                {
-                    Send(packet, gamer);
-                }
-                foreach (NetworkGamer gamer in Session.RemoteGamers)
-                {
-                    Send(packet, gamer);
-                }
+                Send(packet, gamer);
+            }
+            foreach (NetworkGamer gamer in Session.RemoteGamers)
+            {
+                Send(packet, gamer);
             }
         }
 
@@ -130,15 +123,19 @@ namespace Microsoft.Xna.Framework.Net
 
         private void Send(byte[] packet, NetworkGamer recipient)
         {
-            lock (NetworkSession.Sync)
+            if (recipient.IsLocal)
             {
-                recipient.Origin.Session.Deliver(recipient.Origin, Id, packet);
+                Session.Deliver(recipient.Id, Id, packet);
+            }
+            else
+            {
+                recipient.Machine.SendData(Id, recipient.Id, packet);
             }
         }
 
         internal void Receive(byte[] packet, NetworkGamer sender)
         {
-            lock (NetworkSession.Sync)
+            lock (inbox)
             {
                 inbox.Enqueue((packet, sender));
             }
@@ -146,24 +143,89 @@ namespace Microsoft.Xna.Framework.Net
     }
 
     /// <summary>
-    /// The machine, here one view of the session, that a gamer plays on.
+    /// The machine a gamer plays on: this one, or one that a connection reaches. A joined machine reaches
+    /// every other machine's gamers through its connection to the host.
     /// </summary>
     public sealed class NetworkMachine
     {
         private readonly NetworkSession session;
+        private readonly TcpClient connection;
 
-        internal NetworkMachine(NetworkSession session)
+        internal NetworkMachine(NetworkSession session, TcpClient connection)
         {
             this.session = session;
+            this.connection = connection;
+            Gamers = new List<NetworkGamer>();
+            if (connection != null)
+            {
+                connection.NoDelay = true;
+                Input = new BinaryReader(connection.GetStream());
+            }
         }
 
         /// <summary>
-        /// Puts this machine's gamers out of the session: GamerLeft for the others, SessionEnded
-        /// for it, at their next Update.
+        /// The gamers a host let in from this machine.
+        /// </summary>
+        internal List<NetworkGamer> Gamers { get; private set; }
+
+        /// <summary>
+        /// What the machine sends.
+        /// </summary>
+        internal BinaryReader Input { get; private set; }
+
+        /// <summary>
+        /// Puts this machine's gamers out of the session: GamerLeft for the others, SessionEnded for it, at
+        /// their next Update. The host puts out another machine by closing the connection to it.
         /// </summary>
         public void RemoveFromSession()
         {
-            session.Leave(true);
+            if (connection == null)
+            {
+                session.Leave(true);
+            }
+            else
+            {
+                Close();
+            }
+        }
+
+        /// <summary>
+        /// Writes a message to the machine at once; a connection that has closed takes nothing.
+        /// </summary>
+        internal void Send(Action<BinaryWriter> write)
+        {
+            MemoryStream message = new MemoryStream();
+            BinaryWriter output = new BinaryWriter(message);
+            write(output);
+            output.Flush();
+            lock (this)
+            {
+                try
+                {
+                    connection.GetStream().Write(message.GetBuffer(), 0, (int)message.Length);
+                }
+                catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is InvalidOperationException)
+                {
+                    // The reading thread sees the connection close.
+                }
+            }
+        }
+
+        internal void SendData(byte sender, byte recipient, byte[] packet)
+        {
+            Send(output =>
+            {
+                output.Write(NetworkSession.Data);
+                output.Write(sender);
+                output.Write(recipient);
+                output.Write(packet.Length);
+                output.Write(packet);
+            });
+        }
+
+        internal void Close()
+        {
+            connection.Close();
         }
     }
 }

@@ -3,6 +3,8 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.IO;
+using System.Net;
 using Microsoft.Xna.Framework.GamerServices;
 
 namespace Microsoft.Xna.Framework.Net
@@ -48,6 +50,27 @@ namespace Microsoft.Xna.Framework.Net
             }
             return true;
         }
+
+        internal void Write(BinaryWriter output)
+        {
+            foreach (int? value in values)
+            {
+                output.Write(value.HasValue);
+                output.Write(value.GetValueOrDefault());
+            }
+        }
+
+        internal static NetworkSessionProperties Read(BinaryReader input)
+        {
+            NetworkSessionProperties properties = new NetworkSessionProperties();
+            for (int i = 0; i < properties.values.Length; i++)
+            {
+                bool hasValue = input.ReadBoolean();
+                int value = input.ReadInt32();
+                properties.values[i] = hasValue ? value : (int?)null;
+            }
+            return properties;
+        }
     }
 
     /// <summary>
@@ -55,18 +78,22 @@ namespace Microsoft.Xna.Framework.Net
     /// </summary>
     public sealed class AvailableNetworkSession
     {
-        internal AvailableNetworkSession(NetworkSession host, string hostGamertag, int currentGamerCount,
-                                         NetworkSessionProperties sessionProperties, IList<SignedInGamer> localGamers)
+        internal AvailableNetworkSession(IPEndPoint address, string hostGamertag, int currentGamerCount,
+                                         NetworkSessionProperties sessionProperties, IList<SignedInGamer> localGamers,
+                                         TimeSpan roundtripTime)
         {
-            Host = host;
+            Address = address;
             HostGamertag = hostGamertag;
             CurrentGamerCount = currentGamerCount;
             SessionProperties = sessionProperties;
             LocalGamers = localGamers;
-            QualityOfService = new QualityOfService();
+            QualityOfService = new QualityOfService(roundtripTime);
         }
 
-        internal NetworkSession Host { get; private set; }
+        /// <summary>
+        /// Where the host listens.
+        /// </summary>
+        internal IPEndPoint Address { get; private set; }
 
         /// <summary>
         /// The gamers that searched, who join with it.
@@ -83,19 +110,21 @@ namespace Microsoft.Xna.Framework.Net
     }
 
     /// <summary>
-    /// The connection to a found session: in this process, there at once and without delay.
+    /// The connection to a found session, as the search measured it: the time its question took to answer.
     /// </summary>
     public sealed class QualityOfService
     {
+        internal QualityOfService(TimeSpan roundtripTime)
+        {
+            AverageRoundtripTime = roundtripTime;
+        }
+
         public bool IsAvailable
         {
             get { return true; }
         }
 
-        public TimeSpan AverageRoundtripTime
-        {
-            get { return TimeSpan.Zero; }
-        }
+        public TimeSpan AverageRoundtripTime { get; private set; }
     }
 
     public sealed class AvailableNetworkSessionCollection : ReadOnlyCollection<AvailableNetworkSession>, IDisposable
