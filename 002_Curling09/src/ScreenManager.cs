@@ -1165,6 +1165,9 @@ namespace Curling09
 
 		void game_Loaded(object src, EventArgs e)
 		{
+			// Known from the start, so a networked match stays in sync in a window that has had
+			// no focus since (its screen takes no input there).
+			this.lastMatchScreen = this.game;
 			this.MatchManager.StartMatch();
 		}
 	}
