@@ -209,7 +209,7 @@ namespace Curling09.Tests
                                 client.Shoot(client.ShotInfoReader.Data);
                             }
                             return condition();
-                        }, 3000);
+                        }, 1200);
 
                         Assert.True(until(() => host.Teams.Count == 2 && client.Teams.Count == 2));
                         NetworkPlayerInfo joined = Assert.IsType<NetworkPlayerInfo>(host.Teams[1].GetSkipInfo());
