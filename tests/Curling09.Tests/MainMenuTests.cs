@@ -11,7 +11,7 @@ namespace Curling09.Tests
         /// <summary>
         /// Backs out to "press start" and presses Start, so the main menu opens on its first item.
         /// </summary>
-        static void OpenMainMenu(CurlingGame game)
+        internal static void OpenMainMenu(CurlingGame game)
         {
             Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is MainScreen && TestGame.Top().State == ScreenState.Visible, 300));
             for (int i = 0; i < 4 && TestGame.Top().ControllingPlayer != null; i++)

@@ -19,15 +19,13 @@ namespace Curling09.Tests
         }
 
         /// <summary>
-        /// Start on the title signs the player in and opens the main menu, unless it is open.
+        /// Start on the title signs the player in and opens the main menu on its first item,
+        /// wherever another test left it.
         /// </summary>
         static MainScreen MainMenu(CurlingGame game)
         {
-            Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is MainScreen && TestGame.Top().State == ScreenState.Visible, 600));
-            if (TestGame.Top().ControllingPlayer == null)
-                TestGame.Press(game, Keys.Enter);
-            Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top().ControllingPlayer == PlayerIndex.One
-                && ScreenManager.Current.PrimaryPlayer != null, 300));
+            MainMenuTests.OpenMainMenu(game);
+            Assert.True(TestGame.RunFramesUntil(game, () => ScreenManager.Current.PrimaryPlayer != null, 300));
             return (MainScreen)TestGame.Top();
         }
 
