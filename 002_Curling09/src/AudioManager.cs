@@ -156,9 +156,11 @@ namespace Curling09
 
         public void StopSong()
         {
-            StopAll();
-            // Cleared after stopping so the resulting Stopped state does not start another song.
+            // Cleared before stopping, as the player raises its Stopped state inside Stop, so neither
+            // that state nor a song that ended during the fade-out starts another song.
             nextSongOnStop = false;
+            isAwaitingSong = false;
+            StopAll();
         }
 
         /// <summary>

@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Curling09.AI;
 using Curling09.Data;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Net;
 using Xunit;
 
@@ -105,14 +107,7 @@ namespace Curling09.Tests
                 manager.NumberOfShotsPerTeam = 1;
                 manager.AllowExtraEnds = true;
                 ScreenManager.Current.ApplyMatchManager(manager);
-                for (int i = 0; i < 2; i++)
-                {
-                    Team team = new Team(manager.NewTeamColor());
-                    Player player = new Player(team, "Player");
-                    player.Tag = new LocalPlayerInfo(PlayerIndex.One);
-                    team.AddPlayer(player);
-                    manager.AddTeam(team);
-                }
+                TestGame.AddPlayerTeams(manager);
                 List<End> ends = new List<End>();
                 List<Team> shooters = new List<Team>();
                 int completed = 0;
@@ -144,6 +139,52 @@ namespace Curling09.Tests
 
                 TestGame.Press(game, Keys.A);
                 Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is MainScreen && ScreenManager.Current.MatchManager == null, 600));
+            });
+        }
+
+        /// <summary>
+        /// The intro plays in the menus; a match fades it out and asks for its songs, which the
+        /// banner announces; back at the main menu the intro plays again and no match song is
+        /// asked for.
+        /// </summary>
+        [Fact]
+        public void TheIntroPlaysInTheMenusAndAMatchPlaysItsSongs()
+        {
+            TestGame.Run(game =>
+            {
+                MainMenu(game);
+                AudioManager audio = ScreenManager.Current.AudioManager;
+                Song intro = game.Content.Load<Song>("Sounds/Music/intro");
+                Assert.Same(intro, MediaPlayer.Queue.ActiveSong);
+                int songs = 0;
+                EventHandler songChanged = (sender, args) => songs++;
+                audio.SongChanged += songChanged;
+                try
+                {
+                    TraditionalMatchManager manager = new TraditionalMatchManager(game);
+                    manager.Initialize();
+                    manager.NumberOfEnds = 1;
+                    manager.NumberOfShotsPerTeam = 1;
+                    ScreenManager.Current.ApplyMatchManager(manager);
+                    TestGame.AddPlayerTeams(manager);
+                    Assert.True(ScreenManager.Current.RequestStart(PlayerIndex.One));
+                    Assert.True(TestGame.RunFramesUntil(game, () => songs == 1 && MediaPlayer.Queue.ActiveSong == audio.CurrentSong.Song, 1200));
+                    SongDiplayComponent banner = TestGame.Top().Components.OfType<SongDiplayComponent>().Single();
+                    Assert.NotEqual(ScreenState.Hidden, typeof(SongDiplayComponent).GetField("componentState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(banner));
+
+                    // Pause, Quit Match, Yes.
+                    PressAll(game, Keys.Escape, Keys.A, Keys.A);
+                    Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is MainScreen && MediaPlayer.Queue.ActiveSong == intro, 1200));
+                    int played = songs;
+                    TestGame.RunFramesUntil(game, () => songs > played || MediaPlayer.Queue.ActiveSong != intro, 300);
+                    Assert.Equal(played, songs);
+                    Assert.Same(intro, MediaPlayer.Queue.ActiveSong);
+                    Assert.Equal(MediaState.Playing, MediaPlayer.State);
+                }
+                finally
+                {
+                    audio.SongChanged -= songChanged;
+                }
             });
         }
 

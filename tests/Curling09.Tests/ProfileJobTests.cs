@@ -100,16 +100,9 @@ namespace Curling09.Tests
             TestGame.Press(game, Keys.A);
             TestGame.Press(game, Keys.A);
             MatchManagerBase manager = ScreenManager.Current.MatchManager;
-            for (int i = 0; i < 2; i++)
-            {
-                Team team = new Team(manager.NewTeamColor());
-                Player player = new Player(team, "Player");
-                player.Tag = new LocalPlayerInfo(PlayerIndex.One);
-                team.AddPlayer(player);
-                manager.AddTeam(team);
-            }
+            TestGame.AddPlayerTeams(manager);
             Assert.True(ScreenManager.Current.RequestStart(PlayerIndex.One));
-            for (int i = 0; i < 40 && !TestGame.RunFramesUntil(game, () => manager.NumberOfEndsCompleted > 0, 5); i++)
+            for (int i = 0; i < 40 && !TestGame.RunFramesUntil(game, () => manager.NumberOfEndsCompleted > 0, 60); i++)
                 TestGame.Press(game, Keys.A);
             Assert.Equal(1, manager.NumberOfEndsCompleted);
             endCompleted();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -35,6 +36,8 @@ namespace Curling09.Tests
             free.Start();
             Environment.SetEnvironmentVariable("XNA_SYSTEM_LINK_ADDRESS", free.LocalEndpoint.ToString());
             free.Stop();
+            // Their saves go to a folder of their own, so that no run reads another's.
+            Environment.SetEnvironmentVariable("XNA_STORAGE_ROOT", Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
 
             CurlingGame started = null;
             Exception error = null;
@@ -114,17 +117,26 @@ namespace Curling09.Tests
             matchManager.NumberOfEnds = ends;
             matchManager.NumberOfShotsPerTeam = shotsPerTeam;
             ScreenManager.Current.ApplyMatchManager(matchManager);
+            AddPlayerTeams(matchManager);
+            matchManager.StartMatch();
+            matchManager.StartCurrentEnd();
+            return matchManager;
+        }
+
+        /// <summary>
+        /// Adds two one-player teams of the local player on the first pad, as Practice and the
+        /// tutorial do.
+        /// </summary>
+        public static void AddPlayerTeams(MatchManagerBase matchManager)
+        {
             for (int i = 0; i < 2; i++)
             {
-                Team team = new Team(Color.Red);
+                Team team = new Team(matchManager.NewTeamColor());
                 Player player = new Player(team, "Player");
                 player.Tag = new LocalPlayerInfo(PlayerIndex.One);
                 team.AddPlayer(player);
                 matchManager.AddTeam(team);
             }
-            matchManager.StartMatch();
-            matchManager.StartCurrentEnd();
-            return matchManager;
         }
 
         /// <summary>
