@@ -59,19 +59,13 @@ namespace Curling09.Tests
             });
         }
 
-        static void PressAll(CurlingGame game, params Keys[] keys)
-        {
-            foreach (Keys key in keys)
-                TestGame.Press(game, key);
-        }
-
         /// <summary>
         /// Match Play, Practice starts the practice; it returns once the first stone waits to be
         /// thrown.
         /// </summary>
         static PracticeMatchManager StartPractice(CurlingGame game)
         {
-            PressAll(game, Keys.A, Keys.Down, Keys.Down, Keys.Down, Keys.A);
+            TestGame.Press(game, Keys.A, Keys.Down, Keys.Down, Keys.Down, Keys.A);
             PracticeMatchManager manager = Assert.IsType<PracticeMatchManager>(ScreenManager.Current.MatchManager);
             Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is PracticeMatchScreen && TestGame.Top().State == ScreenState.Visible
                 && manager.CurrentStone != null, 1000));
@@ -99,11 +93,11 @@ namespace Curling09.Tests
             {
                 PracticeMatchManager manager = StartPractice(game);
                 // Options (Y), edit mode (A), place (A).
-                PressAll(game, Keys.Y, Keys.A, Keys.A);
+                TestGame.Press(game, Keys.Y, Keys.A, Keys.A);
                 Assert.Single(Placed(manager));
                 TestGame.Press(game, Keys.A);
                 Assert.Single(Placed(manager));
-                PressAll(game, Keys.Right, Keys.Right, Keys.Right, Keys.A);
+                TestGame.Press(game, Keys.Right, Keys.Right, Keys.Right, Keys.A);
                 Vector2[] before = Placed(manager);
                 Assert.Equal(2, before.Length);
 
@@ -130,7 +124,7 @@ namespace Curling09.Tests
             InTheFullGame(game =>
             {
                 PracticeMatchManager manager = StartPractice(game);
-                PressAll(game, Keys.Y, Keys.X, Keys.Down);
+                TestGame.Press(game, Keys.Y, Keys.X, Keys.Down);
                 ShotPreset preset = Assert.IsType<ShotPresetScreen>(TestGame.Top()).SelectedShotPreset;
                 TestGame.Press(game, Keys.A);
                 Assert.Equal(preset.Stones.Select(s => s.Color.ToString() + s.Position).OrderBy(s => s),
@@ -150,7 +144,7 @@ namespace Curling09.Tests
         {
             InTheFullGame(game =>
             {
-                PressAll(game, Keys.A, Keys.Down, Keys.Down, Keys.A, Keys.A, Keys.A);
+                TestGame.Press(game, Keys.A, Keys.Down, Keys.Down, Keys.A, Keys.A, Keys.A);
                 TargetMatchManager manager = Assert.IsType<TargetMatchManager>(ScreenManager.Current.MatchManager);
                 Assert.Equal(5, manager.NumberOfEnds);
                 Assert.Equal(TargetMatchScoring.Closest, manager.Scoring);

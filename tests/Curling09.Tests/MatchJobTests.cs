@@ -35,12 +35,6 @@ namespace Curling09.Tests
             return (MainScreen)TestGame.Top();
         }
 
-        static void PressAll(CurlingGame game, params Keys[] keys)
-        {
-            foreach (Keys key in keys)
-                TestGame.Press(game, key);
-        }
-
         /// <summary>
         /// A computer team as the lobby adds one (LobbyScreen_Teams).
         /// </summary>
@@ -173,7 +167,7 @@ namespace Curling09.Tests
                     Assert.NotEqual(ScreenState.Hidden, typeof(SongDiplayComponent).GetField("componentState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(banner));
 
                     // Pause, Quit Match, Yes.
-                    PressAll(game, Keys.Escape, Keys.A, Keys.A);
+                    TestGame.Press(game, Keys.Escape, Keys.A, Keys.A);
                     Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is MainScreen && MediaPlayer.Queue.ActiveSong == intro, 1200));
                     int played = songs;
                     TestGame.RunFramesUntil(game, () => songs > played || MediaPlayer.Queue.ActiveSong != intro, 300);
@@ -199,16 +193,16 @@ namespace Curling09.Tests
             TestGame.Run(game =>
             {
                 MainMenu(game);
-                PressAll(game, Keys.A, Keys.A, Keys.Down, Keys.A);
+                TestGame.Press(game, Keys.A, Keys.A, Keys.Down, Keys.A);
                 Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is LobbyScreen && TestGame.Top().State == ScreenState.Visible, 600));
                 MatchManagerBase manager = ScreenManager.Current.MatchManager;
                 int ends = manager.NumberOfEnds;
 
-                PressAll(game, Keys.Y, Keys.Left, Keys.B);
+                TestGame.Press(game, Keys.Y, Keys.Left, Keys.B);
                 Assert.Equal(ends - 1, manager.NumberOfEnds);
                 Assert.Equal(ends - 1, ScreenManager.Current.PrimaryPlayer.LastMatchSettings.NumberOfEnds);
 
-                PressAll(game, Keys.Escape, Keys.A);
+                TestGame.Press(game, Keys.Escape, Keys.A);
                 Assert.IsType<ConfirmScreen>(TestGame.Top());
                 TestGame.Press(game, Keys.A);
                 Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is MainScreen && TestGame.Top().State == ScreenState.Visible, 600));
@@ -219,7 +213,7 @@ namespace Curling09.Tests
         static void QuitLobby(CurlingGame game)
         {
             Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is LobbyScreen && TestGame.Top().State == ScreenState.Visible, 600));
-            PressAll(game, Keys.Escape, Keys.A, Keys.A);
+            TestGame.Press(game, Keys.Escape, Keys.A, Keys.A);
             Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is MainScreen && TestGame.Top().State == ScreenState.Visible, 600));
         }
 
@@ -233,11 +227,11 @@ namespace Curling09.Tests
             TestGame.Run(game =>
             {
                 MainMenu(game);
-                PressAll(game, Keys.A, Keys.A, Keys.Down, Keys.A);
+                TestGame.Press(game, Keys.A, Keys.A, Keys.Down, Keys.A);
                 QuitLobby(game);
-                PressAll(game, Keys.A, Keys.A, Keys.Down, Keys.Down, Keys.Down, Keys.A);
+                TestGame.Press(game, Keys.A, Keys.A, Keys.Down, Keys.Down, Keys.Down, Keys.A);
                 QuitLobby(game);
-                PressAll(game, Keys.A, Keys.A, Keys.A);
+                TestGame.Press(game, Keys.A, Keys.A, Keys.A);
                 Assert.IsType<SkillLevelScreen>(TestGame.Top());
                 TestGame.Press(game, Keys.B);
             });
@@ -253,7 +247,7 @@ namespace Curling09.Tests
             TestGame.Run(game =>
             {
                 MainMenu(game);
-                PressAll(game, Keys.Down, Keys.A);
+                TestGame.Press(game, Keys.Down, Keys.A);
                 Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is HowToCurlScreen, 600));
                 TestGame.Press(game, Keys.B);
                 Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is AlertScreen, 300));
@@ -261,7 +255,7 @@ namespace Curling09.Tests
                 ScreenManager.Current.DisposeMatch(PlayerIndex.One);
 
                 MainMenu(game);
-                PressAll(game, Keys.A, Keys.A);
+                TestGame.Press(game, Keys.A, Keys.A);
                 Assert.IsType<TraditionalMatchManager>(ScreenManager.Current.MatchManager);
             });
         }
@@ -278,7 +272,7 @@ namespace Curling09.Tests
             TestGame.Run(game =>
             {
                 MainMenu(game);
-                PressAll(game, Keys.A, Keys.A, Keys.Down, Keys.Down, Keys.Down, Keys.A);
+                TestGame.Press(game, Keys.A, Keys.A, Keys.Down, Keys.Down, Keys.Down, Keys.A);
                 Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is LobbyScreen && TestGame.Top().State == ScreenState.Visible, 600));
                 MatchManagerBase host = ScreenManager.Current.MatchManager;
 

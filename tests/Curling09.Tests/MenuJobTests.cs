@@ -26,12 +26,6 @@ namespace Curling09.Tests
             TestGame.Run(MainMenuTests.OpenMainMenu);
         }
 
-        static void PressAll(CurlingGame game, params Keys[] keys)
-        {
-            foreach (Keys key in keys)
-                TestGame.Press(game, key);
-        }
-
         /// <summary>
         /// A private field of a screen, for what it shows but does not hand out.
         /// </summary>
@@ -47,7 +41,7 @@ namespace Curling09.Tests
         static SkillLevel StartQuickMatch(CurlingGame game)
         {
             MainMenuTests.OpenMainMenu(game);
-            PressAll(game, Keys.A, Keys.A, Keys.A, Keys.Down);
+            TestGame.Press(game, Keys.A, Keys.A, Keys.A, Keys.Down);
             SkillLevel chosen = ((SkillLevelScreen)TestGame.Top()).SkillLevel;
             TestGame.Press(game, Keys.A);
             Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is TraditionalMatchScreen
@@ -96,14 +90,14 @@ namespace Curling09.Tests
                 // Quit, Options, Controls, Tutorial: an offline profile has no Tell a friend.
                 foreach (Type screen in new[] { typeof(OptionsScreen), typeof(ControlsScreen) })
                 {
-                    PressAll(game, Keys.Down, Keys.A);
+                    TestGame.Press(game, Keys.Down, Keys.A);
                     Assert.IsType(screen, TestGame.Top());
                     TestGame.Press(game, Keys.B);
                     Assert.Same(pause, TestGame.Top());
                 }
-                PressAll(game, Keys.Down, Keys.A);
+                TestGame.Press(game, Keys.Down, Keys.A);
                 HowToCurlScreen slides = Assert.IsType<HowToCurlScreen>(TestGame.Top());
-                PressAll(game, Keys.Right, Keys.Right, Keys.Left);
+                TestGame.Press(game, Keys.Right, Keys.Right, Keys.Left);
                 Assert.Equal(1, Shown<SlideshowDialog>(slides, typeof(SlideshowScreen), "dialog").CurrentIndex);
                 TestGame.Press(game, Keys.B);
                 Assert.Same(pause, TestGame.Top());
@@ -126,20 +120,20 @@ namespace Curling09.Tests
             TestGame.Run(game =>
             {
                 MainMenuTests.OpenMainMenu(game);
-                PressAll(game, Keys.Down, Keys.Down, Keys.A);
+                TestGame.Press(game, Keys.Down, Keys.Down, Keys.A);
                 Assert.IsType<OptionsScreen>(TestGame.Top());
                 Options options = ScreenManager.Current.PrimaryPlayer.Options;
                 AudioManager audio = ScreenManager.Current.AudioManager;
                 float volume = audio.MusicVolume;
                 bool assisted = ScreenManager.Current.VisualAssistance;
 
-                PressAll(game, Keys.Right, Keys.Up, Keys.Right);
+                TestGame.Press(game, Keys.Right, Keys.Up, Keys.Right);
                 Assert.Equal(volume + 0.1f, audio.MusicVolume, 3);
                 Assert.Equal(options.MusicVolume, audio.MusicVolume);
                 Assert.Equal(!assisted, options.VisualAssistance);
 
                 // Both back as they were, and B closes Options.
-                PressAll(game, Keys.Right, Keys.Down, Keys.Left, Keys.B);
+                TestGame.Press(game, Keys.Right, Keys.Down, Keys.Left, Keys.B);
                 Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is MainScreen, 60));
             });
         }
@@ -166,7 +160,7 @@ namespace Curling09.Tests
                 TestGame.Press(game, Keys.A);
                 for (int item = 0; item < 3; item++)
                 {
-                    PressAll(game, Keys.Down, Keys.A);
+                    TestGame.Press(game, Keys.Down, Keys.A);
                     Assert.Same(main, TestGame.Top());
                     Assert.Null(ScreenManager.Current.MatchManager);
                     Assert.EndsWith(Resources.Menu_UnavailableInTrial, Shown<MultilineLabel>(main, typeof(MainScreen), "description").Text);

@@ -108,8 +108,7 @@ namespace Curling09.Tests
                 Assert.True(ScreenManager.Current.PrimaryPlayer.IsDefault);
 
                 // Match Play, Traditional, System Link: refused, so no session is looked for.
-                foreach (Keys key in new[] { Keys.A, Keys.A, Keys.Down, Keys.Down, Keys.Down, Keys.A })
-                    TestGame.Press(game, key);
+                TestGame.Press(game, Keys.A, Keys.A, Keys.Down, Keys.Down, Keys.Down, Keys.A);
                 Assert.IsType<MainScreen>(TestGame.Top());
             });
         }

@@ -167,18 +167,21 @@ namespace Curling09.Tests
         }
 
         /// <summary>
-        /// Holds the key down for a few frames and lets it go, as a player presses it: the keys
+        /// Holds each key down for a few frames and lets it go, as a player presses it: the keys
         /// MonoGame reports are the list its platform fills from the window's key events.
         /// </summary>
-        public static void Press(CurlingGame g, Keys key)
+        public static void Press(CurlingGame g, params Keys[] keys)
         {
-            List<Keys> keys = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            keys.Add(key);
-            for (int i = 0; i < 3; i++)
-                g.RunOneFrame();
-            keys.Remove(key);
-            for (int i = 0; i < 3; i++)
-                g.RunOneFrame();
+            List<Keys> down = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            foreach (Keys key in keys)
+            {
+                down.Add(key);
+                for (int i = 0; i < 3; i++)
+                    g.RunOneFrame();
+                down.Remove(key);
+                for (int i = 0; i < 3; i++)
+                    g.RunOneFrame();
+            }
         }
     }
 }
