@@ -22,40 +22,37 @@ namespace Curling09.Tests
         }
 
         /// <summary>
-        /// Backs out to "press start", presses Start and buys the game for this test: the purchase
-        /// is thanked for and the main menu opens on its first item.
+        /// Buys the game at the main menu and runs the play in the full game: the purchase is
+        /// thanked for and A closes the thanks. Afterwards it goes back to the trial, so the test
+        /// leaves nothing bought behind.
         /// </summary>
-        static void BuyAndOpenMainMenu(CurlingGame game)
+        internal static void Bought(CurlingGame game, Action play)
         {
-            Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is MainScreen && TestGame.Top().State == ScreenState.Visible, 600));
-            for (int i = 0; i < 4 && TestGame.Top().ControllingPlayer != null; i++)
-                TestGame.Press(game, Keys.B);
-            TestGame.Press(game, Keys.Enter);
-            Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is MainScreen && TestGame.Top().ControllingPlayer != null, 300));
-            Guide.SimulateTrialMode = false;
-            Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is AlertScreen, 10));
-            TestGame.Press(game, Keys.A);
-            Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is MainScreen, 60));
+            try
+            {
+                Guide.SimulateTrialMode = false;
+                Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is AlertScreen, 10));
+                TestGame.Press(game, Keys.A);
+                Assert.True(TestGame.RunFramesUntil(game, ProfileJobTests.AtTheMainMenu, 60));
+                play();
+            }
+            finally
+            {
+                Guide.SimulateTrialMode = true;
+                ScreenManager.Current.AwardManager.Enabled = false;
+            }
         }
 
         /// <summary>
-        /// Runs the play in the full game, bought at the main menu, and goes back to the trial
-        /// afterwards, so the test leaves nothing bought behind.
+        /// Backs out to "press start", presses Start and runs the play in the game bought for this
+        /// test, from the main menu on its first item.
         /// </summary>
         static void InTheFullGame(Action<CurlingGame> play)
         {
             TestGame.Run(game =>
             {
-                BuyAndOpenMainMenu(game);
-                try
-                {
-                    play(game);
-                }
-                finally
-                {
-                    Guide.SimulateTrialMode = true;
-                    ScreenManager.Current.AwardManager.Enabled = false;
-                }
+                MainMenuTests.OpenMainMenu(game);
+                Bought(game, () => play(game));
             });
         }
 

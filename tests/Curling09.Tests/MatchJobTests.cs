@@ -62,12 +62,8 @@ namespace Curling09.Tests
             TestGame.Run(game =>
             {
                 MainMenu(game);
-                TraditionalMatchManager manager = new TraditionalMatchManager(game);
-                manager.Initialize();
-                manager.NumberOfEnds = 1;
-                manager.NumberOfShotsPerTeam = 1;
+                TraditionalMatchManager manager = TestGame.ApplyMatch(new TraditionalMatchManager(game), 1, 1);
                 manager.AllowExtraEnds = false;
-                ScreenManager.Current.ApplyMatchManager(manager);
                 AddComputerTeam(manager);
                 AddComputerTeam(manager);
                 Result result = null;
@@ -95,12 +91,8 @@ namespace Curling09.Tests
             TestGame.Run(game =>
             {
                 MainMenu(game);
-                SkinsMatchManager manager = new SkinsMatchManager(game);
-                manager.Initialize();
-                manager.NumberOfEnds = 2;
-                manager.NumberOfShotsPerTeam = 1;
+                SkinsMatchManager manager = TestGame.ApplyMatch(new SkinsMatchManager(game), 2, 1);
                 manager.AllowExtraEnds = true;
-                ScreenManager.Current.ApplyMatchManager(manager);
                 TestGame.AddPlayerTeams(manager);
                 List<End> ends = new List<End>();
                 List<Team> shooters = new List<Team>();
@@ -155,11 +147,7 @@ namespace Curling09.Tests
                 audio.SongChanged += songChanged;
                 try
                 {
-                    TraditionalMatchManager manager = new TraditionalMatchManager(game);
-                    manager.Initialize();
-                    manager.NumberOfEnds = 1;
-                    manager.NumberOfShotsPerTeam = 1;
-                    ScreenManager.Current.ApplyMatchManager(manager);
+                    TraditionalMatchManager manager = TestGame.ApplyMatch(new TraditionalMatchManager(game), 1, 1);
                     TestGame.AddPlayerTeams(manager);
                     Assert.True(ScreenManager.Current.RequestStart(PlayerIndex.One));
                     Assert.True(TestGame.RunFramesUntil(game, () => songs == 1 && MediaPlayer.Queue.ActiveSong == audio.CurrentSong.Song, 1200));
@@ -259,6 +247,7 @@ namespace Curling09.Tests
                 Assert.IsType<TraditionalMatchManager>(ScreenManager.Current.MatchManager);
             });
         }
+
         /// <summary>
         /// System Link over the loopback address: the game hosts a Traditional session from the menus;
         /// a second session finds it under the host's gamertag and joins it with a match manager of its

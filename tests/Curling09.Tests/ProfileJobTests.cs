@@ -67,22 +67,11 @@ namespace Curling09.Tests
         /// <summary>
         /// The main menu is open for the player and no load or save is under way.
         /// </summary>
-        static bool AtTheMainMenu()
+        internal static bool AtTheMainMenu()
         {
             return TestGame.Top() is MainScreen && TestGame.Top().State == ScreenState.Visible
                 && TestGame.Top().ControllingPlayer == PlayerIndex.One
                 && !ScreenManager.Current.Screens.Any(screen => screen is StorageDeviceScreen);
-        }
-
-        /// <summary>
-        /// Buys the game: the purchase is thanked for and A closes the thanks.
-        /// </summary>
-        static void Buy(CurlingGame game)
-        {
-            Guide.SimulateTrialMode = false;
-            Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is AlertScreen, 10));
-            TestGame.Press(game, Keys.A);
-            Assert.True(TestGame.RunFramesUntil(game, AtTheMainMenu, 60));
         }
 
         /// <summary>
@@ -127,9 +116,8 @@ namespace Curling09.Tests
                 Assert.True(TestGame.RunFramesUntil(game, AtTheMainMenu, 600));
                 Assert.False(Directory.Exists(folder));
 
-                try
+                FullGameJobTests.Bought(game, () =>
                 {
-                    Buy(game);
                     PrimaryPlayer player = ScreenManager.Current.PrimaryPlayer;
                     int ties = player.Stats.LocalTies;
                     // As the options screen sets it.
@@ -144,12 +132,7 @@ namespace Curling09.Tests
                     Assert.Equal(ties + 1, loaded.Stats.LocalTies);
                     Assert.True(loaded.Options.VisualAssistance);
                     Assert.Equal(1, loaded.LastMatchSettings.NumberOfEnds);
-                }
-                finally
-                {
-                    Guide.SimulateTrialMode = true;
-                    ScreenManager.Current.AwardManager.Enabled = false;
-                }
+                });
             });
         }
 
@@ -174,11 +157,10 @@ namespace Curling09.Tests
         {
             TestGame.Run(game =>
             {
-                try
+                SignInAgain(game);
+                Assert.False(ScreenManager.Current.AwardManager.Enabled);
+                FullGameJobTests.Bought(game, () =>
                 {
-                    SignInAgain(game);
-                    Assert.False(ScreenManager.Current.AwardManager.Enabled);
-                    Buy(game);
                     PrimaryPlayer player = ScreenManager.Current.PrimaryPlayer;
                     AwardManager awards = ScreenManager.Current.AwardManager;
                     PlayABlankEnd(game, () =>
@@ -187,12 +169,7 @@ namespace Curling09.Tests
                         Assert.True(TestGame.RunFramesUntil(game, () => PopUp(game) == CurlingAwardManager.BLANK_END, 30));
                     });
                     Assert.Equal(1, player.MatchEvents[MatchEventType.ShooterHogged]);
-                }
-                finally
-                {
-                    Guide.SimulateTrialMode = true;
-                    ScreenManager.Current.AwardManager.Enabled = false;
-                }
+                });
             });
         }
     }

@@ -113,13 +113,23 @@ namespace Curling09.Tests
         /// </summary>
         public static T StartMatch<T>(T matchManager, int ends, int shotsPerTeam) where T : MatchManagerBase
         {
+            ApplyMatch(matchManager, ends, shotsPerTeam);
+            AddPlayerTeams(matchManager);
+            matchManager.StartMatch();
+            matchManager.StartCurrentEnd();
+            return matchManager;
+        }
+
+        /// <summary>
+        /// Sets up a match of that many ends and stones per team, as the menus do, and hands it to
+        /// the ScreenManager; its teams are still to join.
+        /// </summary>
+        public static T ApplyMatch<T>(T matchManager, int ends, int shotsPerTeam) where T : MatchManagerBase
+        {
             matchManager.Initialize();
             matchManager.NumberOfEnds = ends;
             matchManager.NumberOfShotsPerTeam = shotsPerTeam;
             ScreenManager.Current.ApplyMatchManager(matchManager);
-            AddPlayerTeams(matchManager);
-            matchManager.StartMatch();
-            matchManager.StartCurrentEnd();
             return matchManager;
         }
 
