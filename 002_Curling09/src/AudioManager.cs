@@ -123,11 +123,12 @@ namespace Curling09
         public void FadeOutIntro(float milliseconds)
         {
             // With zero volume or no transition manager there is nothing to fade, so it stops at
-            // once.
+            // once and the next song is asked for, as after a fade.
             if (MusicVolume == 0 || TransitionManager == null)
             {
                 fadeOutTransition = null;
                 StopIntro();
+                PlaySong();
             }
             else
             {

@@ -46,7 +46,8 @@ namespace Curling09
 
         protected override float SetMaximumContentWidth(float width)
         {
-            // Returns a width bound built from the texture height.
+            // Returns the content's height, which the dialog sizes its box by: the image plus
+            // PADDING above and below.
             return texture.Height + 2 * PADDING;
         }
 

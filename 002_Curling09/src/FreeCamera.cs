@@ -142,7 +142,7 @@ namespace Curling09
                 // camera height triggers
                 height = gamePadState.Triggers.Left - gamePadState.Triggers.Right;
                 
-                AddToCameraPosition(new Vector3(forwardBackward, 0, upDown+height));
+                AddToCameraPosition(new Vector3(0, 0, forwardBackward + upDown + height));
             }
         }
 

@@ -44,15 +44,17 @@ namespace Curling09
             GameScreen screen = this.GameScreen;
 
             // Hook the removing event to know when the step is complete
-            this.removingHandler = (sender, e) =>
+            EventHandler handler = null;
+            handler = (sender, e) =>
                 {
                     // The handler unhooks itself so later removals of the same screen do not
                     // change this step.
-                    screen.Removing -= this.removingHandler;
+                    screen.Removing -= handler;
                     // A subclass can return false to keep the step unfinished after the screen
                     // closes.
                     this.IsComplete = this.IsCompleteOnRemoving();
                 };
+            this.removingHandler = handler;
             screen.Removing += this.removingHandler;
 
             // Add the screen now

@@ -1139,16 +1139,19 @@ namespace Curling09
             }
             else
             {
+                // Completing the match raises the completed handlers itself (match_Completed).
                 if (match.Status == MatchStatus.InProgress)
                 {
                     match.Complete();
                 }
-
-                OnMatchCompleting();
-                OnMatchCompleted(new EventArgs<Result>(Score));
-                if (MatchCompleted != null)
+                else
                 {
-                    MatchCompleted(new EventArgs<Result>(Score));
+                    OnMatchCompleting();
+                    OnMatchCompleted(new EventArgs<Result>(Score));
+                    if (MatchCompleted != null)
+                    {
+                        MatchCompleted(new EventArgs<Result>(Score));
+                    }
                 }
             }
         }

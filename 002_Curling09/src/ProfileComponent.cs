@@ -41,7 +41,8 @@ namespace Curling09
             set
             {
                 // Uses font, iconData and bottomRight, so the team must be set after LoadContent.
-                player = value.GetSkip();
+                // A null team clears the player, so nothing is drawn.
+                player = value != null ? value.GetSkip() : null;
 
                 //Update position
                 if (value != null)

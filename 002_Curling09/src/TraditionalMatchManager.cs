@@ -152,8 +152,10 @@ namespace Curling09
 								RestoreStonesRemovingCurrent();
 								// Trigger event and exit loop
 								OnMatchEvent(MatchEventType.FreeGuardViolation, playerInfo);
-								// The stones have been restored, so the remaining stones and the
-								// event tallies below must not be processed any further.
+								// The stones have been restored, so the remaining stones are not
+								// processed any further, and nothing tallied so far is raised below.
+								changeScoring = moveToGuard = pinchHit = false;
+								takeouts = traitorCount = raises = raiseTakeouts = 0;
 								break;
 							}
 						}
@@ -428,8 +430,8 @@ namespace Curling09
 		}
 
 		/// <summary>
-		/// Every stone is stopped, the others return to their previous snapshot, and the thrown
-		/// stone leaves play.
+		/// Every stone is stopped, the others return to their previous snapshot (back in play if
+		/// they were in play then), and the thrown stone leaves play.
 		/// </summary>
 		protected void RestoreStonesRemovingCurrent()
 		{
@@ -443,6 +445,7 @@ namespace Curling09
 					stone.Position = info.Position;
 					stone.PositionInfo = info.PositionInfo;
 					stone.Rotation = info.Rotation;
+					stone.Active = (info.PositionInfo.Value & SheetPosition.InPlay) != 0;
 				}
 				else
 					RemoveStoneFromPlay(stone);

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using Curling09.AI;
 using Curling09.Data;
+using Curling09.Net;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -77,6 +78,60 @@ namespace Curling09.Tests
                 TestGame.Press(game, Keys.A);
                 Assert.True(TestGame.RunFramesUntil(game, () => TestGame.Top() is MainScreen && ScreenManager.Current.MatchManager == null, 600));
             });
+        }
+
+        /// <summary>
+        /// The free guard rule of a Traditional match, guards protected for four shots: a shot that
+        /// takes out the opponent's guard, and the opponent's stone in the house before it, is
+        /// undone. Both stones are back in play where they were, the thrown stone is out of play,
+        /// and of the shot's match events only the violation is raised.
+        /// </summary>
+        [Fact]
+        public void TheFreeGuardRuleUndoesAShotThatTakesOutAGuard()
+        {
+            TestGame.Run(game =>
+            {
+                TraditionalMatchManager manager = TestGame.StartMatch(new TraditionalMatchManager(game), 1, 3);
+                manager.FreeGuardRuleCount = 4;
+                List<MatchEventType> events = new List<MatchEventType>();
+                manager.MatchEvent += (type, info) => events.Add(type);
+                Vector2 house = manager.Button, guard = new Vector2(0, (manager.PlayArea.Y + manager.Button.Y) / 2);
+                float pastTheHouse = manager.PlayArea.Y + manager.PlayArea.Height + 10;
+
+                StonePhysics inHouse = Throw(manager, house, () => { });
+                Throw(manager, house + new Vector2(8, 0), () => { });
+                StonePhysics guarded = Throw(manager, guard, () => { });
+                events.Clear();
+                Throw(manager, house - new Vector2(8, 0), () =>
+                {
+                    inHouse.Position = new Vector2(-5, pastTheHouse);
+                    guarded.Position = new Vector2(5, pastTheHouse);
+                });
+
+                Assert.Equal(new[] { MatchEventType.FreeGuardViolation }, events);
+                Assert.True(inHouse.Active);
+                Assert.Equal(house, inHouse.Position);
+                Assert.True(guarded.Active);
+                Assert.Equal(guard, guarded.Position);
+                Assert.False(manager.PreviousStone.Active);
+            });
+        }
+
+        /// <summary>
+        /// Throws the current stone with no power, lays it at the spot and moves the stones it
+        /// strikes, then updates the match manager until it finds the stones at rest.
+        /// </summary>
+        static StonePhysics Throw(MatchManagerBase manager, Vector2 spot, Action strike)
+        {
+            StonePhysics thrown = manager.CurrentStone;
+            manager.Shoot(new ShotInfo());
+            thrown.Position = spot;
+            strike();
+            GameTime frame = new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 60.0));
+            for (int i = 0; i < 10 && manager.CurrentStone == thrown; i++)
+                manager.Update(frame);
+            Assert.NotSame(thrown, manager.CurrentStone);
+            return thrown;
         }
 
         /// <summary>
@@ -298,6 +353,12 @@ namespace Curling09.Tests
                         Assert.True(until(() => host.Teams.Count == 2 && client.Teams.Count == 2));
                         NetworkPlayerInfo joined = Assert.IsType<NetworkPlayerInfo>(host.Teams[1].GetSkipInfo());
                         Assert.Equal(session.LocalGamers[0].Id, joined.NetworkGamer.Id);
+                        // A packet a match manager's writer drops for a local gamer leaves nothing
+                        // in front of the next one.
+                        NetworkWriter writer = new NetworkWriter(session) { IgnoreLocal = true };
+                        writer.Output.Write((byte)PacketType.Sync);
+                        writer.Write(session.LocalGamers[0], SendDataOptions.ReliableInOrder);
+                        Assert.Equal(0, writer.Output.Length);
 
                         TestGame.Press(game, Keys.A);
                         Assert.True(until(() => TestGame.Top() is TraditionalMatchScreen && TestGame.Top().State == ScreenState.Visible
@@ -317,6 +378,13 @@ namespace Curling09.Tests
                         Assert.NotEqual(new Vector2(0, 10f), other.PreviousStone.Position);
                         Assert.Equal(thrower.PreviousStone.Stone.Sequence, other.PreviousStone.Stone.Sequence);
                         Assert.Equal(thrower.PreviousStone.Position, other.PreviousStone.Position);
+
+                        // The second game leaves the session mid-match: its match completes once.
+                        int completions = 0;
+                        client.MatchCompleted += e => completions++;
+                        session.LocalGamers[0].Machine.RemoveFromSession();
+                        Assert.True(until(() => completions > 0));
+                        Assert.Equal(1, completions);
                     }
                     finally
                     {

@@ -268,7 +268,7 @@ namespace Curling09.Data
                 end.Started += this.end_Started;
                 end.Completed += this.end_Completed;
                 // Ends created here do not get the ShotSkipped handler, which AppendEnd attaches;
-                // skipped shots in these ends do not lower the remaining counts.
+                // a skipped shot still raises ShotCompleted, which lowers the remaining counts.
                 end.ShotCompleted += this.end_ShotCompleted;
 
                 this.ends.Add(end);

@@ -59,8 +59,9 @@ namespace Curling09.Net
                 while (gamer.IsDataAvailable)
                 {
                     gamer.ReceiveData(packetReader, out sender);
-                    // Packets a gamer sent to itself are skipped.
-                    if (gamer.Id != sender.Id)
+                    // Packets a gamer sent to itself are skipped, and so are packets whose
+                    // sender has left the session (it comes back null).
+                    if (sender != null && gamer.Id != sender.Id)
                     {
                         // The packet is skipped without reading its type byte. The next
                         // ReceiveData refills the reader, so the remaining bytes are not read.

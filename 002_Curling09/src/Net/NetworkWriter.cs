@@ -98,10 +98,14 @@ namespace Curling09.Net
             if (Output.Length > 0)
             {
                 // With IgnoreLocal set, packets addressed to a local gamer are silently dropped,
-                // and Output is left as is.
+                // and Output is cleared by hand, as SendData would have cleared it.
                 if ((IgnoreLocal == false) || (recipient.IsLocal == false))
                 {
                     Sender.SendData(Output, options, recipient);
+                }
+                else
+                {
+                    Output.BaseStream.SetLength(0);
                 }
             }
         }        
