@@ -37,6 +37,7 @@ namespace Curling09
             CancelText = Resources.Controls_Cancel;
             OverlayTransparency = .7f;
             dialog = new ControlsDialog();
+            dialog.BackColor = DrawingHelper.Blue;
         }
 
         public override void LoadContent()
@@ -60,9 +61,7 @@ namespace Curling09
             cancelLabel.Style.ForeColor = Color.White;
             cancelLabel.Style.Font = ScreenManager.DefaultFont;
 
-            // This replaces any BackColor set beforehand, and TitleColor below then takes this
-            // same blue.
-            dialog.BackColor = DrawingHelper.Blue;
+            // TitleColor below takes the BackColor, blue unless set beforehand.
             dialog.Content = Game.Content;
             dialog.Title = Title;
             dialog.TitleColor = BackColor;

@@ -89,9 +89,11 @@ namespace Curling09
         /// </summary>
         public override void UnloadContent()
         {
-            // Content is null if LoadContent never ran.
+            // Content is null if LoadContent never ran, and so is the sprite batch.
             if (content != null)
                 content.Unload();
+            if (spriteBatch != null)
+                spriteBatch.Dispose();
         }
 
         #endregion

@@ -208,6 +208,7 @@ namespace Curling09
                     // the same time as the new screens.
                     backgroundThreadExit.Set();
                     backgroundThread.Join();
+                    backgroundThreadExit.Close();
                 }
                 ////////////////
 

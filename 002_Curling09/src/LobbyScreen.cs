@@ -498,6 +498,7 @@ namespace Curling09
                 ScreenManager.NetworkSession.GamerJoined -= NetworkSession_GamerJoined;
                 ScreenManager.NetworkSession.GamerLeft -= NetworkSession_GamerLeft;
             }
+            spriteBatch.Dispose();
         }
 
         public override void Draw(GameTime gameTime)

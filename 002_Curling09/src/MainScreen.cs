@@ -156,11 +156,9 @@ namespace Curling09
 
             // This starts as the horizontal space to the right of the title. Subtracting the start
             // menu's width and halving it gives the gap that centres the menu in what is left.
-            // Example: a safe width of 1152 at X 64, a title 600 wide and a menu 200 wide give (64
-            // + 1152 - 600 - 200) / 2 = 208. Note that the safe-area X is included before the
-            // halving.
+            // Example: a safe width of 1152, a title 600 wide and a menu 200 wide give (1152 - 600
+            // - 200) / 2 = 176, wherever the safe area starts.
             float titleX =
-                titleSafeArea.X +
                 titleSafeArea.Width -
                 (margin * 2) -
                 (title.Width * 1.0f);
@@ -1183,6 +1181,10 @@ namespace Curling09
             if (mainMenu.Enabled)
             {
                 menu_SelectionChanged(mainMenu, mainMenu.SelectedItem);
+            }
+            else if (gameTypeMenu.Enabled)
+            {
+                menu_SelectionChanged(gameTypeMenu, gameTypeMenu.SelectedItem);
             }
             else if (networkMenu.Enabled)
             {

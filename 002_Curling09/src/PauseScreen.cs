@@ -156,6 +156,11 @@ namespace Curling09
             }            
         }
 
+        public override void UnloadContent()
+        {
+            spriteBatch.Dispose();
+        }
+
         public override void Draw(GameTime gameTime)
         {
             // Alpha blending is needed so the overlay lets the screens below show through.

@@ -296,6 +296,7 @@ namespace Curling09
                 bloomComponent.DisposeContent();
                 bloomComponent = null;
             }
+            spriteBatch.Dispose();
         }
  
         /// <summary>
@@ -374,14 +375,14 @@ namespace Curling09
             this.cellMargin.X = 2;
             this.cellMargin.Y = 3;
  
-            // Cell size comes from the measured width of the digit 0 plus padding on both sides.
-            // For example, a 12-pixel glyph gives 10 * 2 + 12 = 32 pixels.
+            // Cell size comes from the measured size of the digit 0 plus padding on both sides.
+            // For example, a 12-pixel wide glyph gives 10 * 2 + 12 = 32 pixels across.
             Vector2 endScoreMeasure = this.endScoreFont.MeasureString(0.ToString());
             Point endScoreDim = new Point();
             endScoreDim.X = (int)(this.cellPadding.X * 2 +
                                   (int)Math.Ceiling(endScoreMeasure.X));
-            endScoreDim.Y = (int)(this.cellPadding.X * 2 +
-                                  (int)Math.Ceiling(endScoreMeasure.X));
+            endScoreDim.Y = (int)(this.cellPadding.Y * 2 +
+                                  (int)Math.Ceiling(endScoreMeasure.Y));
  
             int captureGap = 10;
             int gridHeight = (endScoreDim.Y + this.cellMargin.Y) * this.numRows;
@@ -606,7 +607,7 @@ namespace Curling09
                     // column. It is computed here because it is drawn later, after the capture.
                     if (y == 0 && x == this.currentIndex)
                     {
-                        indicatorPosition.X = rect.X + rect.Width / 2 - this.endIndicator.Height / 2;
+                        indicatorPosition.X = rect.X + rect.Width / 2 - this.endIndicator.Width / 2;
                         indicatorPosition.Y = rect.Y - this.endIndicator.Height + 3;
                     }
                 }

@@ -166,8 +166,8 @@ namespace Curling09
 
         /// <summary>
         /// Lays out the entries left to right in shooting order. Each entry is an icon (ICON_WIDTH
-        /// wide), then the score text, then a 20 pixel gap. Text width is measured with endFont,
-        /// but the score is drawn with scoreFont.
+        /// wide), then the score text, then a 20 pixel gap. Text width is measured with scoreFont,
+        /// which the score is drawn with.
         /// </summary>
         private void MatchManager_EndPrepared(Data.EventArgs<Data.End> args)
         {
@@ -188,7 +188,7 @@ namespace Curling09
                 entryPosition.X += ICON_WIDTH;
                 entry.TextPosition.X = entryPosition.X;
                 entry.TextPosition.Y = entryPosition.Y;
-                entryPosition.X += endFont.MeasureString(entry.Text).X + 20;
+                entryPosition.X += scoreFont.MeasureString(entry.Text).X + 20;
             }
 
             // For example, with entries ending at X=300 and bounds.X=50, the width is

@@ -292,14 +292,14 @@ namespace Curling09
 					opts.Controller.MoveWithRightThumbStick = this.PrimaryPlayer.Gamer.GameDefaults.MoveWithRightThumbStick;
 				if (!opts.DefaultSkillLevel.HasValue)
 				{
-					// Normal maps to Novice and Easy to Intermediate; any other difficulty leaves
+					// Easy maps to Novice and Normal to Intermediate; any other difficulty leaves
 					// the skill level unset.
 					switch (this.PrimaryPlayer.Gamer.GameDefaults.GameDifficulty)
 					{
-						case GameDifficulty.Normal:
+						case GameDifficulty.Easy:
 							opts.DefaultSkillLevel = SkillLevel.Novice;
 							break;
-						case GameDifficulty.Easy:
+						case GameDifficulty.Normal:
 							opts.DefaultSkillLevel = SkillLevel.Intermediate;
 							break;
 						case GameDifficulty.Hard:

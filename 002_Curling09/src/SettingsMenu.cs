@@ -51,8 +51,8 @@ namespace Curling09
 		{
 			this.Enabled = enabled;
 			// The menu and the selected item's container are switched together, so they cannot
-			// disagree.
-			SetContainerEnabled(SelectedItem as ContainerMenuItem, enabled);
+			// disagree; as on a selection change, a disabled item's container stays inert.
+			SetContainerEnabled(SelectedItem as ContainerMenuItem, enabled && SelectedItem != null && SelectedItem.Enabled);
 		}
 
 

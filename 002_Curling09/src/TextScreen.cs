@@ -108,6 +108,11 @@ namespace Curling09
             dialog.PerformLayout();
         }
 
+        public override void UnloadContent()
+        {
+            spriteBatch.Dispose();
+        }
+
         public override void Draw(GameTime gameTime)
         {
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
