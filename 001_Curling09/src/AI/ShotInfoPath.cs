@@ -47,10 +47,10 @@ namespace Curling09.AI
         {
             get
             {
-                int currentResults = poolIndex;
+                int currentIndex = poolIndex;
                 poolIndex = (poolIndex + 1) % pool.Length;
 
-                return pool[currentResults];   
+                return pool[currentIndex];   
             }
         }
 

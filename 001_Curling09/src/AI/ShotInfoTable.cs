@@ -354,12 +354,12 @@ namespace Curling09.AI
 					}
 					else
 					{
-						float roationalForce = GetShotInfo(entry).RotationalForce;
+						float rotationalForce = GetShotInfo(entry).RotationalForce;
 
 						// A negative rotational force counts as clockwise and a positive one as
 						// counterclockwise; a force of exactly zero matches only Either.
-						if(	( rotation == RotationDirection.Clockwise && roationalForce < 0.0f ) ||
-							( rotation == RotationDirection.CounterClockwise && roationalForce > 0.0f))
+						if(	( rotation == RotationDirection.Clockwise && rotationalForce < 0.0f ) ||
+							( rotation == RotationDirection.CounterClockwise && rotationalForce > 0.0f))
 						{						
 							results.Matches.Add(entry);
 						}
@@ -396,10 +396,10 @@ namespace Curling09.AI
                     this.InitializeResultsPool();
                 }
                 // Hands out the pool entries round-robin, for example 0,1,2,3,4,0.
-                int currentResults = this.resultsPoolIndex;
+                int currentIndex = this.resultsPoolIndex;
                 this.resultsPoolIndex = (this.resultsPoolIndex + 1) % this.resultsPool.Length;
 
-                return resultsPool[currentResults];   
+                return resultsPool[currentIndex];   
             }
         }
 
