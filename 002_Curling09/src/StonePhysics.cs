@@ -238,7 +238,7 @@ namespace Curling09
         /// Shared by all stones so the same contact, which fires once per geometry, is handled
         /// once. Five recent IDs are kept in a ring.
         /// </summary>
-        static int[] recentCollisions = new int[5];
+        static int[] recentCollisions = new int[COLLISION_HISTORY_SIZE];
         static int collisionIndex = 0;
         private bool HandleCollision(Geom geometry1, Geom geometry2, ContactList contactList)
         {
@@ -257,7 +257,7 @@ namespace Curling09
                 if (Array.IndexOf(recentCollisions, contactList.CollisionID) == -1)
                 {
                     recentCollisions[collisionIndex] = contactList.CollisionID;
-                    collisionIndex = (collisionIndex + 1) % 5;
+                    collisionIndex = (collisionIndex + 1) % COLLISION_HISTORY_SIZE;
 
                     float angle = Vector2.Dot(
                         Vector2.Normalize(geometry1.Body.Position - geometry2.Body.Position),
