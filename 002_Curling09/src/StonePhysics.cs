@@ -173,11 +173,11 @@ namespace Curling09
             float velMod = MathHelper.Max(0, 1 - MathHelper.Min(1, percent));
             // Y is cut at twice the rate of X; a percent of 0.25 keeps 75% of X speed but only 50%
             // of Y.
-            float rotMod = MathHelper.Max(0, 1 - MathHelper.Min(1, percent * 2));
+            float yVelMod = MathHelper.Max(0, 1 - MathHelper.Min(1, percent * 2));
 
             Vector2 newVel = body.LinearVelocity;
             newVel.X *= velMod;
-            newVel.Y *= rotMod;
+            newVel.Y *= yVelMod;
             body.LinearVelocity = newVel;
 
             body.AngularVelocity *= velMod;
