@@ -36,7 +36,7 @@ namespace Curling09
                 var direction = stone.AngularVelocity > 0 ? -1 : 1;
 
                 // Spin contributes at most 1, so fast-rotating stones do not curl more.
-                var radians = (float)Math.Min(1.0f, Math.Abs(stone.AngularVelocity));
+                var radians = Math.Min(1.0f, Math.Abs(stone.AngularVelocity));
                 force.X = 2.0f * direction * xVel * radians;
                 
                 GetSheetCurl(stone.Position, out sheetCurl);
