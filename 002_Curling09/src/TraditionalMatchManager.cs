@@ -242,7 +242,7 @@ namespace Curling09
 				{
 					OnMatchEvent(MatchEventType.DrawToButton, playerInfo);
 					if (currentTeam.IsPrimaryPlayer())
-						ScreenManager.Current.AwardManager.Unlock(0, ScreenManager.Current.PrimaryPlayer.Awards);
+						ScreenManager.Current.AwardManager.Unlock(CurlingAwardManager.DRAW_BUTTON, ScreenManager.Current.PrimaryPlayer.Awards);
 				}
 				// Traitor events are raised only for local players.
 				if (playerInfo.Type == PlayerType.Local && traitorCount > 0)
@@ -260,14 +260,14 @@ namespace Curling09
 					if (takeouts > 3)
 						OnMatchEvent(MatchEventType.Takeout4, playerInfo);
 					if (currentTeam.IsPrimaryPlayer())
-						ScreenManager.Current.AwardManager.Progress(3, ScreenManager.Current.PrimaryPlayer.Awards, takeouts);
+						ScreenManager.Current.AwardManager.Progress(CurlingAwardManager.TAKEOUT_100, ScreenManager.Current.PrimaryPlayer.Awards, takeouts);
 					if (raiseTakeouts > 0)
 					{
 						OnMatchEvent(MatchEventType.RaiseTakeout1, playerInfo);
 						if (raiseTakeouts > 1)
 							OnMatchEvent(MatchEventType.RaiseTakeout2, playerInfo);
 						if (currentTeam.IsPrimaryPlayer())
-							ScreenManager.Current.AwardManager.Progress(4, ScreenManager.Current.PrimaryPlayer.Awards, raiseTakeouts);
+							ScreenManager.Current.AwardManager.Progress(CurlingAwardManager.RAISE_TAKEOUT, ScreenManager.Current.PrimaryPlayer.Awards, raiseTakeouts);
 					}
 				}
 				if (raises > 0)
@@ -367,7 +367,7 @@ namespace Curling09
 					if (player != null)
 						OnMatchEvent(MatchEventType.StealEnd, player);
 					if (team.IsPrimaryPlayer())
-						ScreenManager.Current.AwardManager.Unlock(2, ScreenManager.Current.PrimaryPlayer.Awards);
+						ScreenManager.Current.AwardManager.Unlock(CurlingAwardManager.STEAL_END, ScreenManager.Current.PrimaryPlayer.Awards);
 				}
 			}
 			else
@@ -377,7 +377,7 @@ namespace Curling09
 				if (player != null)
 					OnMatchEvent(MatchEventType.BlankEnd, player);
 				if (e.Target.HammerTeam.IsPrimaryPlayer())
-					ScreenManager.Current.AwardManager.Unlock(1, ScreenManager.Current.PrimaryPlayer.Awards);
+					ScreenManager.Current.AwardManager.Unlock(CurlingAwardManager.BLANK_END, ScreenManager.Current.PrimaryPlayer.Awards);
 			}
 
 			// The lists are cleared so nothing carries over into the next end.
