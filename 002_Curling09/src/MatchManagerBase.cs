@@ -2237,7 +2237,7 @@ namespace Curling09
                             info.Distance = distance;
                         }
                         // Stone is in guard area
-                        else if (stone.Position.Y + 2.4f < areaHouse.Center.Y)
+                        else if (stone.Position.Y + StonePhysics.RADIUS < areaHouse.Center.Y)
                         {
                             info.Value |= SheetPosition.Guard;
                             info.Distance = distance;

@@ -52,7 +52,7 @@ namespace Curling09
 			get
 			{
 				// Same radius as STONE_RADIUS in the AI steps; keep the two in step.
-				return 2.4f;
+				return StonePhysics.RADIUS;
 			}
 		}
 		#endregion

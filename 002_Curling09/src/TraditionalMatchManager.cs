@@ -124,10 +124,10 @@ namespace Curling09
 					if ((stone.PositionInfo.Value & SheetPosition.Guard) != 0)
 					{
 						// It's a center guard if the center of the stone is captured.
-						if (Math.Abs(stone.Position.X) <= 2.4f)
+						if (Math.Abs(stone.Position.X) <= StonePhysics.RADIUS)
 							moveToGuard = true;
 						// It's a biter if it lies just outside the house
-						if (stone.PositionInfo.Distance < (HOUSE_RADIUS + 4.8f))
+						if (stone.PositionInfo.Distance < (HOUSE_RADIUS + StonePhysics.DIAMETER))
 							pinchHit = true;
 					}
 				}
