@@ -14,8 +14,8 @@ namespace Curling09
 		/// <summary>
 		/// Button and house radii are half of their diameters in metres, converted to world units.
 		/// </summary>
-		private static float BUTTON_RADIUS = Conversions.MetersToUnits(0.3048f) / 2;
-		private static float HOUSE_RADIUS = Conversions.MetersToUnits(3.6576f) / 2;
+		private static float BUTTON_RADIUS = Conversions.MetersToUnits(Sheet.SheetDimensions.OneFoot) / 2;
+		private static float HOUSE_RADIUS = Conversions.MetersToUnits(Sheet.SheetDimensions.TwelveFoot) / 2;
 
 		private ShotTarget target;
 
