@@ -95,7 +95,7 @@ namespace Curling09
 			PlayerInfo playerInfo = currentShot.Player.Tag as PlayerInfo;
 			Team currentTeam = currentStone.Stone.Team;
 			StonePhysics origin;
-			StonePhysicsHistory info, info2;
+			StonePhysicsHistory info, originInfo;
 			foreach (var stone in Physics)
 			{
 				// Ignore inactive (unregistered) stones
@@ -170,8 +170,8 @@ namespace Curling09
 							// that was a guard, and that guard was hit by the thrown stone.
 							if (origin != null)
 							{
-								info2 = GetPreviousPhysics(origin);
-								if ((info2.PositionInfo.Value & SheetPosition.Guard) != 0)
+								originInfo = GetPreviousPhysics(origin);
+								if ((originInfo.PositionInfo.Value & SheetPosition.Guard) != 0)
 								{
 									origin = origin.InitialCollision;
 									if (origin != null && origin.Current)
