@@ -512,8 +512,7 @@ namespace Curling09
 		/// </summary>
 		private int IncreasingDistanceFromTee(StonePhysics x, StonePhysics y)
 		{
-			var d1 = x.PositionInfo.Distance;
-			return d1.CompareTo(y.PositionInfo.Distance);
+			return x.PositionInfo.Distance.CompareTo(y.PositionInfo.Distance);
 		}
 		
 		/// <summary>
