@@ -2387,24 +2387,21 @@ namespace Curling09
             switch (setting)
             {
                 case MatchSetting.NumberOfEnds:
-                    int rn = NumberOfEnds;
-                    if (value != rn)
+                    if (value != NumberOfEnds)
                     {
                         NumberOfEnds = value;
                         changed = true;
                     }
                     break;
                 case MatchSetting.NumberOfShotsPerTeam:
-                    int sp = NumberOfShotsPerTeam;
-                    if (value != sp)
+                    if (value != NumberOfShotsPerTeam)
                     {
                         NumberOfShotsPerTeam = value;
                         changed = true;
                     }
                     break;
                 case MatchSetting.ShotTimeout:
-                    int st = ShotTimeout;
-                    if (value != st)
+                    if (value != ShotTimeout)
                     {
                         ShotTimeout = value;
                         changed = true;
