@@ -2153,11 +2153,10 @@ namespace Curling09
 
                 // Randomize shooting order.
                 Random rand = new Random();
-                int non = shootingOrder.Count;
                 Team temp;
                 int randPos;
 
-                for (int i = non - 1; i > 0; i--)
+                for (int i = shootingOrder.Count - 1; i > 0; i--)
                 {
                     randPos = rand.Next(i + 1);
                     temp = shootingOrder[randPos];
