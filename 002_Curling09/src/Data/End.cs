@@ -187,8 +187,7 @@ namespace Curling09.Data
 
             if (NextShot())
             {
-                Shot shot = CurrentShot;
-                shot.Start();
+                CurrentShot.Start();
             }
         }
 
@@ -247,8 +246,7 @@ namespace Curling09.Data
 
             if (NextShot())
             {
-                Shot shot = CurrentShot;
-                shot.Start();
+                CurrentShot.Start();
             }
             else
                 Complete();

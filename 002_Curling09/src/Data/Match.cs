@@ -525,8 +525,7 @@ namespace Curling09.Data
             // The next end is prepared, or the match is completed when no ends are left.
             if (this.NextEnd())
             {
-                var next = this.CurrentEnd;
-                next.Prepare();
+                this.CurrentEnd.Prepare();
             }
             else
             {
