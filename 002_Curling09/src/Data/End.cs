@@ -121,7 +121,7 @@ namespace Curling09.Data
             score = new Result();
             // Odd ends get direction value 0 and even ends value 1, so direction alternates each
             // end.
-            direction = (EndDirection)(sequence % 2 == 0 ? 1 : 0);
+            direction = sequence % 2 == 0 ? EndDirection.RtoL : EndDirection.LtoR;
             shots = new List<Shot>();
             // -1 means no shot has started, so CurrentShot returns null until NextShot advances.
             currentShotIndex = -1;
