@@ -131,7 +131,7 @@ namespace Curling09
         {
             //  The manager needs to figure out who to give 1 to.
             toLeadNextEnd = null;
-            Data.Team giveScore = null;
+            Data.Team scoringTeam = null;
             float distance, lowest, lowestSum;
 
             switch (Scoring)
@@ -150,7 +150,7 @@ namespace Curling09
                         if (distance < lowest)
                         {
                             lowest = distance;
-                            giveScore = stone.Stone.Team;
+                            scoringTeam = stone.Stone.Team;
                         }
                     }
 
@@ -181,17 +181,17 @@ namespace Curling09
                         if (teamSums[t] < lowestSum)
                         {
                             lowestSum = teamSums[t];
-                            giveScore = t;
+                            scoringTeam = t;
                         }
                     }
                     break;
             }
 
-            if (giveScore != null)
+            if (scoringTeam != null)
             {
-                toLeadNextEnd = giveScore;
+                toLeadNextEnd = scoringTeam;
                 // The scoring team gets exactly 1 and also leads the next end.
-                e.Target.Score[giveScore] = 1;
+                e.Target.Score[scoringTeam] = 1;
             }
         }
 
