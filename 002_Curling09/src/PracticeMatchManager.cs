@@ -122,7 +122,7 @@ namespace Curling09
         protected override void OnShotCompleting(EventArgs<Shot> e)
         {
             // Go through each stone and remove it from play if it is no longer in play
-            SheetPosition? cover;
+            SheetPosition? position;
 
             foreach (StonePhysics stone in this.Physics)
             {
@@ -131,8 +131,8 @@ namespace Curling09
                     // Only active stones are checked, so the nullable result is read directly;
                     // stones outside the in-play area are moved off the sheet before the next
                     // shot.
-                    cover = this.CalculatePosition(stone).Value;
-                    if ((cover.Value & SheetPosition.InPlay) == 0)
+                    position = this.CalculatePosition(stone).Value;
+                    if ((position.Value & SheetPosition.InPlay) == 0)
                     {
                         this.RemoveStoneFromPlay(stone);
                     }
