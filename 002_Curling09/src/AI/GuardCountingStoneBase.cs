@@ -26,21 +26,21 @@ namespace Curling09.AI
             // checked in order.
             if (!decision.IsCounting)
                 return false;
-            TraditionalMatchManager m = (TraditionalMatchManager)decision.Manager;
+            TraditionalMatchManager manager = decision.Manager;
 
             Vector2 position;
             float coverage;
 
             for (int i = 0; i < decision.Counting; i++)
             {
-                m.ConvertToShotTablePosition(m.InHouse[i].Position, out position);
-                coverage = AIUtilities.GetStoneCoverage(position, m.CoverMap, ShotType.Takeout);
+                manager.ConvertToShotTablePosition(manager.InHouse[i].Position, out position);
+                coverage = AIUtilities.GetStoneCoverage(position, manager.CoverMap, ShotType.Takeout);
 
                 // Stones covered at least MinimumCoverage are skipped. The first uncovered stone
                 // whose guard validates is stored in stoneIndex.
                 if (coverage < MinimumCoverage)
                 {
-                    Action.TargetPosition = m.InHouse[i].Position;
+                    Action.TargetPosition = manager.InHouse[i].Position;
                     if (Action.Validate())
                     {
                         stoneIndex = i;
@@ -62,12 +62,12 @@ namespace Curling09.AI
         public override bool PerformAction()
         {
             CurlingDecision decision = AIUtilities.CurrentDecision;
-            TraditionalMatchManager m = (TraditionalMatchManager)decision.Manager;
+            TraditionalMatchManager manager = decision.Manager;
             // Resumes from the stoneIndex set by Validate, so Validate must run first. Later
             // stones are tried without the coverage check.
             while (stoneIndex < decision.Counting)
             {
-                Action.TargetPosition = m.InHouse[stoneIndex].Position;
+                Action.TargetPosition = manager.InHouse[stoneIndex].Position;
                 if (Action.PerformAction())
                     return true;
                 stoneIndex++;
