@@ -86,8 +86,8 @@ namespace Curling09.AI
 			{
 				// This is the number of shots already thrown, assuming one shot per stone in
 				// Physics.
-				var stonesRemaining = Manager.Physics.Length - Manager.ShotsRemaining;
-				FreeGuardRuleApplies = stonesRemaining < Manager.FreeGuardRuleCount;
+				var stonesThrown = Manager.Physics.Length - Manager.ShotsRemaining;
+				FreeGuardRuleApplies = stonesThrown < Manager.FreeGuardRuleCount;
 			}
 		}
 
