@@ -36,9 +36,8 @@ namespace Curling09
             ShotInfo shot;
 
             float[] rotationSettings = { 5.0f, -5.0f };
-            foreach (float newRotation in rotationSettings)
+            foreach (float rotation in rotationSettings)
             {
-                float rotation = newRotation;
                 // Angle steps 0.0025 between -0.02 and 0.02 and 0.005 outside, giving finer
                 // coverage near straight down the sheet.
                 for (float angle = -0.05f; angle < 0.05f; )
