@@ -131,9 +131,7 @@ namespace Curling09
                 // The step is per Update call, not per elapsed time, so a glide always takes ten
                 // updates. At 0.7 the broom has covered 30% of the way from previousOffset to
                 // offset.
-                var step = 0.1f;
-
-                currentSmoothing -= step;
+                currentSmoothing -= 0.1f;
 
                 if (currentSmoothing < 0.0f)
                     currentSmoothing = 0.0f;
