@@ -93,8 +93,8 @@ namespace Curling09
             Sheet sheet = ScreenManager.Current.MatchManager.Sheet;
             // Sheet length less the foot-line-to-back-line and back-line-to-tee-line distances,
             // placed along negative Z as the button.
-            float scl = sheet.Dimensions.Length - sheet.Dimensions.FootLineToBackLine - sheet.Dimensions.BackLineToTeeLine;
-            button = new Vector3(0, 0, -Conversions.MetersToUnits(scl));
+            float targetDistance = sheet.Dimensions.Length - sheet.Dimensions.FootLineToBackLine - sheet.Dimensions.BackLineToTeeLine;
+            button = new Vector3(0, 0, -Conversions.MetersToUnits(targetDistance));
 
             display = new Quad(GraphicsDevice);
             // 4.8 units across, the same 4.8 trimmed from the far side of the Y clamp in Update.
