@@ -268,7 +268,7 @@ namespace Curling09 {
         void AdjustHeight() {
             if (ValidateTargetMovement) {
                 // The broom lifts when its 1.2-radius circle overlaps stones. Each overlapping
-                // stone adds 1 - left/3.6, and the eased sum times 2.5 becomes the lift. The
+                // stone adds 1 - distance/3.6, and the eased sum times 2.5 becomes the lift. The
                 // moving stone and inactive stones are skipped.
                 height = 0;
                 CircularArea target = new CircularArea {
@@ -276,21 +276,21 @@ namespace Curling09 {
                     Radius = 1.2F,
                 };
                 ContainmentType type;
-                float left;
-                float value = 0;
+                float distance;
+                float intensity = 0;
 
                 foreach (StonePhysics stone in ScreenManager.Current.MatchManager.Physics) {
                     if (stone.Active && !stone.Current) {
-                        type = Utilities.Contains(target, stone, out left);
+                        type = Utilities.Contains(target, stone, out distance);
 
                         if (type != ContainmentType.Disjoint) {
-                            value += 1F - left / (1.2F + 2.4F);
+                            intensity += 1F - distance / (1.2F + StonePhysics.RADIUS);
                         }
                     }
                 }
 
-                if (value > 0) {
-                    height = 2.5F * TransitionManager.EaseOut(value, t => TransitionManager.Cubic(t));
+                if (intensity > 0) {
+                    height = 2.5F * TransitionManager.EaseOut(intensity, t => TransitionManager.Cubic(t));
                 }
             }
         }
