@@ -63,8 +63,8 @@ namespace Curling09
 
 			// Stone half-size is 2.4 simulation units scaled per axis, so stones stretch with the
 			// preview's aspect ratio.
-			stoneOffset.X = (int)(scale.X * 2.4f);
-			stoneOffset.Y = (int)(scale.Y * 2.4f);
+			stoneOffset.X = (int)(scale.X * StonePhysics.RADIUS);
+			stoneOffset.Y = (int)(scale.Y * StonePhysics.RADIUS);
 		}
 
 		public override void Draw(GameTime gameTime)
