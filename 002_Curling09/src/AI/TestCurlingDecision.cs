@@ -276,12 +276,12 @@ namespace Curling09.AI
 			#endregion
 			#endregion
 			#endregion
-			#region Any Hammer
-			var AnyHaveHammer = new dadooGames.AI.AnyStep() { ValidationCondition = NoHammerCondition };
-			RootSteps.Add(AnyHaveHammer);
+			#region No Hammer
+			var NoHammer = new dadooGames.AI.AnyStep() { ValidationCondition = NoHammerCondition };
+			RootSteps.Add(NoHammer);
 			#region Winning
 			var Winning = new dadooGames.AI.AnyStep() { ValidationCondition = WinningCondition };
-			AnyHaveHammer.Steps.Add(Winning);
+			NoHammer.Steps.Add(Winning);
 			#region If No Stones On Ice
 			var NoStonesOnIce3 = ConditionalAny(NoStonesCountingCondition,
 				ConditionalAny(WinningFinalEndCondition,
@@ -322,7 +322,7 @@ namespace Curling09.AI
 			#region Default
 			// Always-valid sibling placed after Winning within the no-hammer branch.
 			var Default = new dadooGames.AI.AnyStep() { ValidationCondition = AlwaysCondition };
-			AnyHaveHammer.Steps.Add(Default);
+			NoHammer.Steps.Add(Default);
 			#region If No Stones On Ice
 			var NoStonesOnIce4 = ConditionalAny(NoStonesCountingCondition,
 				new DrawBehindGuardStoneToTeeLine(),
