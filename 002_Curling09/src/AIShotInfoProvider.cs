@@ -52,7 +52,7 @@ namespace Curling09
 
             // Only the change to enabled triggers a shot; AutoResetEvent lets one wait through per
             // Set.
-            EnabledChanged += new EventHandler<EventArgs>((e, n) =>
+            EnabledChanged += new EventHandler<EventArgs>((sender, args) =>
                 {
                     if (Enabled)
                         performShot.Set();

@@ -129,7 +129,7 @@ namespace Curling09 {
 
             // Re-enabling the provider or repeating a practice shot moves stones under the broom
             // without any input, so the height is recomputed then as well.
-            var handler = new EventHandler((e, n) => { if (this.Enabled) { AdjustHeight(); } });
+            var handler = new EventHandler((sender, args) => { if (this.Enabled) { AdjustHeight(); } });
 
             this.EnabledChanged += new EventHandler<EventArgs>(handler);
 
