@@ -72,8 +72,8 @@ namespace Curling09
             if (Enabled)
             {
                 // No dead zone is applied, so small stick movements still count.
-                GamePadThumbSticks gamePad = GamePad.GetState(PlayerIndex, GamePadDeadZone.None).ThumbSticks;
-                current = this.Lefthanded ? gamePad.Right : gamePad.Left;
+                GamePadThumbSticks thumbSticks = GamePad.GetState(PlayerIndex, GamePadDeadZone.None).ThumbSticks;
+                current = this.Lefthanded ? thumbSticks.Right : thumbSticks.Left;
 
                 if (dy.Count == NUM_SAMPLES)
                 {
