@@ -31,8 +31,7 @@ namespace Curling09.AI
                 var position = new Vector2();
                 // 1.8288 metres beyond the button, which is half the 3.6576 m house diameter, so
                 // the line lies at the back edge of the house.
-                var lineYPosition = AIUtilities.CurrentDecision.Manager.Button.Y + Conversions.MetersToUnits(1.8288f);
-                position.Y = lineYPosition;
+                position.Y = AIUtilities.CurrentDecision.Manager.Button.Y + Conversions.MetersToUnits(1.8288f);
                 positions.Add(position);
 
                 var halfSheetWidth = Conversions.MetersToUnits(AIUtilities.CurrentDecision.Manager.Sheet.Dimensions.HalfWidth);
