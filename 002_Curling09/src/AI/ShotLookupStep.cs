@@ -105,11 +105,11 @@ namespace Curling09.AI
 			else
 			{
 				var manager = AIUtilities.CurrentDecision.Manager;
-				var vector = manager.Button - TargetPosition.Value;
+				var offset = manager.Button - TargetPosition.Value;
 
 				// The grid half-width is the button-to-target distance divided by the square root
 				// of 2. For example, a distance of 9.6 gives an extent of about 6.79.
-				extent = (float)(Math.Sqrt((Math.Pow(vector.X, 2d) + Math.Pow(vector.Y, 2d)) / 2d));
+				extent = (float)(Math.Sqrt((Math.Pow(offset.X, 2d) + Math.Pow(offset.Y, 2d)) / 2d));
 				// Don't bother if we're extremely close to the target stone
 				if (extent < 2.4f)
 					retVal = false;
