@@ -301,7 +301,7 @@ namespace Curling09 {
         public void Draw(GameTime gameTime, bool only3D) {
             if (Enabled) {
                 if (Camera != null) {
-                    Vector2 uiOffset = new Vector2(0, 0.1F);
+                    Vector2 broomOffset = new Vector2(0, 0.1F);
 
                     if (only3D == false) {
                         // The shadow quad is lifted 0.01 above the ice to avoid z-fighting. It is
@@ -317,7 +317,7 @@ namespace Curling09 {
                         GraphicsDevice.SamplerStates[0] = SamplerState.LinearClamp;
                     }
 
-                    var transform = Matrix.CreateTranslation(button.X + offset.X + uiOffset.X, button.Y + height, button.Z + offset.Y + uiOffset.Y);
+                    var transform = Matrix.CreateTranslation(button.X + offset.X + broomOffset.X, button.Y + height, button.Z + offset.Y + broomOffset.Y);
                     foreach (ModelMesh mesh in broom.Meshes) {
                         foreach (BasicEffect effect in mesh.Effects) {
                             effect.DiffuseColor = Color.LightGoldenrodYellow.ToVector3();
