@@ -129,7 +129,7 @@ namespace Curling09 {
 
             // Re-enabling the provider or repeating a practice shot moves stones under the broom
             // without any input, so the height is recomputed then as well.
-            var handler = new EventHandler((e, n) => { if (this.Enabled) { AdjustHeight(); } });
+            var handler = new EventHandler((sender, args) => { if (this.Enabled) { AdjustHeight(); } });
 
             this.EnabledChanged += new EventHandler<EventArgs>(handler);
 
@@ -268,7 +268,7 @@ namespace Curling09 {
         void AdjustHeight() {
             if (ValidateTargetMovement) {
                 // The broom lifts when its 1.2-radius circle overlaps stones. Each overlapping
-                // stone adds 1 - left/3.6, and the eased sum times 2.5 becomes the lift. The
+                // stone adds 1 - distance/3.6, and the eased sum times 2.5 becomes the lift. The
                 // moving stone and inactive stones are skipped.
                 height = 0;
                 CircularArea target = new CircularArea {
@@ -276,21 +276,21 @@ namespace Curling09 {
                     Radius = 1.2F,
                 };
                 ContainmentType type;
-                float left;
-                float value = 0;
+                float distance;
+                float intensity = 0;
 
                 foreach (StonePhysics stone in ScreenManager.Current.MatchManager.Physics) {
                     if (stone.Active && !stone.Current) {
-                        type = Utilities.Contains(target, stone, out left);
+                        type = Utilities.Contains(target, stone, out distance);
 
                         if (type != ContainmentType.Disjoint) {
-                            value += 1F - left / (1.2F + 2.4F);
+                            intensity += 1F - distance / (1.2F + StonePhysics.RADIUS);
                         }
                     }
                 }
 
-                if (value > 0) {
-                    height = 2.5F * TransitionManager.EaseOut(value, t => TransitionManager.Cubic(t));
+                if (intensity > 0) {
+                    height = 2.5F * TransitionManager.EaseOut(intensity, t => TransitionManager.Cubic(t));
                 }
             }
         }
@@ -301,7 +301,7 @@ namespace Curling09 {
         public void Draw(GameTime gameTime, bool only3D) {
             if (Enabled) {
                 if (Camera != null) {
-                    Vector2 uiOffset = new Vector2(0, 0.1F);
+                    Vector2 broomOffset = new Vector2(0, 0.1F);
 
                     if (only3D == false) {
                         // The shadow quad is lifted 0.01 above the ice to avoid z-fighting. It is
@@ -317,7 +317,7 @@ namespace Curling09 {
                         GraphicsDevice.SamplerStates[0] = SamplerState.LinearClamp;
                     }
 
-                    var transform = Matrix.CreateTranslation(button.X + offset.X + uiOffset.X, button.Y + height, button.Z + offset.Y + uiOffset.Y);
+                    var transform = Matrix.CreateTranslation(button.X + offset.X + broomOffset.X, button.Y + height, button.Z + offset.Y + broomOffset.Y);
                     foreach (ModelMesh mesh in broom.Meshes) {
                         foreach (BasicEffect effect in mesh.Effects) {
                             effect.DiffuseColor = Color.LightGoldenrodYellow.ToVector3();
