@@ -32,18 +32,18 @@ namespace Curling09.Net
         /// </summary>
         protected override void ReadInternal(PacketReader input)
         {
-            int num = input.ReadInt32();
+            int count = input.ReadInt32();
             Packet packet;
 
             // The check is done in long and compared against the bytes remaining, divided by four.
             // A negative or oversized count adds nothing, instead of reading past the packet.
             long remaining = (long)input.Length - input.Position;
-            if (num < 0 || num > remaining / sizeof(int))
+            if (count < 0 || count > remaining / sizeof(int))
             {
                 return;
             }
 
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < count; i++)
             {
                 packet = new Packet();
                 packet.TeamID = input.ReadInt32();
