@@ -70,7 +70,7 @@ namespace Curling09
                 var networkSessionResult =
                     NetworkSession.BeginCreate(SessionType,
                                                new SignedInGamer[] { SignedInGamer.SignedInGamers[ControllingPlayer.Value] },
-                                               4, 0, CreateSessionProperties,
+                                               NetworkUtilities.MaxGamers, 0, CreateSessionProperties,
                                                null, null);
 
                 // Display a message while we wait.
@@ -184,7 +184,7 @@ namespace Curling09
                         message.CancelText = Resources.No;
                         // The new screen copies this screen's create settings because this screen
                         // exits before the user answers.
-                        message.Accepted += (hf, n) =>
+                        message.Accepted += (sender, args) =>
                         {
                             var createSession = new CreateOrFindSessionScreen(NetworkAction.Create);
                             createSession.SessionType = this.SessionType;
