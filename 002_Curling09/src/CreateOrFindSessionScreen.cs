@@ -81,9 +81,9 @@ namespace Curling09
 
                 this.ScreenManager.AddScreen(wait, ControllingPlayer);
             }
-            catch (Exception x)
+            catch (Exception ex)
             {
-                exitException = x;
+                exitException = ex;
                 Exit();
             }
         }
@@ -123,9 +123,9 @@ namespace Curling09
 
                 Exit();
             }
-            catch (Exception x)
+            catch (Exception ex)
             {
-                exitException = x;
+                exitException = ex;
                 Exit();
             }
         }
@@ -150,9 +150,9 @@ namespace Curling09
 
                 this.ScreenManager.AddScreen(wait, ControllingPlayer);
             }
-            catch (Exception x) 
+            catch (Exception ex) 
             {
-                exitException = x;
+                exitException = ex;
                 Exit();
             }
         }
@@ -207,9 +207,9 @@ namespace Curling09
                     Exit();
                 }
             }
-            catch (Exception x)
+            catch (Exception ex)
             {
-                exitException = x;
+                exitException = ex;
                 Exit();
             }
         }
