@@ -78,9 +78,7 @@ namespace Curling09
             menu.ClearLayout();
 
             menu.Style.Width = (int)Math.Ceiling(width);
-            var result = menu.PerformLayout().Y + menu.Style.Margin.Y - menu.Style.Margin.W;            
-
-            return result;
+            return menu.PerformLayout().Y + menu.Style.Margin.Y - menu.Style.Margin.W;
         }
         
         protected override void DrawContent(GameTime gameTime)
