@@ -53,7 +53,7 @@ namespace Curling09
             endCount.EnabledForeColor = Color.White;
             endCount.Style.Padding = new Vector4(10, 0, 10, 0);
             // Ends range from 1 to 10; a manager value outside that range has no matching item.
-            for (int i = 1; i <= 10; i++)
+            for (int i = 1; i <= CurlingGame.MAX_ENDS; i++)
             {
                 endCount.AddItem(i, Conversions.ToString(i));
             }
@@ -90,7 +90,7 @@ namespace Curling09
             stoneCount.EnabledForeColor = Color.White;
             stoneCount.Style.Padding = new Vector4(10, 0, 10, 0);
             // Stones per team range from 1 to 8.
-            for (int i = 1; i <= 8; i++)
+            for (int i = 1; i <= CurlingGame.MAX_STONES; i++)
             {
                 stoneCount.AddItem(i, Conversions.ToString(i));
             }
