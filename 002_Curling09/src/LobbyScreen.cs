@@ -263,14 +263,14 @@ namespace Curling09
             if (!ScreenManager.MatchManager.IsLocal && ScreenManager.MatchManager.NetworkSession != null && ScreenManager.MatchManager.NetworkSession.IsHost)
             {
                 AddMessage(Resources.Lobby_RequireAdditionalTeams);
-                var waitingCallback = new System.EventHandler((e, n) =>
+                var waitingCallback = new System.EventHandler((sender, args) =>
                 {
                     if (State == ScreenState.Visible && this.ScreenManager.MatchManager != null && this.ScreenManager.MatchManager.Teams.Count < 2)
                     {
                         AddMessage(Resources.Lobby_RequireAdditionalTeams);
                     }
                 });
-                var cleanupCallback = new System.EventHandler((e, n) =>
+                var cleanupCallback = new System.EventHandler((sender, args) =>
                 {
                     // The interval is cleared when the screen is removed, so the reminder does not
                     // outlive the lobby.
@@ -297,7 +297,7 @@ namespace Curling09
                     PauseScreen pauseScreen = new PauseScreen();
                     this.ScreenManager.AddScreen(pauseScreen, controllingPlayer);
                 }
-                else if (this.ScreenManager.MatchManager.IsLocal && this.ScreenManager.MatchManager.Teams.Count < 4)
+                else if (this.ScreenManager.MatchManager.IsLocal && this.ScreenManager.MatchManager.Teams.Count < CurlingGame.MAX_TEAMS)
                 {
                     Curling09.Data.Team playerTeam = CreatePlayerTeam(controllingPlayer);
                     if (playerTeam != null)
@@ -341,7 +341,7 @@ namespace Curling09
                 // Add a new skip team option if the local game mode and the number of skips is < 4
                 if (isLocal && input.IsX(ControllingPlayer, out controllingPlayer))
                 {
-                    if (this.ScreenManager.MatchManager.Teams.Count < 4)
+                    if (this.ScreenManager.MatchManager.Teams.Count < CurlingGame.MAX_TEAMS)
                     {
                         if (settingsSoundEffect != null)
                         {
@@ -464,7 +464,7 @@ namespace Curling09
 
             if (isLocal)
             {
-                if (teamCount < 4)
+                if (teamCount < CurlingGame.MAX_TEAMS)
                 {
                     playerOption.Style.Visibility = 1.0f;
                 }
@@ -586,7 +586,7 @@ namespace Curling09
                 skipRectangle.Y += playerSize.Y + 10;
             }
 
-            if (isLocal && this.ScreenManager.MatchManager.Teams.Count < 4)
+            if (isLocal && this.ScreenManager.MatchManager.Teams.Count < CurlingGame.MAX_TEAMS)
             {
                 localJoin.Position = new Vector2(safeArea.Right - localJoin.Style.Width.GetValueOrDefault(), skipRectangle.Y);
                 localJoin.Draw(gameTime);
