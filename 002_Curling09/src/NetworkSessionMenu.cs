@@ -128,10 +128,10 @@ namespace Curling09
 				{
 					if (!hasDeterminedQOS && this.NetworkSession.QualityOfService.IsAvailable)
 					{
-						int value = (int)Math.Min(
+						int roundtripMilliseconds = (int)Math.Min(
 							MAX_QUALITYOFSERVICE, 
 							this.NetworkSession.QualityOfService.AverageRoundtripTime.TotalMilliseconds);
-						qualityOfService = value + Resources.Space + Resources.Milliseconds;
+						qualityOfService = roundtripMilliseconds + Resources.Space + Resources.Milliseconds;
 						hasDeterminedQOS = true;
 					}
 					return qualityOfService;
