@@ -101,9 +101,9 @@ namespace Curling09
                 Vector2 pos;
                 SimulationToScreen(target.Value, out pos);
 
-                pos.X -= (float)(cursor.Width / 2);
+                pos.X -= cursor.Width / 2;
                 // The cursor is anchored at its bottom centre, so the tip points at the target.
-                pos.Y -= (float)(cursor.Height);
+                pos.Y -= cursor.Height;
                 SpriteBatch.Draw(cursor, pos, EditCursor.Color);
             }
         }
