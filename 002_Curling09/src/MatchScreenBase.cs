@@ -1033,7 +1033,7 @@ namespace Curling09
             bool connectionLost = !gamePadState.IsConnected && input.GamePadWasConnected[index];
             // The sweeping speed is the average of both trigger pulse values. For example, 0.5 and
             // 0.1 give 0.3.
-            float vibrationAmount = (leftTriggerPulse.Value + rightTriggerPulse.Value) / 2.0F;
+            float sweepingSpeed = (leftTriggerPulse.Value + rightTriggerPulse.Value) / 2.0F;
 
             PlayerIndex playerIndexPressed;
             // Here && binds before ||, so a lost controller pauses the match even during a
@@ -1116,7 +1116,7 @@ namespace Curling09
                 // local updates.
                 if (localOnly && info.Type == PlayerType.Local && playerIndex == ((LocalPlayerInfo)info).PlayerIndex)
                 {
-                    ScreenManager.MatchManager.SweepingSpeed = vibrationAmount;
+                    ScreenManager.MatchManager.SweepingSpeed = sweepingSpeed;
                 }
 
                 // Always update the match
