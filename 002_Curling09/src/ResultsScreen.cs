@@ -379,10 +379,10 @@ namespace Curling09
             // For example, a 12-pixel wide glyph gives 10 * 2 + 12 = 32 pixels across.
             Vector2 endScoreMeasure = this.endScoreFont.MeasureString(0.ToString());
             Point endScoreDim = new Point();
-            endScoreDim.X = (int)(this.cellPadding.X * 2 +
-                                  (int)Math.Ceiling(endScoreMeasure.X));
-            endScoreDim.Y = (int)(this.cellPadding.Y * 2 +
-                                  (int)Math.Ceiling(endScoreMeasure.Y));
+            endScoreDim.X = this.cellPadding.X * 2 +
+                                  (int)Math.Ceiling(endScoreMeasure.X);
+            endScoreDim.Y = this.cellPadding.Y * 2 +
+                                  (int)Math.Ceiling(endScoreMeasure.Y);
  
             int captureGap = 10;
             int gridHeight = (endScoreDim.Y + this.cellMargin.Y) * this.numRows;
