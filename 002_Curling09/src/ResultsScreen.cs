@@ -524,7 +524,7 @@ namespace Curling09
  
             // The old index is kept so the navigation sound plays only when the selection actually
             // moves. Presses at either end of the range stay silent.
-            int tmpCurrent = this.currentIndex;
+            int previousIndex = this.currentIndex;
  
             // Any player can step between ends. The index is clamped to the range 0 to
             // lastEndIndex - 1.
@@ -537,7 +537,7 @@ namespace Curling09
                 this.currentIndex = Math.Max(this.currentIndex - 1, 0);
             }
  
-            if (tmpCurrent != this.currentIndex)
+            if (previousIndex != this.currentIndex)
             {
                 this.navigationSound.Play();
             }
