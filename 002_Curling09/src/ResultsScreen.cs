@@ -36,7 +36,7 @@ namespace Curling09
  
         MatchManagerBase matchManager;
         EndData[] data;
-        int lastEndIndex;
+        int endColumnCount;
         int currentIndex;
  
         SpriteBatch spriteBatch;
@@ -134,11 +134,11 @@ namespace Curling09
  
             data = new EndData[numEnds];
  
-            // lastEndIndex holds the column count, not an index. Navigation clamps to lastEndIndex
-            // - 1.
-            lastEndIndex = numEnds;
+            // endColumnCount holds the column count, not an index. Navigation clamps to
+            // endColumnCount - 1.
+            endColumnCount = numEnds;
             // The view starts on the last column, so the most recent end is shown first.
-            currentIndex = lastEndIndex - 1;
+            currentIndex = endColumnCount - 1;
  
             bool isExtra = false;
  
@@ -527,10 +527,10 @@ namespace Curling09
             int previousIndex = this.currentIndex;
  
             // Any player can step between ends. The index is clamped to the range 0 to
-            // lastEndIndex - 1.
+            // endColumnCount - 1.
             if (input.IsRight(null, out playerIndex))
             {
-                this.currentIndex = Math.Min(this.currentIndex + 1, this.lastEndIndex - 1);
+                this.currentIndex = Math.Min(this.currentIndex + 1, this.endColumnCount - 1);
             }
             else if (input.IsLeft(null, out playerIndex))
             {
