@@ -102,20 +102,20 @@ namespace Curling09
             }
 
             // determine offset fot the shooting order
-            string temp = String.Empty;
+            string widestEndText = String.Empty;
             switch (MatchManager.MatchType)
             {
-                case MatchType.Traditional: temp = Resources.End_Traditional; break;
-                case MatchType.Targets: temp = Resources.End_Targets; break;
-                case MatchType.Skins: temp = Resources.End_Skins; break;
+                case MatchType.Traditional: widestEndText = Resources.End_Traditional; break;
+                case MatchType.Targets: widestEndText = Resources.End_Targets; break;
+                case MatchType.Skins: widestEndText = Resources.End_Skins; break;
             }
             // The width is measured with "99", so the team entries sit at the same X from end 1
             // through end 99 and don't shift as the end number grows.
-            temp += Resources.Space + "99"; // leave space for two-digit ends
+            widestEndText += Resources.Space + "99"; // leave space for two-digit ends
             endOffset = new Vector2();
             // The 5 pixel gap is added after the measurement. endOffset becomes an absolute
             // position only once endPosition is added below.
-            endOffset.X = endFont.MeasureString(temp).X + 5;
+            endOffset.X = endFont.MeasureString(widestEndText).X + 5;
             
             bounds = new Rectangle();
             bounds.X = safeArea.X;
