@@ -256,13 +256,13 @@ namespace Curling09
 
                     if (currentTeamID.HasValue && currentTeamID.Value == team.ID && !ScreenManager.Current.VisualAssistance)
                     {
-                        Vector2 textPos = entry.IconPosition;
-                        textPos.X += 7;
-                        textPos.Y += 9;
+                        Vector2 indicatorPosition = entry.IconPosition;
+                        indicatorPosition.X += 7;
+                        indicatorPosition.Y += 9;
                         // The indicator is drawn dark on the team using TEAM_COLORS[1] and white
                         // on every other team.
                         Color indicatorColor = (entry.Color == CurlingGame.TEAM_COLORS[1] ? Color.Black.WithAlpha(0.75f) : Color.White);
-                        SpriteBatch.Draw(currentIndicator, textPos, indicatorColor);
+                        SpriteBatch.Draw(currentIndicator, indicatorPosition, indicatorColor);
                     }
 
                     SpriteBatch.DrawString(scoreFont, entry.Text, entry.TextPosition, team.Active ? textColor : Color.Gray);
