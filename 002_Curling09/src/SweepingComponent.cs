@@ -44,11 +44,11 @@ namespace Curling09
             background = content.Load<Texture2D>(@"HUD/input-sweeping");
             bar = content.Load<Texture2D>(@"HUD/input-sweeping-bar");
 
-            Rectangle r = Game.GraphicsDevice.Viewport.TitleSafeArea;
+            Rectangle safeArea = Game.GraphicsDevice.Viewport.TitleSafeArea;
             // Centred horizontally in the title-safe area, with its top 20 pixels above the area's
             // bottom edge.
-            position.X = r.X + (r.Width - background.Width) / 2;
-            position.Y = r.Bottom - 20;
+            position.X = safeArea.X + (safeArea.Width - background.Width) / 2;
+            position.Y = safeArea.Bottom - 20;
             
             barPosition = position;
             // The bar is inset 8 pixels right and 3 pixels down inside the background.
