@@ -86,13 +86,13 @@ namespace Curling09
         /// <returns>The match settings text.</returns>
         protected override string GetMatchSettingsText(MatchManagerBase manager)
         {
-            TargetMatchManager manage = manager as TargetMatchManager;
+            TargetMatchManager targetManager = manager as TargetMatchManager;
             // Format items are used out of order: {5} is the scoring label and {4} is the scoring
             // name. NumberOfEndsCompleted is zero-based, so 1 is added for display.
             return string.Format("{0}\n{1} {2} of {3}\n{5}: {4}",
                 Resources.Menu_Main_Targets,
                 Resources.End_Targets, manager.NumberOfEndsCompleted + 1, manager.NumberOfEnds,
-                manage.Scoring == TargetMatchScoring.AverageDistance ? Resources.Lobby_TargetScoring_AverageDistance : Resources.Lobby_TargetScoring_Closest,
+                targetManager.Scoring == TargetMatchScoring.AverageDistance ? Resources.Lobby_TargetScoring_AverageDistance : Resources.Lobby_TargetScoring_Closest,
                 Resources.Lobby_TargetScoring
             );
         }
