@@ -111,7 +111,7 @@ namespace Curling09
 
 			// Broom and camera prompts are swapped by this setting, so the text names the correct
 			// stick. When no value is set it defaults to false.
-			bool moveCameraRight = controllerOptions.MoveWithRightThumbStick.GetValueOrDefault();
+			bool moveWithRightStick = controllerOptions.MoveWithRightThumbStick.GetValueOrDefault();
 
 			float overlayTransparency = 0f;
 			TimerTutorialStep timerStep;
@@ -127,7 +127,7 @@ namespace Curling09
 			matchManager.AddStep(screenStep);
 
 			screenStep = new GameScreenTutorialStep();
-			screenStep.GameScreen = new TimedTextScreen(moveCameraRight ? Resources.Tutorial_MoveBroomRight : Resources.Tutorial_MoveBroomLeft)
+			screenStep.GameScreen = new TimedTextScreen(moveWithRightStick ? Resources.Tutorial_MoveBroomRight : Resources.Tutorial_MoveBroomLeft)
 			{
 				Milliseconds = defaultTimerDuration,
 				OverlayTransparency = 0f,
@@ -202,7 +202,7 @@ namespace Curling09
 
 
 			screenStep = new GameScreenTutorialStep();
-			screenStep.GameScreen = new TimedTextScreen(moveCameraRight ? Resources.Tutorial_MoveCameraLeft : Resources.Tutorial_MoveCameraRight)
+			screenStep.GameScreen = new TimedTextScreen(moveWithRightStick ? Resources.Tutorial_MoveCameraLeft : Resources.Tutorial_MoveCameraRight)
 			{
 				Milliseconds = defaultTimerDuration,
 				OverlayTransparency = 0f,
