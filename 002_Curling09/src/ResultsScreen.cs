@@ -36,7 +36,7 @@ namespace Curling09
  
         MatchManagerBase matchManager;
         EndData[] data;
-        int lastEndIndex;
+        int endColumnCount;
         int currentIndex;
  
         SpriteBatch spriteBatch;
@@ -134,11 +134,11 @@ namespace Curling09
  
             data = new EndData[numEnds];
  
-            // lastEndIndex holds the column count, not an index. Navigation clamps to lastEndIndex
-            // - 1.
-            lastEndIndex = numEnds;
+            // endColumnCount holds the column count, not an index. Navigation clamps to
+            // endColumnCount - 1.
+            endColumnCount = numEnds;
             // The view starts on the last column, so the most recent end is shown first.
-            currentIndex = lastEndIndex - 1;
+            currentIndex = endColumnCount - 1;
  
             bool isExtra = false;
  
@@ -379,10 +379,10 @@ namespace Curling09
             // For example, a 12-pixel wide glyph gives 10 * 2 + 12 = 32 pixels across.
             Vector2 endScoreMeasure = this.endScoreFont.MeasureString(0.ToString());
             Point endScoreDim = new Point();
-            endScoreDim.X = (int)(this.cellPadding.X * 2 +
-                                  (int)Math.Ceiling(endScoreMeasure.X));
-            endScoreDim.Y = (int)(this.cellPadding.Y * 2 +
-                                  (int)Math.Ceiling(endScoreMeasure.Y));
+            endScoreDim.X = this.cellPadding.X * 2 +
+                                  (int)Math.Ceiling(endScoreMeasure.X);
+            endScoreDim.Y = this.cellPadding.Y * 2 +
+                                  (int)Math.Ceiling(endScoreMeasure.Y);
  
             int captureGap = 10;
             int gridHeight = (endScoreDim.Y + this.cellMargin.Y) * this.numRows;
@@ -524,20 +524,20 @@ namespace Curling09
  
             // The old index is kept so the navigation sound plays only when the selection actually
             // moves. Presses at either end of the range stay silent.
-            int tmpCurrent = this.currentIndex;
+            int previousIndex = this.currentIndex;
  
             // Any player can step between ends. The index is clamped to the range 0 to
-            // lastEndIndex - 1.
+            // endColumnCount - 1.
             if (input.IsRight(null, out playerIndex))
             {
-                this.currentIndex = Math.Min(this.currentIndex + 1, this.lastEndIndex - 1);
+                this.currentIndex = Math.Min(this.currentIndex + 1, this.endColumnCount - 1);
             }
             else if (input.IsLeft(null, out playerIndex))
             {
                 this.currentIndex = Math.Max(this.currentIndex - 1, 0);
             }
  
-            if (tmpCurrent != this.currentIndex)
+            if (previousIndex != this.currentIndex)
             {
                 this.navigationSound.Play();
             }
