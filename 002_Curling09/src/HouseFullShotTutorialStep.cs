@@ -22,8 +22,8 @@ namespace Curling09
 		{
 			// If the shot did not finish in the house.
 			StonePhysics stone = MatchManager.Physics[args.Target.Stone.Sequence];
-			float layer;
-			ContainmentType containment = Utilities.Contains(MatchManager.HouseArea, stone, out layer);
+			float distance;
+			ContainmentType containment = Utilities.Contains(MatchManager.HouseArea, stone, out distance);
 			return containment == ContainmentType.Disjoint;
 		}
 
