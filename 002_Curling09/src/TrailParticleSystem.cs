@@ -96,14 +96,14 @@ namespace Curling09
             else
                 if (freeIndex == 1)
             {
-                Vector3 axis1 = Vector3.Normalize(position - initialPosition);
-                this.paramUpAxis.SetValue(axis1);
+                Vector3 upAxis = Vector3.Normalize(position - initialPosition);
+                this.paramUpAxis.SetValue(upAxis);
 
                 // The right axis is the up axis turned a quarter turn about Y, so it stays
                 // perpendicular to the direction of travel.
                 Matrix rotation90 = Matrix.CreateRotationY(-MathHelper.PiOver2);
-                Vector3 axis2 = Vector3.TransformNormal(axis1, rotation90);
-                this.paramRightAxis.SetValue(axis2);
+                Vector3 rightAxis = Vector3.TransformNormal(upAxis, rotation90);
+                this.paramRightAxis.SetValue(rightAxis);
             }
 
             // Once every slot is used, further points are dropped and the trail stops growing
@@ -172,14 +172,14 @@ namespace Curling09
         {
             vertices = new TrailParticleVertex[numParticles * 2];
 
-            TrailParticleVertex vt1 = new TrailParticleVertex(Vector3.Zero, true);
-            TrailParticleVertex vt2 = new TrailParticleVertex(Vector3.Zero, false);
+            TrailParticleVertex leftVertex = new TrailParticleVertex(Vector3.Zero, true);
+            TrailParticleVertex rightVertex = new TrailParticleVertex(Vector3.Zero, false);
 
             int k = 0;
             for (int i = 0; i < numParticles; i++)
             {
-                vertices[k++] = vt1;
-                vertices[k++] = vt2;
+                vertices[k++] = leftVertex;
+                vertices[k++] = rightVertex;
             }
 
             vertexDeclaration = new VertexDeclaration(
