@@ -70,14 +70,14 @@ namespace Curling09
         /// </summary>
         public static Vector2[] ToStoneNeighborhood(Vector2 position)
         {
-            float o = 3.6f;
+            float offset = 3.6f;
             return new Vector2[]
             {
                 position,
-                new Vector2(position.X + o, position.Y - o),
-                new Vector2(position.X + o, position.Y + o),
-                new Vector2(position.X - o, position.Y - o),
-                new Vector2(position.X - o, position.Y + o)
+                new Vector2(position.X + offset, position.Y - offset),
+                new Vector2(position.X + offset, position.Y + offset),
+                new Vector2(position.X - offset, position.Y - offset),
+                new Vector2(position.X - offset, position.Y + offset)
             };
         }
 
