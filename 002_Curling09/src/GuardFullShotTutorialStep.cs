@@ -32,7 +32,7 @@ namespace Curling09
                 {
                     // The 2.4 margin is compared against the stone's centre Y, so the stone's full
                     // body must be short of the house centre.
-                    if (stone.Position.Y + 2.4f < MatchManager.HouseArea.Center.Y)
+                    if (stone.Position.Y + StonePhysics.RADIUS < MatchManager.HouseArea.Center.Y)
                     {
                         result = false;
                     }

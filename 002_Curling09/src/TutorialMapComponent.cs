@@ -36,8 +36,8 @@ namespace Curling09
 
             // Stone icons are 2.4 map units across the half size, so a scale of 10 gives an offset
             // of 24 and a 48 pixel icon.
-            stoneOffset.X = (int)(scale.X * 2.4f);
-            stoneOffset.Y = (int)(scale.Y * 2.4f);
+            stoneOffset.X = (int)(scale.X * StonePhysics.RADIUS);
+            stoneOffset.Y = (int)(scale.Y * StonePhysics.RADIUS);
         }
 
         protected override void DrawManagerSpecificInformation()
