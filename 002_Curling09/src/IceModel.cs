@@ -31,14 +31,14 @@ namespace Curling09
         {
             // Sheet length and width converted to world units; z runs down the sheet and x across
             // it.
-            var z = Conversions.MetersToUnits(this.MatchSheet.Length);
-            var x = Conversions.MetersToUnits(this.MatchSheet.Width);
+            var sheetLength = Conversions.MetersToUnits(this.MatchSheet.Length);
+            var sheetWidth = Conversions.MetersToUnits(this.MatchSheet.Width);
 
             #region surface
             this.surface = new Quad(this.GraphicsDevice);
-            this.surface.Scale = new Vector3(x, 0, z);
+            this.surface.Scale = new Vector3(sheetWidth, 0, sheetLength);
             // Centred at half the length so the quad spans from zero to minus the sheet length.
-            this.surface.Position = new Vector3(0, 0, -z / 2);
+            this.surface.Position = new Vector3(0, 0, -sheetLength / 2);
             // Rotating minus a quarter turn about X lays each quad flat on the ice plane.
             this.surface.Rotation = new Vector3(MathHelper.PiOver2 * -1, 0, 0);
             this.surface.DiffuseTexture = this.Content.Load<Texture2D>("Models/Ice/base");
@@ -51,7 +51,7 @@ namespace Curling09
             this.farHouse.MaxAnisotropy = 4;
             this.farHouse.DiffuseTexture = this.Content.Load<Texture2D>("Models/Ice/rings-blue-red");
             // 3.6576 metres is the house diameter, so the ring texture covers the full house.
-            this.farHouse.Scale = new Vector3(Conversions.MetersToUnits(3.6576f), 0, Conversions.MetersToUnits(3.6576f));
+            this.farHouse.Scale = new Vector3(Conversions.MetersToUnits(Data.Sheet.SheetDimensions.TwelveFoot), 0, Conversions.MetersToUnits(Data.Sheet.SheetDimensions.TwelveFoot));
             // The far tee sits this far from the near end: the sheet length minus the foot-to-back
             // and back-to-tee distances.
             this.farHouse.Position = new Vector3(0, 0, -Conversions.MetersToUnits(this.MatchSheet.Length - this.MatchSheet.FootLineToBackLine - this.MatchSheet.BackLineToTeeLine));
@@ -96,10 +96,10 @@ namespace Curling09
             this.farLines = new Quad(this.GraphicsDevice);
             this.farLines.MaxAnisotropy = 8;
             // A square-texture strip two sheet-widths long, as is nearLines.
-            this.farLines.Scale = new Vector3(x, 0, x * 2);
+            this.farLines.Scale = new Vector3(sheetWidth, 0, sheetWidth * 2);
             // Centred one sheet-width beyond the play area, so the strip starts at the play-area
             // edge.
-            this.farLines.Position = new Vector3(0, 0, -playArea.Y - x);
+            this.farLines.Position = new Vector3(0, 0, -playArea.Y - sheetWidth);
             this.farLines.Rotation = this.surface.Rotation;
             this.farLines.DiffuseTexture = this.Content.Load<Texture2D>("Models/Ice/far-lines");
             #endregion far lines
@@ -108,29 +108,29 @@ namespace Curling09
             this.nearLines.MaxAnisotropy = 8;
             this.nearLines.Scale = this.farLines.Scale;
             // Ends one sheet-width short of the near hog line, counting from the near end.
-            this.nearLines.Position = new Vector3(0, 0, -Conversions.MetersToUnits(this.MatchSheet.FootLineToBackLine + this.MatchSheet.BackLineToTeeLine + this.MatchSheet.TeeLineToHogLine) + x);
+            this.nearLines.Position = new Vector3(0, 0, -Conversions.MetersToUnits(this.MatchSheet.FootLineToBackLine + this.MatchSheet.BackLineToTeeLine + this.MatchSheet.TeeLineToHogLine) + sheetWidth);
             this.nearLines.Rotation = this.farLines.Rotation;
             this.nearLines.DiffuseTexture = this.Content.Load<Texture2D>("Models/Ice/near-lines");
             #endregion near lines
             #region middle lines
             this.middleLines = new Quad(this.GraphicsDevice);
             this.middleLines.MaxAnisotropy = 8;
-            this.middleLines.Position = new Vector3(0, 0, -z / 2);
+            this.middleLines.Position = new Vector3(0, 0, -sheetLength / 2);
             // Spans the length between the two hog-line zones: sheet length minus twice
             // foot-to-hog.
-            this.middleLines.Scale = new Vector3(x, 0, Conversions.MetersToUnits(this.MatchSheet.Length - (this.MatchSheet.FootLineToBackLine + this.MatchSheet.BackLineToTeeLine + this.MatchSheet.TeeLineToHogLine) * 2));
+            this.middleLines.Scale = new Vector3(sheetWidth, 0, Conversions.MetersToUnits(this.MatchSheet.Length - (this.MatchSheet.FootLineToBackLine + this.MatchSheet.BackLineToTeeLine + this.MatchSheet.TeeLineToHogLine) * 2));
             this.middleLines.Rotation = this.farLines.Rotation;
             this.middleLines.DiffuseTexture = this.Content.Load<Texture2D>("Models/Ice/center-lines");
             this.middleLines.TextureScale = new Vector2(1, 18.5f);
             #endregion middle lines
             // Distance in units from a sheet end to its hog line.
-            var length = Conversions.MetersToUnits(this.MatchSheet.FootLineToBackLine + this.MatchSheet.BackLineToTeeLine + this.MatchSheet.TeeLineToHogLine);
+            var footLineToHogLine = Conversions.MetersToUnits(this.MatchSheet.FootLineToBackLine + this.MatchSheet.BackLineToTeeLine + this.MatchSheet.TeeLineToHogLine);
             #region near foot
             this.nearFoot = new Quad(this.GraphicsDevice);
             this.nearFoot.MaxAnisotropy = 8;
             // The end strip covers the hog-line distance minus the two sheet-widths that the line
             // strips use.
-            this.nearFoot.Scale = new Vector3(x, 0, length - (x * 2));
+            this.nearFoot.Scale = new Vector3(sheetWidth, 0, footLineToHogLine - (sheetWidth * 2));
             this.nearFoot.Position = new Vector3(0, 0, -(this.nearFoot.Scale.Z / 2));
             this.nearFoot.Rotation = this.farLines.Rotation;
             this.nearFoot.DiffuseTexture = this.Content.Load<Texture2D>("Models/Ice/near-foot");
@@ -140,7 +140,7 @@ namespace Curling09
             this.farFoot.MaxAnisotropy = 8;
             this.farFoot.Scale = this.nearFoot.Scale;
             // Mirrors nearFoot, measured back from the far end of the sheet.
-            this.farFoot.Position = new Vector3(0, 0, -(z - this.farFoot.Scale.Z / 2));
+            this.farFoot.Position = new Vector3(0, 0, -(sheetLength - this.farFoot.Scale.Z / 2));
             this.farFoot.Rotation = this.nearFoot.Rotation;
             this.farFoot.DiffuseTexture = this.Content.Load<Texture2D>("Models/Ice/far-foot");
             #endregion far foot
