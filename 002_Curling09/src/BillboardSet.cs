@@ -74,10 +74,9 @@ namespace Curling09
             int currentIndex = 0;
             foreach (Vector3 pos in list)
             {
-                Vector3 position = new Vector3(pos.X, pos.Y, pos.Z);
                 // All four corners share the billboard centre; the effect is expected to spread
                 // them using the texture coordinates and RotationAxis.
-                topLeftVertex.Position = topRightVertex.Position = bottomRightVertex.Position = bottomLeftVertex.Position = position;
+                topLeftVertex.Position = topRightVertex.Position = bottomRightVertex.Position = bottomLeftVertex.Position = pos;
                 // The normal is not a surface normal here: it carries fixed values of 70 plus a
                 // random 0-1 value per billboard, which the effect reads as per-billboard data.
                 Vector3 randomNormal = new Vector3(70, 70, (float)rand.NextDouble());
