@@ -66,12 +66,11 @@ namespace Curling09
       ContentManager content = Game.Content;
       font = content.Load<SpriteFont>("HUD/song-font");
       icon = content.Load<Texture2D>("HUD/song-icon");
-      int x = 10;
       // The icon sits 40 pixels left of Position; text ends 10 pixels further left and is
       // right-aligned to that point.
       iconPosition = new Vector2(Position.X - 40f - icon.Width, Position.Y);
       textPosition = iconPosition;
-      textPosition.X -= x;
+      textPosition.X -= 10;
       textPosition.Y -= 5f;
       // Without an audio manager at load time, song changes are never shown.
       if (ScreenManager.Current != null && ScreenManager.Current.AudioManager != null)
