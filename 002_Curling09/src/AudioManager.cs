@@ -186,8 +186,7 @@ namespace Curling09
             {
                 // The transition value scales the user's volume; the result is clamped to the 0 to
                 // 1 range MediaPlayer accepts.
-                float num = TransitionManager[fadeOutTransition.Value] * MusicVolume;
-                MediaPlayer.Volume = Math.Max(0, Math.Min(1, num));
+                MediaPlayer.Volume = Math.Max(0, Math.Min(1, TransitionManager[fadeOutTransition.Value] * MusicVolume));
                 // No song is started while a fade is running.
                 return;
             }
