@@ -35,28 +35,28 @@ namespace Curling09
 
 			// DrawButton 
 			Award a = new Award();
-			a.ID = 0;
+			a.ID = DRAW_BUTTON;
 			a.Name = AwardResources.DrawButton_Name;
 			a.Description = AwardResources.DrawButton_Description;
 			GameAwards.Add(a);
 
 			// Blank End
 			a = new Award();
-			a.ID = 1;
+			a.ID = BLANK_END;
 			a.Name = AwardResources.BlankEnd_Name;
 			a.Description = AwardResources.BlankEnd_Description;
 			GameAwards.Add(a);
 
 			// Steal End
 			a = new Award();
-			a.ID = 2;
+			a.ID = STEAL_END;
 			a.Name = AwardResources.StealEnd_Name;
 			a.Description = AwardResources.StealEnd_Description;
 			GameAwards.Add(a);
 
 			// Takeout 100
 			a = new Award();
-			a.ID = 3;
+			a.ID = TAKEOUT_100;
 			// Goal is the total count needed and Increment the progress step; 100 takeouts
 			// progress in steps of 10.
 			a.Goal = 100;
@@ -67,7 +67,7 @@ namespace Curling09
 
 			// Raise Takeout
 			a = new Award();
-			a.ID = 4;
+			a.ID = RAISE_TAKEOUT;
 			a.Goal = 5;
 			a.Increment = 1;
 			a.Name = AwardResources.RaiseTakeout_Name;
@@ -76,7 +76,7 @@ namespace Curling09
 
 			// Practice 50
 			a = new Award();
-			a.ID = 5;
+			a.ID = PRACTICE_50;
 			a.Goal = 50;
 			a.Increment = 10;
 			a.Name = AwardResources.Practice50_Name;
@@ -85,7 +85,7 @@ namespace Curling09
 
 			// In Target
 			a = new Award();
-			a.ID = 6;
+			a.ID = IN_TARGET_10;
 			a.Goal = 10;
 			a.Increment = 1;
 			a.Name = AwardResources.InTarget10_Name;
@@ -94,8 +94,6 @@ namespace Curling09
 			
 			// All Medals
 			a = new Award();
-			// Uses the constant where the others use literals; keep each literal equal to its
-			// constant.
 			a.ID = ALL_MEDALS;
 			a.Name = AwardResources.AllMedals_Name;
 			a.Description = AwardResources.AllMedals_Description;
