@@ -31,7 +31,7 @@ namespace Curling09
 
 			// Only the first 20 event types get a cell; each MatchEventType value is also its cell
 			// index and its frame in the medal sprite sheet.
-			for (int i = 0; i < 20; i++)
+			for (int i = 0; i < MedalResourceManager.MAX_MEDALS; i++)
 			{
 				MatchEventType medal = (MatchEventType)i;
 				int count = counts[medal];
