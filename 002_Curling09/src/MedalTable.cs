@@ -80,18 +80,18 @@ namespace Curling09
 			icon.Width = 32;
 			icon.Height = 34;
 
-			Rectangle r = icon;
+			Rectangle destination = icon;
 
 			if (selected)
 			{
 				// Selected icons grow by 12 pixels on each side, to 56x58, and shift left 5 and
 				// down 2, so they spill past the cell.
-				r.Inflate(12, 12);
-				r.X -= 5;
-				r.Y += 2;
+				destination.Inflate(12, 12);
+				destination.X -= 5;
+				destination.Y += 2;
 			}
 
-			SpriteBatch.Draw(medals, r, source, Color.White.WithAlpha(!selected && content.Count == 0 ? 0.3f : 1.0f));
+			SpriteBatch.Draw(medals, destination, source, Color.White.WithAlpha(!selected && content.Count == 0 ? 0.3f : 1.0f));
 
 			Vector2 position = new Vector2()
 			{
