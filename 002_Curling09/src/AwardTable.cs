@@ -82,13 +82,13 @@ namespace Curling09
 				return;
 
 			// An award counts as unlocked only when its Unlocked value is set.
-			var unlocked = content.Unlocked.HasValue;
+			var isUnlocked = content.Unlocked.HasValue;
 
 			// Both sprite sheets are indexed by AwardID, so locked and unlocked icons must share
 			// the same layout.
-			var source = unlocked ? unlockedData[content.AwardID] : lockedData[content.AwardID];
+			var source = isUnlocked ? unlockedData[content.AwardID] : lockedData[content.AwardID];
 
-			SpriteBatch.Draw(unlocked ? this.unlocked : this.locked, bounds, source, Color.White);
+			SpriteBatch.Draw(isUnlocked ? this.unlocked : this.locked, bounds, source, Color.White);
 		}
 		protected override void DrawCellBackground(GameTime gameTime, AwardProgress content, ref Rectangle bounds, bool selected)
 		{
