@@ -179,9 +179,9 @@ namespace Curling09
             // place.
             if (cellContent != null)
             {
-                Award a = ScreenManager.Current.AwardManager.ByID(cellContent.AwardID);
-                awardName.Text = a.Name;
-                awardDescription.Text = a.Description;
+                Award award = ScreenManager.Current.AwardManager.ByID(cellContent.AwardID);
+                awardName.Text = award.Name;
+                awardDescription.Text = award.Description;
                 // A null unlock date means locked; otherwise the short date it was awarded is
                 // shown.
                 string status = cellContent.Unlocked == null ?
@@ -189,8 +189,8 @@ namespace Curling09
                                     Resources.Awarded + Resources.Space + cellContent.Unlocked.Value.ToShortDateString();
                 // Progress such as "(3/10)" appears only for locked awards with a goal other than
                 // 1, since a one-step award has nothing partial to show.
-                if (a.Goal != 1 && cellContent.Unlocked == null)
-                    status += " ("+cellContent.Progress+ "/" + a.Goal+ ")";
+                if (award.Goal != 1 && cellContent.Unlocked == null)
+                    status += " ("+cellContent.Progress+ "/" + award.Goal+ ")";
                 awardStatus.Text = status;
             }
         }
