@@ -158,7 +158,7 @@ namespace Curling09 {
                 // This handler runs before OnSettingChanged because it is attached first.
                 // LastChanged is stamped so the primary player's options are known to have been
                 // edited.
-                this.musicVolume.SelectionChanged += delegate(object e, EventArgs n) {
+                this.musicVolume.SelectionChanged += delegate(object src, EventArgs e) {
                     if (this.gameOptions != null) {
                         this.gameOptions.MusicVolume = this.musicVolume.SelectedValue;
                         ScreenManager.Current.PrimaryPlayer.LastChanged = DateTime.Now;
@@ -190,7 +190,7 @@ namespace Curling09 {
                 this.soundEffectVolume.SelectedValue = this.gameOptions.SoundEffectVolume.GetValueOrDefault(0.5f);
                 this.soundEffectVolume.LoadContent();
                 this.soundEffectVolume.PerformLayout();
-                this.soundEffectVolume.SelectionChanged += delegate(object e, EventArgs n) {
+                this.soundEffectVolume.SelectionChanged += delegate(object src, EventArgs e) {
                     if (this.gameOptions != null) {
                         this.gameOptions.SoundEffectVolume = this.soundEffectVolume.SelectedValue;
                         ScreenManager.Current.PrimaryPlayer.LastChanged = DateTime.Now;
@@ -223,7 +223,7 @@ namespace Curling09 {
             this.invertYAxis.SelectedValue = this.controllerOptions.InvertYAxis.GetValueOrDefault();
             this.invertYAxis.LoadContent();
             this.invertYAxis.PerformLayout();
-            this.invertYAxis.SelectionChanged += delegate(object e, EventArgs n) {
+            this.invertYAxis.SelectionChanged += delegate(object src, EventArgs e) {
                 this.controllerOptions.InvertYAxis = this.invertYAxis.SelectedValue;
                 // Only the primary player's options carry LastChanged; a secondary controller's
                 // settings are changed without it.
@@ -254,7 +254,7 @@ namespace Curling09 {
             this.reverseThumbsticks.SelectedValue = this.controllerOptions.MoveWithRightThumbStick.GetValueOrDefault();
             this.reverseThumbsticks.LoadContent();
             this.reverseThumbsticks.PerformLayout();
-            this.reverseThumbsticks.SelectionChanged += delegate(object e, EventArgs n) {
+            this.reverseThumbsticks.SelectionChanged += delegate(object src, EventArgs e) {
                 this.controllerOptions.MoveWithRightThumbStick = this.reverseThumbsticks.SelectedValue;
                 if (this.gameOptions != null) {
                     ScreenManager.Current.PrimaryPlayer.LastChanged = DateTime.Now;
@@ -286,7 +286,7 @@ namespace Curling09 {
             this.disableVibration.SelectedValue = this.controllerOptions.DisableVibration.GetValueOrDefault();
             this.disableVibration.LoadContent();
             this.disableVibration.PerformLayout();
-            this.disableVibration.SelectionChanged += delegate(object e, EventArgs n) {
+            this.disableVibration.SelectionChanged += delegate(object src, EventArgs e) {
                 this.controllerOptions.DisableVibration = this.disableVibration.SelectedValue;
                 // Applied to the vibration manager at once so the change takes effect right away,
                 // not only when the settings are next read.
@@ -323,7 +323,7 @@ namespace Curling09 {
                 this.visualAssistance.SelectedValue = this.gameOptions.VisualAssistance.GetValueOrDefault();
                 this.visualAssistance.LoadContent();
                 this.visualAssistance.PerformLayout();
-                this.visualAssistance.SelectionChanged += delegate(object e, EventArgs n) {
+                this.visualAssistance.SelectionChanged += delegate(object src, EventArgs e) {
                     if (this.gameOptions != null) {
                         this.gameOptions.VisualAssistance = this.visualAssistance.SelectedValue;
                         ScreenManager.Current.PrimaryPlayer.LastChanged = DateTime.Now;
