@@ -182,8 +182,8 @@ namespace Curling09
 			Microsoft.Xna.Framework.GamerServices.SignedInGamer.SignedIn += new EventHandler<SignedInEventArgs>(SignedInGamer_SignedIn);
 
 			//Ensure that this gets called.
-			this.ChangeMusicVolume(0.5f);
-			this.ChangeSoundEffectVolume(0.5f);
+			this.ChangeMusicVolume(CurlingGame.DEFAULT_VOLUME);
+			this.ChangeSoundEffectVolume(CurlingGame.DEFAULT_VOLUME);
 
 			// One slot for each of the four controller indices.
 			this.controllerOptions = new ControllerOptions[4];
