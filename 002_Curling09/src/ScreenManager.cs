@@ -989,15 +989,15 @@ namespace Curling09
 
 				if (!awardPG.Unlocked.HasValue)
 				{
-					MatchEventCount ec1 = this.PrimaryPlayer.MatchEvents;
-					MatchEventCount ec2 = args.Target.Stone.Team.GetSkipInfo().MatchEvents;
+					MatchEventCount savedEvents = this.PrimaryPlayer.MatchEvents;
+					MatchEventCount skipEvents = args.Target.Stone.Team.GetSkipInfo().MatchEvents;
 					Boolean gotEmAll = true;
 					// The bound of 20 assumes MatchEventType values 0 through 19 are the event
 					// types this award covers.
 					for (Int32 loop = 0; loop < 20; loop++)
 					{
 						MatchEventType met = (MatchEventType)loop;
-						if ((ec1[met] + ec2[met]) == 0)
+						if ((savedEvents[met] + skipEvents[met]) == 0)
 						{
 							gotEmAll = false;
 							break;
@@ -1092,16 +1092,16 @@ namespace Curling09
 				{
 					case PlayerType.Local:
 						{
-							LocalPlayerInfo info2 = info as LocalPlayerInfo;
-							profile = info2.NetworkGamer.EndGetProfile(result);
-							info2.GamerPicture = profile.GamerPicture;
+							LocalPlayerInfo localInfo = info as LocalPlayerInfo;
+							profile = localInfo.NetworkGamer.EndGetProfile(result);
+							localInfo.GamerPicture = profile.GamerPicture;
 							break;
 						}
 					case PlayerType.Network:
 						{
-							NetworkPlayerInfo info2 = info as NetworkPlayerInfo;
-							profile = info2.NetworkGamer.EndGetProfile(result);
-							info2.GamerPicture = profile.GamerPicture;
+							NetworkPlayerInfo networkInfo = info as NetworkPlayerInfo;
+							profile = networkInfo.NetworkGamer.EndGetProfile(result);
+							networkInfo.GamerPicture = profile.GamerPicture;
 							break;
 						}
 				}
