@@ -150,7 +150,7 @@ namespace Curling09
             // edge sits at safe Y + safe height - title height.
             titlePosition = new Vector2(
                 margin + titleSafeArea.X,
-                titleSafeArea.Y + titleSafeArea.Height - (title.Height * 1.0f) - margin);
+                titleSafeArea.Y + titleSafeArea.Height - (title.Height * CurlingGame.Scale) - margin);
 
             LoadStartMenu(content);
 
@@ -161,17 +161,17 @@ namespace Curling09
             float titleX =
                 titleSafeArea.Width -
                 (margin * 2) -
-                (title.Width * 1.0f);
+                (title.Width * CurlingGame.Scale);
 
             // PerformLayout has to run before the size is read. LoadStartMenu already calls it, so
             // this call returns the measured menu size.
-            Vector2 menuSize = startMenu.PerformLayout() * 1.0f;
+            Vector2 menuSize = startMenu.PerformLayout() * CurlingGame.Scale;
             titleX -= menuSize.X;
             titleX += margin;
             titleX /= 2;
 
             startMenu.Position = new Vector2(
-                titlePosition.X + (title.Width * 1.0f) + titleX,
+                titlePosition.X + (title.Width * CurlingGame.Scale) + titleX,
                 titlePosition.Y + 35);
 
             LoadMainMenu(content);
