@@ -1222,7 +1222,7 @@ namespace Curling09
 
                 // Slots 0 and 1 are what a search must match: a fixed value of 2 and the match
                 // type. Slot 1 stays unset when there is no match manager.
-                properties[0] = 2;
+                properties[0] = CurlingGame.VERSION;
 
                 if (ScreenManager.MatchManager != null)
                 {
