@@ -183,13 +183,11 @@ namespace Curling09
             // The game-type and network menus are bottom-aligned with the main menu. Each one is
             // shifted down by the difference in content height, so its last item lines up with the
             // main menu's last item.
-            float yPos = mainMenu.Position.Y + (mainMenu.ContentHeight - gameTypeMenu.ContentHeight);
-            gameTypeMenu.Position = new Vector2(screenCenter.X, yPos);
+            gameTypeMenu.Position = new Vector2(screenCenter.X, mainMenu.Position.Y + (mainMenu.ContentHeight - gameTypeMenu.ContentHeight));
 
             LoadNetworkMenu(content);
 
-            float yPos2 = mainMenu.Position.Y + (mainMenu.ContentHeight - networkMenu.ContentHeight);
-            networkMenu.Position = new Vector2(screenCenter.X, yPos2);
+            networkMenu.Position = new Vector2(screenCenter.X, mainMenu.Position.Y + (mainMenu.ContentHeight - networkMenu.ContentHeight));
 
             description = new MultilineLabel();
             description.Font = content.Load<SpriteFont>(@"Fonts/information");
