@@ -786,10 +786,10 @@ namespace Curling09
                 primaryPlayer = new PrimaryPlayer();
                 primaryPlayer.PlayerIndex = ControllingPlayer.Value;
 
-                SignedInGamer old = Gamer.SignedInGamers[ControllingPlayer.Value];
-                if (old != null)
+                SignedInGamer signedInGamer = Gamer.SignedInGamers[ControllingPlayer.Value];
+                if (signedInGamer != null)
                 {
-                    primaryPlayer.Gamer = old;
+                    primaryPlayer.Gamer = signedInGamer;
                 }
 
                 ScreenManager.PrimaryPlayer = primaryPlayer;
