@@ -158,7 +158,7 @@ namespace Curling09
             // menu's width and halving it gives the gap that centres the menu in what is left.
             // Example: a safe width of 1152, a title 600 wide and a menu 200 wide give (1152 - 600
             // - 200) / 2 = 176, wherever the safe area starts.
-            float titleX =
+            float menuGap =
                 titleSafeArea.Width -
                 (margin * 2) -
                 (title.Width * CurlingGame.Scale);
@@ -166,12 +166,12 @@ namespace Curling09
             // PerformLayout has to run before the size is read. LoadStartMenu already calls it, so
             // this call returns the measured menu size.
             Vector2 menuSize = startMenu.PerformLayout() * CurlingGame.Scale;
-            titleX -= menuSize.X;
-            titleX += margin;
-            titleX /= 2;
+            menuGap -= menuSize.X;
+            menuGap += margin;
+            menuGap /= 2;
 
             startMenu.Position = new Vector2(
-                titlePosition.X + (title.Width * CurlingGame.Scale) + titleX,
+                titlePosition.X + (title.Width * CurlingGame.Scale) + menuGap,
                 titlePosition.Y + 35);
 
             LoadMainMenu(content);
