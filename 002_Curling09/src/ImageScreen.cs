@@ -59,11 +59,11 @@ namespace Curling09
             dialog.Style.ForeColor = Color.White;
             dialog.Spacing = 15;
 
-            var viewport = ScreenManager.GraphicsDevice.Viewport.TitleSafeArea;
+            var titleSafeArea = ScreenManager.GraphicsDevice.Viewport.TitleSafeArea;
 
             // The dialog takes half the title-safe width. The overlay, by contrast, covers the
             // whole viewport.
-            dialog.Style.Width = viewport.Width / 2;
+            dialog.Style.Width = titleSafeArea.Width / 2;
             // Labels must be added before PerformLayout so the layout includes them.
             AddLabels(dialog);
             dialog.PerformLayout();
