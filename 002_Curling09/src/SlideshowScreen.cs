@@ -57,15 +57,15 @@ namespace Curling09
             fullScreen.Width = Game.GraphicsDevice.Viewport.Width;
             fullScreen.Height = Game.GraphicsDevice.Viewport.Height;
 
-            ImageLabel label1 = new ImageLabel();
-            label1.SpriteBatch = spriteBatch;
-            label1.Image = Game.Content.Load<Texture2D>("button-B");
-            label1.Text = DismissText;
-            label1.Spacing = 5;
-            label1.SpriteBatch = spriteBatch;
-            label1.Style.ForeColor = Color.White;
-            label1.Style.Font = ScreenManager.DefaultFont;
-            label1.Style.Margin = new Vector4(0, 0, 15, 0);
+            ImageLabel dismissLabel = new ImageLabel();
+            dismissLabel.SpriteBatch = spriteBatch;
+            dismissLabel.Image = Game.Content.Load<Texture2D>("button-B");
+            dismissLabel.Text = DismissText;
+            dismissLabel.Spacing = 5;
+            dismissLabel.SpriteBatch = spriteBatch;
+            dismissLabel.Style.ForeColor = Color.White;
+            dismissLabel.Style.Font = ScreenManager.DefaultFont;
+            dismissLabel.Style.Margin = new Vector4(0, 0, 15, 0);
 
             dialogNext = new ImageLabel();
             dialogNext.SpriteBatch = spriteBatch;
@@ -101,7 +101,7 @@ namespace Curling09
             dialog.Style.Padding = new Vector4(20);
             dialog.Style.ForeColor = Color.White;
             dialog.Spacing = 15;
-            dialog.DismissLabel = label1;
+            dialog.DismissLabel = dismissLabel;
             dialog.NextLabel = dialogNext;
             dialog.PreviousLabel = dialogPrevious;
             var titleSafeArea = ScreenManager.GraphicsDevice.Viewport.TitleSafeArea;
