@@ -141,7 +141,7 @@ namespace Curling09
 
             // Choosing quit in the dialog closes this screen the same way B does, so Dismissed
             // still fires.
-            dialog.Quit += (e, n) => { Exit(); };
+            dialog.Quit += (sender, e) => { Exit(); };
         }
 
         public override void HandleInput(GameTime gameTime, InputManager input)
