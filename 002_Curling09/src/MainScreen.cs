@@ -150,7 +150,7 @@ namespace Curling09
             // edge sits at safe Y + safe height - title height.
             titlePosition = new Vector2(
                 margin + titleSafeArea.X,
-                titleSafeArea.Y + titleSafeArea.Height - (title.Height * 1.0f) - margin);
+                titleSafeArea.Y + titleSafeArea.Height - (title.Height * CurlingGame.Scale) - margin);
 
             LoadStartMenu(content);
 
@@ -158,20 +158,20 @@ namespace Curling09
             // menu's width and halving it gives the gap that centres the menu in what is left.
             // Example: a safe width of 1152, a title 600 wide and a menu 200 wide give (1152 - 600
             // - 200) / 2 = 176, wherever the safe area starts.
-            float titleX =
+            float menuGap =
                 titleSafeArea.Width -
                 (margin * 2) -
-                (title.Width * 1.0f);
+                (title.Width * CurlingGame.Scale);
 
             // PerformLayout has to run before the size is read. LoadStartMenu already calls it, so
             // this call returns the measured menu size.
-            Vector2 menuSize = startMenu.PerformLayout() * 1.0f;
-            titleX -= menuSize.X;
-            titleX += margin;
-            titleX /= 2;
+            Vector2 menuSize = startMenu.PerformLayout() * CurlingGame.Scale;
+            menuGap -= menuSize.X;
+            menuGap += margin;
+            menuGap /= 2;
 
             startMenu.Position = new Vector2(
-                titlePosition.X + (title.Width * 1.0f) + titleX,
+                titlePosition.X + (title.Width * CurlingGame.Scale) + menuGap,
                 titlePosition.Y + 35);
 
             LoadMainMenu(content);
@@ -183,13 +183,11 @@ namespace Curling09
             // The game-type and network menus are bottom-aligned with the main menu. Each one is
             // shifted down by the difference in content height, so its last item lines up with the
             // main menu's last item.
-            float yPos = mainMenu.Position.Y + (mainMenu.ContentHeight - gameTypeMenu.ContentHeight);
-            gameTypeMenu.Position = new Vector2(screenCenter.X, yPos);
+            gameTypeMenu.Position = new Vector2(screenCenter.X, mainMenu.Position.Y + (mainMenu.ContentHeight - gameTypeMenu.ContentHeight));
 
             LoadNetworkMenu(content);
 
-            float yPos2 = mainMenu.Position.Y + (mainMenu.ContentHeight - networkMenu.ContentHeight);
-            networkMenu.Position = new Vector2(screenCenter.X, yPos2);
+            networkMenu.Position = new Vector2(screenCenter.X, mainMenu.Position.Y + (mainMenu.ContentHeight - networkMenu.ContentHeight));
 
             description = new MultilineLabel();
             description.Font = content.Load<SpriteFont>(@"Fonts/information");
@@ -788,10 +786,10 @@ namespace Curling09
                 primaryPlayer = new PrimaryPlayer();
                 primaryPlayer.PlayerIndex = ControllingPlayer.Value;
 
-                SignedInGamer old = Gamer.SignedInGamers[ControllingPlayer.Value];
-                if (old != null)
+                SignedInGamer signedInGamer = Gamer.SignedInGamers[ControllingPlayer.Value];
+                if (signedInGamer != null)
                 {
-                    primaryPlayer.Gamer = old;
+                    primaryPlayer.Gamer = signedInGamer;
                 }
 
                 ScreenManager.PrimaryPlayer = primaryPlayer;
@@ -1222,7 +1220,7 @@ namespace Curling09
 
                 // Slots 0 and 1 are what a search must match: a fixed value of 2 and the match
                 // type. Slot 1 stays unset when there is no match manager.
-                properties[0] = 2;
+                properties[0] = CurlingGame.VERSION;
 
                 if (ScreenManager.MatchManager != null)
                 {
