@@ -1218,7 +1218,7 @@ namespace Curling09
             {
                 NetworkSessionProperties properties = new NetworkSessionProperties();
 
-                // Slots 0 and 1 are what a search must match: a fixed value of 2 and the match
+                // Slots 0 and 1 are what a search must match: the game's VERSION and the match
                 // type. Slot 1 stays unset when there is no match manager.
                 properties[0] = CurlingGame.VERSION;
 

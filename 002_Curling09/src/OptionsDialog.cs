@@ -152,7 +152,7 @@ namespace Curling09 {
                 }
                 // An unset volume shows as 50%. The stored value must equal one of the eleven item
                 // values or the selection may not match.
-                this.musicVolume.SelectedValue = this.gameOptions.MusicVolume.GetValueOrDefault(0.5f);
+                this.musicVolume.SelectedValue = this.gameOptions.MusicVolume.GetValueOrDefault(CurlingGame.DEFAULT_VOLUME);
                 this.musicVolume.LoadContent();
                 this.musicVolume.PerformLayout();
                 // This handler runs before OnSettingChanged because it is attached first.
@@ -187,7 +187,7 @@ namespace Curling09 {
                 for (int i = 1; i <= 10; i++) {
                     this.soundEffectVolume.AddItem(i * 0.1f, string.Format("{0:0%}", i * 0.1f));
                 }
-                this.soundEffectVolume.SelectedValue = this.gameOptions.SoundEffectVolume.GetValueOrDefault(0.5f);
+                this.soundEffectVolume.SelectedValue = this.gameOptions.SoundEffectVolume.GetValueOrDefault(CurlingGame.DEFAULT_VOLUME);
                 this.soundEffectVolume.LoadContent();
                 this.soundEffectVolume.PerformLayout();
                 this.soundEffectVolume.SelectionChanged += delegate(object src, EventArgs e) {

@@ -51,8 +51,8 @@ namespace Curling09
             backgroundArea.Y += stone.Height;
 
             // 2.4 is the stone radius in simulation units, scaled to map pixels.
-            stoneOffset.X = (int)(scale.X * 2.4f);
-            stoneOffset.Y = (int)(scale.Y * 2.4f);
+            stoneOffset.X = (int)(scale.X * StonePhysics.RADIUS);
+            stoneOffset.Y = (int)(scale.Y * StonePhysics.RADIUS);
         }
 
 

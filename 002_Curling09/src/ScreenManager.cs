@@ -1005,7 +1005,7 @@ namespace Curling09
 					}
 
 					if (gotEmAll)
-						this.AwardManager.Unlock(11, this.PrimaryPlayer.Awards);
+						this.AwardManager.Unlock(CurlingAwardManager.ALL_MEDALS, this.PrimaryPlayer.Awards);
 				}
 			}
 		}

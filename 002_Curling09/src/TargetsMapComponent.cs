@@ -38,8 +38,8 @@ namespace Curling09
 
             // Half the marker size, scaled with the map, so each stone marker is a 2x2 multiple of
             // this offset centred on the stone.
-            stoneOffset.X = (int)(scale.X * 2.4f);
-            stoneOffset.Y = (int)(scale.Y * 2.4f);
+            stoneOffset.X = (int)(scale.X * StonePhysics.RADIUS);
+            stoneOffset.Y = (int)(scale.Y * StonePhysics.RADIUS);
         }
 
         public override void Draw(GameTime gameTime)

@@ -39,8 +39,8 @@ namespace Curling09
             // draw everything one stone height down
             this.backgroundArea.Y += stone.Height;
 
-            stoneOffset.X = (int)(scale.X * 2.4f);
-            stoneOffset.Y = (int)(scale.Y * 2.4f);
+            stoneOffset.X = (int)(scale.X * StonePhysics.RADIUS);
+            stoneOffset.Y = (int)(scale.Y * StonePhysics.RADIUS);
 
             // The halo scales with the stone, by the ratio of the two textures' sizes, so it stays
             // centred around the stone.

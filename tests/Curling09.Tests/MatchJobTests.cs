@@ -323,7 +323,7 @@ namespace Curling09.Tests
                 // The search MainScreen's System Link item makes for a Traditional match.
                 SignedInGamer[] gamers = { Gamer.SignedInGamers[PlayerIndex.One] };
                 NetworkSessionProperties search = new NetworkSessionProperties();
-                search[0] = 2;
+                search[0] = CurlingGame.VERSION;
                 search[1] = (int)MatchType.Traditional;
                 AvailableNetworkSession found = Assert.Single(NetworkSession.EndFind(NetworkSession.BeginFind(NetworkSessionType.SystemLink, gamers, search, null, null)));
                 Assert.Equal(gamers[0].Gamertag, found.HostGamertag);
